@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using Albevo.Mobile.Core;
+
+namespace Albevo.Mobile.Droid
+{
+	public class PathUtil: IPathUtility
+	{
+		public PathUtil ()
+		{
+		}
+
+		public static void Configure()
+		{
+			var pathUtil = new PathUtil ();
+			PathUtility.Configure(pathUtil);
+		}
+
+		public string GetDocumentsPath()
+		{
+			return Environment.GetFolderPath (Environment.SpecialFolder.MyDocuments);
+		}
+
+		public string GetLibraryPath()
+		{
+			// This resolves to a Library folder that sits next to the documents folder, not one
+			// inside it.
+			var path = Path.Combine (GetDocumentsPath(), "..", "Library");
+			return path;
+		}
+
+		public string GetLibraryPath(string subPath)
+		{
+			// Despite its name, this returns subPath under the documents folder, not under the
+			// Library path.
+			var directory = Path.Combine(GetDocumentsPath(), subPath);
+			return directory;
+		}
+	}
+}

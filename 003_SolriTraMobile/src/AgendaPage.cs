@@ -1,0 +1,45 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using Albevo.Mobile.Domain;
+using Albevo.Mobile.Utility;
+using SolriTra.Mobile.Framework;
+using GalaSoft.MvvmLight.Messaging;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SolriTra.Mobile
+{
+    public class AgendaPage : ContentPage
+    {
+        private ListView AgendaList;
+
+        public AgendaPage()
+        {
+            InitializeComponent();
+            ViewModelBinder.BindViewModel<AgendaCatalogPageViewModel>(this, false);
+            Messenger.Default.Register<ScrollToPositionMessage>(this, ScrollToNowPosition);
+        }
+
+        public async void ScrollToNowPosition(ScrollToPositionMessage message)
+        {
+            //Hold for layouts to finish
+            await Task.Delay(200);
+
+            // The message item must be an Agenda; any other type leaves agenda null and the next
+            // line throws.
+            var agenda = message.Item as Agenda;
+
+            // The cell view model is looked up by the agenda Id as a string, the key the list
+            // cells are registered under.
+            var item = ViewModelBinder.GetViewModelByKey<AgendaCellViewModel>(agenda.Id.ToString());
+            AgendaList.ScrollTo(item, null, message.Position, message.Animate);
+        }
+
+        private void InitializeComponent()
+        {
+            this.LoadFromXaml(typeof(AgendaPage));
+            AgendaList = this.FindByName<ListView>("AgendaList");
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Xamarin.Forms;
+using Albevo.Mobile.Core.ViewModel;
+
+namespace SolriTra.Mobile
+{
+	public partial class AttendeeDetailsPage : ContentPage
+	{
+		public AttendeeDetailsPage (Speaker person)
+		{
+		}
+
+		public AttendeeDetailsPage(Attendee person)
+		{
+			InitializeComponent();
+
+			var vm = this.BindViewModel<AttendeeDetailPageViewModel>(true);
+
+			// The person is handed to the view model only after binding returns it.
+			vm.SetPerson(person);
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Albevo.Mobile.Core.ViewModel;
+
+namespace SolriTra.Mobile
+{
+	public partial class AttendeesPage : ContentPage
+	{
+		public AttendeesPage ()
+		{
+			InitializeComponent ();
+
+			// The XAML is built first, then the attendee list view model is bound.
+			var vm = this.BindViewModel<AttendeesPageViewModel>();
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Albevo.Mobile.Core.ViewModel;
+using Xamarin.Forms;
+
+namespace SolriTra.Mobile
+{
+	public partial class CityPage : ContentPage
+	{
+		public CityPage ()
+		{
+			InitializeComponent ();
+
+			var vm = this.BindViewModel<CityPageModel>();
+		}
+
+	    /// <summary>
+	    /// Returns BindingContext as CityPageModel; null when the context has another type.
+	    /// </summary>
+	    public CityPageModel CityPageCellViewModel
+	    {
+	        get { return this.BindingContext as CityPageModel; }
+	    }
+	}
+}

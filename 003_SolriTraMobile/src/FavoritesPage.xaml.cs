@@ -1,0 +1,20 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SolriTra.Mobile {
+    public class FavoritesPage : TabbedPage {
+
+        /// <summary>
+        /// The tabs come only from markup, and no view model is attached.
+        /// </summary>
+        public FavoritesPage()
+        {
+            InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            this.LoadFromXaml(typeof(FavoritesPage));
+        }
+    }
+}

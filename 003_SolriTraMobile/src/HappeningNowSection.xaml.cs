@@ -1,0 +1,21 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SolriTra.Mobile
+{
+    public class HappeningNowSection : ContentView
+    {
+        public HappeningNowSection()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// The type is fixed here, so subclasses still load this section's markup.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.LoadFromXaml(typeof(HappeningNowSection));
+        }
+    }
+}

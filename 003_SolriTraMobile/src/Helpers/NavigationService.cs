@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Albevo.Mobile;
+using Albevo.Mobile.Threading;
+using Xamarin.Forms;
+
+namespace SolriTra.Mobile.Helpers
+{
+	public class NavigationService : INavigationService
+	{
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        INavigation navigation;
+        MasterDetailPage masterDetail;
+        Func<MasterDetailPage> masterDetailFactory;
+		readonly Dictionary<string, NavigationConfiguration> pagesByKey = new Dictionary<string, NavigationConfiguration>();
+        /// <summary>
+        /// Serialises NavigateTo so that overlapping taps cannot build and push two pages at once.
+        /// </summary>
+        private AsyncLock Locker = new AsyncLock();
+
+
+        public string CurrentPageKey
+        {
+            get
+            {
+                if (navigation == null)
+                    return null;
+
+                var lastPage = navigation.NavigationStack.LastOrDefault();
+                if (lastPage == null)
+                    return null;
+
+                var pageType = lastPage.GetType();
+
+                // The page is matched by exact type, so when two keys share a type the first one
+                // found wins, and a page wrapped in SolriTraNavigationPage matches no key.
+                var item = pagesByKey.FirstOrDefault(x => x.Value.Type == pageType);
+                
+                // An empty pair means no registration matched the page type.
+                return !item.IsDefault() ? item.Key : null;
+            }
+        }
+
+        public string CurrentRootPageKey
+        {
+            get
+            {
+                if (navigation == null)
+                    return null;
+
+                // Uses the bottom of the stack, the root, unlike CurrentPageKey, which uses the
+                // top.
+                var lastPage = navigation.NavigationStack.FirstOrDefault();
+                if (lastPage == null)
+                    return null;
+
+                var pageType = lastPage.GetType();
+
+                var item = pagesByKey.FirstOrDefault(x => x.Value.Type == pageType);
+
+                return !item.IsDefault() ? item.Key : null;
+            }
+        }
+
+        public IReadOnlyList<Page> NavigationStack
+        {
+            get
+            {
+                return navigation.NavigationStack;
+            }
+        }
+
+	    public void DismissModal()
+	    {
+	        
+	    }
+        public void GoBack()
+        {
+            // When the master-detail page is the main page, pops act on its detail stack and not
+            // on the stored navigation.
+            if (Application.Current.MainPage == masterDetail)
+            {
+                if (masterDetail.Navigation.NavigationStack.Count == 0 && masterDetail.Navigation.ModalStack.Count > 0)
+                    masterDetail.Detail.Navigation.PopModalAsync();
+                else
+                    masterDetail.Detail.Navigation.PopAsync();
+                
+            } else
+            {
+                if (navigation.NavigationStack.Count == 0 && navigation.ModalStack.Count > 0)
+                {
+                    navigation.PopModalAsync();
+                } else
+                {
+                    navigation.PopAsync();
+                }                
+            }                
+        }
+
+		public Task NavigateTo (string pageKey)
+		{
+		    return NavigateTo(pageKey, null);
+		}
+
+        public async Task NavigateTo (string pageKey, object parameter)
+        {
+            // The AsyncLock covers the whole navigation including the awaited push; the inner lock
+            // guards only the dictionary lookup against Configure.
+            using (await Locker.LockAsync())
+            {
+                NavigationConfiguration pageConfig;
+
+                lock (pagesByKey)
+                {
+                    if (!pagesByKey.ContainsKey(pageKey))
+                        throw new ArgumentException("No such page: " + pageKey + ". Did you forget to call NavigationService.Configure?", "pageKey");
+
+                    pageConfig = pagesByKey[pageKey];
+                }
+
+                var constructor =
+                    pageConfig.Type.GetTypeInfo().DeclaredConstructors.FirstOrDefault(c => !c.GetParameters().Any());
+
+                if (parameter != null)
+                {
+                    // With a parameter, only a one-argument constructor whose type exactly equals
+                    // the parameter's runtime type is chosen; base types and interfaces do not
+                    // match.
+                    constructor = pageConfig.Type.GetTypeInfo().DeclaredConstructors.FirstOrDefault(
+                        c =>
+                        {
+                            var parameters = c.GetParameters();
+                            return parameters.Count() == 1 && parameters[0].ParameterType == parameter.GetType();
+                        });
+                }
+                if (constructor == null)
+                    throw new InvalidOperationException(
+                        "No suitable constructor found for page " + pageConfig.Type.Name);
+
+                Page page = (Page) (parameter != null
+                    ? constructor.Invoke(new object[] {parameter})
+                    : constructor.Invoke(new object[] {}));
+
+                switch (pageConfig.Style)
+                {
+                    case NavigationStyle.NewRoot:
+                        Application.Current.MainPage = page;
+                        break;
+                    case NavigationStyle.Modal:
+                        // Modal pages are wrapped so they get their own navigation bar and stack.
+                        SolriTraNavigationPage namedModalPage = new SolriTraNavigationPage(page);
+
+                        await navigation.PushModalAsync(namedModalPage);
+                        break;
+                    case NavigationStyle.NavigationPage:
+                        SolriTraNavigationPage navPage = new SolriTraNavigationPage(page);
+
+                        await masterDetail.Detail.Navigation.PushAsync(navPage);
+
+                        break;
+                    case NavigationStyle.MasterDetailPage:
+
+                        // Pops to the root first so no detail pages are left pushed on the old
+                        // detail before it is replaced.
+                        if (masterDetail != null)
+                        {
+                            await masterDetail.Detail.Navigation.PopToRootAsync();
+                            SolriTraNavigationPage mdPage = new SolriTraNavigationPage(page);
+
+                            masterDetail.Detail = mdPage;
+                        }
+                        else {
+                            //no masterdetail page so just open the page as a modal
+                            await navigation.PushModalAsync(
+                                new SolriTraNavigationPage((Page) Activator.CreateInstance(pageConfig.Type)));
+                        }
+                        break;
+                    default:
+                        await navigation.PushAsync(page);
+                        Debug.WriteLine("NavigationStart if all else fails");
+                        break;
+                }
+            }
+        }
+
+        class NavigationConfiguration
+		{
+			public Type Type { get; set; }
+			public NavigationStyle Style { get; set; }
+			public static NavigationConfiguration From (Type type, NavigationStyle style)
+			{
+				return new NavigationConfiguration
+				{
+					Type = type,
+					Style = style
+				};
+			}
+		}
+
+		/// <summary>
+		/// Configuring an existing key updates its type and style in place instead of throwing.
+		/// </summary>
+		public void Configure (string pageKey, Type pageType, NavigationStyle navStyle = NavigationStyle.NavigationPage)
+		{
+			lock (pagesByKey) {
+				if (pagesByKey.ContainsKey(pageKey))
+				{
+					pagesByKey[pageKey].Type = pageType;
+					pagesByKey[pageKey].Style = navStyle;
+				}
+				else
+				{
+					pagesByKey.Add(pageKey, NavigationConfiguration.From (pageType, navStyle));
+				}
+			}
+		}
+
+		public void Initialize (INavigation navigation)
+		{
+            this.navigation = navigation;
+        }
+
+        public void InitializeMasterDetail<TMasterDetail>()
+	        where TMasterDetail : MasterDetailPage, new()
+		{
+            // Deferred construction: the page is only built when the factory is called.
+            masterDetailFactory = () => new TMasterDetail();
+        }
+    }
+}

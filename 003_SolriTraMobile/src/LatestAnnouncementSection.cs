@@ -1,0 +1,21 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SolriTra.Mobile
+{
+    public class LatestAnnouncementSection : ContentView
+    {
+        public LatestAnnouncementSection()
+        {
+            this.InitializeComponent();
+
+            // Runs after the layout loads so the notifications view model binds to it.
+            ViewModelBinder.BindViewModel<NotificationsSectionViewModel>((BindableObject)this, false);
+        }
+
+        private void InitializeComponent()
+        {
+            Extensions.LoadFromXaml<LatestAnnouncementSection>(this, typeof(LatestAnnouncementSection));
+        }
+    }
+}

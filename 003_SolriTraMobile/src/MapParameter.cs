@@ -1,0 +1,21 @@
+using Albevo.Mobile.Domain;
+using Albevo.Mobile.Imaging;
+using Xamarin.Forms;
+
+namespace SolriTra.Mobile
+{
+    /// <summary>
+    /// Navigation payload for the expo map, carrying the company and the booth point to focus.
+    /// </summary>
+    public class MapParameter
+    {
+        public MapParameter(Company c, Xamarin.Forms.Point p)
+        {
+            Company = c;
+            Coordinates = p;
+        }
+
+        public Company Company { get; set; }
+        public Xamarin.Forms.Point Coordinates { get; set; }
+    }
+}

@@ -1,0 +1,47 @@
+using Albevo.Mobile.Core.Resources;
+using SolriTra.Mobile.Framework;
+using SolriTra.Mobile.Framework.Models;
+using SolriTra.Mobile.Framework.Models.Cell;
+using SolriTra.Mobile.Framework.RestClient.Interfaces;
+using SolriTra.Mobile.Framework.Settings;
+using SolriTra.Mobile.Pages.Persons;
+using SolriTra.Mobile.Resources;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Ioc;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SolriTra.Mobile {
+    /// <summary>
+    /// Page listing the user's documents.
+    /// </summary>
+    public class MyDocuments : ContentPage {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MyDocuments"/> class.
+        /// </summary>
+        public MyDocuments() {
+            InitializeComponent();
+
+            // Runs after the markup has loaded, so the view model is attached to the finished
+            // layout.
+            this.BindViewModel<MyDocumentsPageViewModel>();
+        }
+
+        /// <summary>
+        /// Gets or sets the selected cell.
+        /// </summary>
+        /// <value>The selected cell.</value>
+        public DocumentCellViewModel SelectedCell { get; set; }
+
+        /// <summary>
+        /// Null when the binding context is unset or holds another type, because the cast uses
+        /// "as".
+        /// </summary>
+        public MyDocumentsPageViewModel MyDocumentsPageViewModel =>
+            this.BindingContext as MyDocumentsPageViewModel;
+
+        private void InitializeComponent() {
+            this.LoadFromXaml(typeof(MyDocuments));
+        }
+    }
+}

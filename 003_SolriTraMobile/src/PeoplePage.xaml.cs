@@ -1,0 +1,25 @@
+using Albevo.Mobile.Core.ViewModel;
+using Xamarin.Forms;
+
+namespace SolriTra.Mobile
+{
+	public partial class PeoplePage : TabbedPage
+	{
+		public PeoplePage ()
+		{
+			InitializeComponent ();
+
+			var vm = this.BindViewModel<PeoplePageViewModel>();
+		}
+
+		/// <summary>
+		/// Null when BindingContext is unset or not a PeoplePageViewModel, because 'as' never
+		/// throws.
+		/// </summary>
+		public PeoplePageViewModel PeoplePageViewModel { 
+			get {
+				return BindingContext as PeoplePageViewModel;
+			} 
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using Albevo.Mobile.Core.ViewModel;
+using Xamarin.Forms;
+
+namespace SolriTra.Mobile
+{
+	public partial class SchedulePage : TabbedPage
+	{
+		public SchedulePage ()
+		{
+			InitializeComponent ();
+
+		    // Unlike PlacesPage, no tabs are added in code; only binding happens.
+		    var vm = this.BindViewModel<SchedulePageViewModel>();
+		}
+	}
+}

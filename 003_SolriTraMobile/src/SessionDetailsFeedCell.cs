@@ -1,0 +1,18 @@
+using Microsoft.Practices.ServiceLocation;
+using Xamarin.Forms;
+using Albevo.Mobile.Domain;
+using Albevo.Mobile.Messages;
+
+namespace SolriTra.Mobile
+{
+    public partial class SessionDetailsFeedCell : ViewCell
+    {
+        /// <summary>
+        /// All layout comes from the XAML loaded by InitializeComponent.
+        /// </summary>
+        public SessionDetailsFeedCell()
+        {
+            InitializeComponent();
+        }
+    }
+}

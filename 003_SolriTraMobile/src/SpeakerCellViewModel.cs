@@ -1,0 +1,55 @@
+using System;
+using Albevo.Mobile.Api;
+using Albevo.Mobile.Persistence;
+using Albevo.Mobile.Utility;
+using SolriTra.Mobile.Framework;
+using GalaSoft.MvvmLight.Command;
+using Xamarin.Forms;
+
+namespace SolriTra.Mobile
+{
+    public class SpeakerCellViewModel : IconCellViewModel
+    {
+        #region Properties
+
+        public Speaker Speaker { get; set; }
+
+        #endregion
+
+        #region Commands
+
+        private RelayCommand<Object> itemSelectedCommand;
+        public override RelayCommand<object> ItemSelectedCommand
+        {
+            get
+            {
+                return itemSelectedCommand ?? (itemSelectedCommand = new RelayCommand<object>((attendee) =>
+                {
+                    // The command parameter is passed through unchanged as the navigation argument
+                    // for the attendee detail page.
+                    NavigationService.NavigateTo("AttendeeDetailPage", attendee);
+                }));
+            }
+        }
+
+        #endregion
+
+        public SpeakerCellViewModel(ViewModelCommonServices services)
+            : base(services)
+        {
+            CellType = CellTypes.IconCircleImage;
+            DefaultResource = "silhouette.png";
+        }
+
+        public void Init(Speaker speaker)
+        {
+            // Only a non-empty Photo marks the image as remote; otherwise the default silhouette
+            // resource applies.
+            RemoteImage = !String.IsNullOrEmpty(speaker.Photo);
+            // Photo may be null, so it is coalesced to empty and trimmed before the base Init uses
+            // it as a path.
+            Init(speaker.Name, speaker.CompanyName, (speaker.Photo ?? string.Empty).Trim());
+            Speaker = speaker;
+        }
+    }
+}

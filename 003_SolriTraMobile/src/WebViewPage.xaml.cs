@@ -1,0 +1,19 @@
+using SolriTra.Mobile.Framework.Core;
+using SolriTra.Mobile.Framework.Core.SolriTra.Mobile.Framework.Core;
+using SolriTra.Mobile.Framework.Services;
+using Xamarin.Forms;
+
+namespace SolriTra.Mobile
+{
+    public partial class WebViewPage : ContentPage
+    {
+        public WebViewPage(WebViewItem url)
+        {
+            InitializeComponent();
+
+            WebPageViewModel vm = ViewModelBinder.BindViewModel<WebPageViewModel>(this, true);
+            // Runs after binding, so the view model exists before it receives the item.
+            vm.SetData(url);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace SolriTra.Mobile
+{
+	/// <summary>
+	/// Evaluation type.
+	/// </summary>
+	public enum EvaluationType
+	{
+		/// <summary>
+		/// The none.
+		/// </summary>
+		None,
+		/// <summary>
+		/// The session.
+		/// </summary>
+		Session,
+		/// <summary>
+		/// The speaker.
+		/// </summary>
+		Speaker
+	}
+}

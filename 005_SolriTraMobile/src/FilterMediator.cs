@@ -1,0 +1,128 @@
+using Albevo.Mobile.Core;
+using Albevo.Mobile.Core.Extensions;
+using Albevo.Mobile.Domain.State;
+using SolriTra.Mobile.Framework;
+using GalaSoft.MvvmLight.Ioc;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace SolriTra.Mobile
+{
+    public class FilterMediator : SolriTraBaseMediator
+    {
+        public FilterMediator(AggregateServices aggregateServices, IModelState<Configuration> configuration)
+            : base(aggregateServices, configuration) { }
+
+        /// <summary>
+        /// Maps a filter type to the matching mediator's category filter ids and selected titles;
+        /// any type other than Schedule, Attendee or Exhibitor returns null rather than an empty
+        /// dictionary.
+        /// </summary>
+        public async Task<Dictionary<Category, List<Category>>> GetFilterData(FilterTypes type)
+        {
+            switch (type)
+            {
+                case FilterTypes.Schedule:
+                    var programMediator = SimpleIoc.Default.GetInstance<ProgramMediator>();
+
+                    var categoryFilterIds = programMediator.GetCategoryFilterIds();
+                    var cfts = programMediator.GetCategoryFilterTitles();                   
+
+                    return await GetFilterData(categoryFilterIds, cfts);
+                case FilterTypes.Attendee:
+                    var attendeeMediator = SimpleIoc.Default.GetInstance<AttendeeMediator>();
+
+                    var cfids = attendeeMediator.GetCategoryFilterIds();
+                    var categoryTitls = attendeeMediator.GetCategoryFilterTitles();
+
+                    return await GetFilterData(cfids, categoryTitls);
+                case FilterTypes.Exhibitor:
+                    var sponsorASponsorExhibitorsMediatorttendeeMediator = SimpleIoc.Default.GetInstance<SponsorExhibitorsMediator>();
+
+                    var cfis = sponsorASponsorExhibitorsMediatorttendeeMediator.GetCategoryFilterIds();
+                    var cftis = sponsorASponsorExhibitorsMediatorttendeeMediator.GetCategoryFilterTitles();
+
+                    return await GetFilterData(cfis, cftis);
+                default:
+                    return null;
+            }
+        }
+
+        public async Task<Dictionary<Category, List<Category>>> GetFilterData(List<string> categoryFiltersIds, List<string> categoryFilterTitles)
+        {
+            // Only categories with a non-null, non-empty Id are read, ordered by SortOrder so the
+            // dictionary keeps that order for display.
+            var categories = (await DbMediator.GetEntitiesWithChildrenAsync<Category>(c => c.Id != null && c.Id != "")).OrderBy(c => c.SortOrder).ToList();
+
+            // Matching is by Name, not Id: a category is kept only when its Name appears exactly
+            // in the filter id list.
+            categories = categories.Where(cat => categoryFiltersIds.Contains(cat.Name)).ToList();
+
+            foreach (var item in categories)
+            {
+                // For ids containing this category's name, anything from the first underscore on
+                // is dropped, e.g. "Track_2" becomes "Track" while "Track" stays as is; other ids
+                // pass through unchanged.
+                var updatedCfids = categoryFiltersIds.Select(cfid =>
+                {
+                    if (cfid.Contains(item.Name) && cfid.IndexOf("_") >= 0)
+                        return cfid.Remove(cfid.IndexOf("_"));
+
+                    else return cfid;
+                }).ToList();
+
+                //Return Filter list not the filtered entity list. 
+                item.Sections = await GetFilterList(updatedCfids);
+            }
+            var filterData = new Dictionary<Category, List<Category>>();
+
+            foreach (var cat in categories)
+            {
+                // Only sections whose Name is in the saved titles are returned and flagged; a
+                // section renamed with "&amp;" will not match a title holding a plain "&".
+                var selectedSections = cat.Sections.Where(section => categoryFilterTitles.Contains(section.Name)).ToList();
+                foreach (var section in selectedSections)
+                    section.IsSelected = true;
+
+                // Add throws on a duplicate key, so each category must appear once in the list.
+                filterData.Add(cat, selectedSections);
+            }
+           
+            return filterData;
+        }
+
+        //Generic Get call based on List<CategoryFilterIds>
+        public async Task<List<Category>> GetFilterList(List<string> categoryFiltersIds)
+        {
+            // Reloads categories on every call, so each category in GetFilterData costs one more
+            // database read.
+            var categories = (await DbMediator.GetEntitiesWithChildrenAsync<Category>(c => c.Id != null && c.Id != "")).OrderBy(c => c.SortOrder).ToList();
+
+            categories = categories.Where(cat => categoryFiltersIds.Contains(cat.Name)).ToList();
+
+            //special character '&' not parsing correctly. 
+            foreach (var section in categories.Where(ct => ct.Name.Contains("&")))
+                section.Name = section.Name.Replace("&", "&amp;");           
+
+            // Result is sorted by Name, unlike the SortOrder order used for the outer categories.
+            return categories.OrderBy(c => c.Name).ToList();
+        }
+        /// <summary>
+        /// Persists the categories with their children; any failure is rethrown wrapped with the
+        /// generic error message and the original as inner exception.
+        /// </summary>
+        public async Task ToggleFilters(List<Category> filters)
+        {
+            try
+            {
+                await DbMediator.SaveEntitiesWithChildrenAsync(filters);
+            }
+            catch (Exception ex)
+            {
+                throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace SolriTra.Mobile.Framework
+{
+    using util;
+
+    /// <summary>
+    /// Paged web service reply of companies; paging fields come from PagedResult.
+    /// </summary>
+    public class Companies : PagedResult<Company>
+    {
+        public Companies()
+        {
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using Albevo.Mobile.Domain;
+using SQLiteNetExtensions.Attributes;
+
+namespace SolriTra.Mobile
+{
+    /// <summary>
+    /// Stored UI configuration module row under a module container.
+    /// </summary>
+    public class UIConfig : BaseEntity, IChildEntity<ModuleContainer>
+    {
+        public UIConfig()
+        {
+        }
+
+        /// <summary>
+        /// Together with Parent, this links the row to its ModuleContainer.
+        /// </summary>
+        [ForeignKey(typeof(ModuleContainer))]
+        public Guid ParentId { get; set; }
+
+        [OneToOne]
+        public ModuleContainer Parent { get; set; }
+
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Values is stored as its own one-to-one row.
+        /// </summary>
+        [OneToOne]
+        public UIConfigValue Values { get; set; }
+    }
+}
