@@ -8,7 +8,7 @@ namespace SQLiteNetExtensions
     public enum InsertMode
     {
         Normal,
-        Replace,
+        InsertOrReplace,
         Ignore
     }
 
@@ -74,6 +74,12 @@ namespace SQLiteNetExtensions
             set { enclosedType = value; }
         }
 
+        public bool IsList { get { return enclosedType == EnclosedType.List; } }
+
+        public bool IsArray { get { return enclosedType == EnclosedType.Array; } }
+
+        public DataReadState State { get; set; }
+
         /// <summary>
         /// Builds a new context on every access, so the identity map never carries over between
         /// operations.
@@ -104,6 +110,14 @@ namespace SQLiteNetExtensions
         }
     }
 
+    /// <summary>
+    /// Many-to-many read state: whether the property is the side not owning the intermediate type.
+    /// </summary>
+    public class DataReadState
+    {
+        public bool InverseRelationship { get; set; }
+    }
+
     public class DataWriteContext : DataContext
     {
         private EntityInstanceManager instanceManager;
@@ -132,6 +146,14 @@ namespace SQLiteNetExtensions
         {
             get { return instanceManager; }
             private set { instanceManager = value; }
+        }
+
+        /// <summary>
+        /// True when o is anywhere in the chain of objects whose write or delete is under way.
+        /// </summary>
+        internal bool IsInitiator(object o)
+        {
+            return initiators.Contains(o);
         }
 
         public void PushInitiator(object initiator)

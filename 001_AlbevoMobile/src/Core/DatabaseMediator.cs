@@ -31,6 +31,11 @@ namespace Albevo.Mobile.Core
 
         public Type[] DomainTypeLocations { get; protected set; }
 
+        /// <summary>
+        /// The shared async connection, for queries the mediator does not wrap.
+        /// </summary>
+        public SQLiteAsyncConnection DbConnection { get { return DatabaseProxy.AsyncConnection; } }
+
         public void CloseConnection()
         {
             DatabaseProxy.CloseConnection();
@@ -425,11 +430,11 @@ namespace Albevo.Mobile.Core
             }
         }
 
-        public async Task DeleteAllEntitiesAsync<TEntity>(bool withChildren = true) where TEntity : class, IEntity, new()
+        public async Task DeleteAllEntitiesAsync<TEntity>(bool includeChildren = true) where TEntity : class, IEntity, new()
         {
             try
             {
-                await DatabaseProxy.DeleteAllAsync<TEntity>(withChildren);
+                await DatabaseProxy.DeleteAllAsync<TEntity>(includeChildren);
             }
             catch (Exception ex)
             {
@@ -591,6 +596,12 @@ namespace Albevo.Mobile.Core
             return DatabaseProxy.Where(where, orderBy);
         }
 
+        public Task<List<TEntity>> AllAsync<TEntity>(Expression<Func<TEntity, bool>> where)
+            where TEntity : class, TEntityBase, new()
+        {
+            return QueryEntitiesAsync(where);
+        }
+
         public bool FindAny<TEntity>(Func<TEntity, bool> where)
             where TEntity : class, TEntityBase, new()
         {
@@ -634,6 +645,12 @@ namespace Albevo.Mobile.Core
             return DatabaseProxy.GetAll<TEntity>();
         }
 
+        public List<TEntity> GetAllEntities<TEntity>()
+            where TEntity : class, IEntity, new()
+        {
+            return GetAll<TEntity>();
+        }
+
         public Task<List<TEntity>> GetAllAsync<TEntity>()
             where TEntity : class, IEntity, new()
         {
@@ -658,6 +675,18 @@ namespace Albevo.Mobile.Core
             await Task.WhenAll(tasks);
 
             return result;
+        }
+
+        public Task<List<TEntity>> GetAllWithChildrenAsync<TEntity>(Expression<Func<TEntity, bool>> where)
+            where TEntity : class, TEntityBase, new()
+        {
+            return WithChildren(AsQueryable<TEntity>().Where(where));
+        }
+
+        public Task<List<TEntity>> GetEntitiesWithChildrenAsync<TEntity>(Expression<Func<TEntity, bool>> where)
+            where TEntity : class, TEntityBase, new()
+        {
+            return GetAllWithChildrenAsync(where);
         }
 
         public Task<TEntity> GetWithChildrenAsync<TEntity>(object pk) where TEntity : class, IEntity, new()
@@ -689,6 +718,20 @@ namespace Albevo.Mobile.Core
             where TEntity : class, TEntityBase, new()
         {
             return DatabaseProxy.GetChildrenAsync(entity);
+        }
+
+        /// <summary>
+        /// Reads the TChild link rows that point at entity through the column named after TParent
+        /// (e.g. CategoryId), each as a TParent whose Parent{TParent}Id holds the row's keyName
+        /// column: e.g. the company ids (ParentId) of the CompanyCategory rows of one Category.
+        /// </summary>
+        public Task<List<TParent>> GetChildrenAsync<TChild, TParent>(TParent entity, string keyName)
+            where TChild : class, TEntityBase, new()
+            where TParent : class, TEntityBase, new()
+        {
+            var parent = typeof(TParent).Name;
+            return DatabaseProxy.QueryTableAsync<TParent>(
+                $"select {keyName} as Parent{parent}Id from {typeof(TChild).Name} where {parent}Id = ?", entity.Id);
         }
 
         public Task GetChildrenForAllAsync<TEntity>(IEnumerable<TEntity> entities)
@@ -737,5 +780,22 @@ namespace Albevo.Mobile.Core
         }
 
         #endregion
+    }
+
+    public class DatabaseMediator<TKey> : DatabaseMediator<BaseEntity<TKey>, TKey>
+    {
+        public DatabaseMediator(DatabaseProxy proxy, ILogUtility logUtility) : base(proxy, logUtility)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The mediator for Guid-keyed entities that the app registers and resolves.
+    /// </summary>
+    public class DatabaseMediator : DatabaseMediator<Guid>
+    {
+        public DatabaseMediator(DatabaseProxy proxy, ILogUtility logUtility) : base(proxy, logUtility)
+        {
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace Albevo.Mobile.Mapping
 			var destinationType = typeof(TDestination);
 			// Reads the static Mapper configuration; First throws InvalidOperationException when
 			// no map exists for this type pair.
-			var typemap = Mapper.GetAllTypeMaps().First(x => x.SourceType.Equals(sourceType) && x.DestinationType.Equals(destinationType));
+			var typemap = Mapper.Configuration.GetAllTypeMaps().First(x => x.SourceType.Equals(sourceType) && x.DestinationType.Equals(destinationType));
 
 			// Only properties still unmapped at this point are ignored, so explicit ForMember
 			// setups must come before this call.

@@ -9,11 +9,21 @@ using SQLite.Net.Attributes;
 namespace Albevo.Mobile.Mapping
 {
     /// <summary>
-    /// Declares the converter interface without implementing Convert.
+    /// Maps each source element with its own map into a new child linked to the TParent being
+    /// mapped. A null source gives null, an empty one an empty list.
     /// </summary>
     public class ChildListConverter<TSource, TDest, TParent> : ITypeConverter<List<TSource>, List<TDest>>
         where TDest : BaseEntity, IChildEntity<TParent>
         where TParent : BaseEntity
     {
+        public List<TDest> Convert(List<TSource> source, List<TDest> destination, ResolutionContext context)
+        {
+            if (source == null)
+                return null;
+            var children = new List<TDest>();
+            foreach (var src in source)
+                children.Add(ChildEntityMapping.LinkToParent<TDest, TParent>(context.Mapper.Map<TDest>(src)));
+            return children;
+        }
     }
 }

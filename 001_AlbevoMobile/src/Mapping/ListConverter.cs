@@ -12,19 +12,19 @@ namespace Albevo.Mobile.Mapping
         where TSource : BaseEntity, IEquatable<TDest>
         where TDest : BaseEntity, IEquatable<TSource>
     {
-        public List<TDest> Convert(ResolutionContext context)
+        public List<TDest> Convert(List<TSource> sourceValue, List<TDest> destinationValue, ResolutionContext context)
         {
             // A null source list maps to null, not to an empty list.
-            if (context.SourceValue == null)
+            if (sourceValue == null)
             {
                 return null;
             }
 
             // Reusing the existing destination list updates matching children in place instead of
             // replacing the list.
-            var destination = (List<TDest>)context.DestinationValue ?? new List<TDest>();
+            var destination = destinationValue ?? new List<TDest>();
 
-            var source = (List<TSource>)context.SourceValue;
+            var source = sourceValue;
             foreach (var srcValue in source)
             {
                 // Matching relies on the IEquatable implementations between the source and
@@ -43,9 +43,9 @@ namespace Albevo.Mobile.Mapping
 
                 // A newly mapped child is linked to the parent being mapped, when that parent is a
                 // Guid-keyed entity.
-                if (mapped is IChildEntityBase<Guid> && context.Parent.DestinationValue is BaseEntity)
+                if (mapped is IChildEntityBase<Guid> && ChildEntityMapping.CurrentParent<BaseEntity>() != null)
                 {
-                    ((IChildEntityBase<Guid>)mapped).ParentId = ((BaseEntity)context.Parent.DestinationValue).Id;
+                    ((IChildEntityBase<Guid>)mapped).ParentId = ChildEntityMapping.CurrentParent<BaseEntity>().Id;
                 }
 
                 destination.Add(mapped);
@@ -60,16 +60,16 @@ namespace Albevo.Mobile.Mapping
         where TSource : BaseEntity<TKey>, IEquatable<TDest>
         where TDest : BaseEntity<TKey>, IEquatable<TSource>
     {
-        public List<TDest> Convert(ResolutionContext context)
+        public List<TDest> Convert(List<TSource> sourceValue, List<TDest> destinationValue, ResolutionContext context)
         {
-            if (context.SourceValue == null)
+            if (sourceValue == null)
             {
                 return null;
             }
 
-            var destination = (List<TDest>)context.DestinationValue ?? new List<TDest>();
+            var destination = destinationValue ?? new List<TDest>();
 
-            var source = (List<TSource>)context.SourceValue;
+            var source = sourceValue;
             foreach (var srcValue in source)
             {
                 // A source item is matched to an existing destination child through its IEquatable
@@ -88,9 +88,9 @@ namespace Albevo.Mobile.Mapping
 
                 // New children receive the parent's id only when the parent destination has the
                 // same key type.
-                if (mapped is IChildEntityBase<TKey> && context.Parent.DestinationValue is BaseEntity<TKey>)
+                if (mapped is IChildEntityBase<TKey> && ChildEntityMapping.CurrentParent<BaseEntity<TKey>>() != null)
                 {
-                    ((IChildEntityBase<TKey>)mapped).ParentId = ((BaseEntity<TKey>)context.Parent.DestinationValue).Id;
+                    ((IChildEntityBase<TKey>)mapped).ParentId = ChildEntityMapping.CurrentParent<BaseEntity<TKey>>().Id;
                 }
 
                 destination.Add(mapped);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using Albevo.Mobile.Domain.State;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Albevo.Mobile.Proxies
 {

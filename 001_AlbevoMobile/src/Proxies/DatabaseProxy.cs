@@ -363,6 +363,11 @@ namespace Albevo.Mobile.Proxies
         }
 
         /// <summary>
+        /// The shared async connection; like QueryableAsync it outlives the DbContext.
+        /// </summary>
+        public SQLiteAsyncConnection AsyncConnection { get { return DbContext.Create().AsyncConnection; } }
+
+        /// <summary>
         /// The returned query is built on the shared async connection and is not wrapped in a using
         /// block, so it can still be enumerated after this method returns.
         /// </summary>

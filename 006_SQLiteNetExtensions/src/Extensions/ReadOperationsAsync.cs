@@ -348,6 +348,7 @@ namespace SQLiteNetExtensions.Extensions
                             }
                             context.RelationshipProperty.SetValue(element, array);
                         }
+                        else context.RelationshipProperty.SetValue(element, obj);
                     }
                 }
             }
@@ -512,6 +513,7 @@ namespace SQLiteNetExtensions.Extensions
                         }
                         context.RelationshipProperty.SetValue(element, array);
                     }
+                    else context.RelationshipProperty.SetValue(element, obj);
                 }
             }
         }

@@ -111,7 +111,7 @@ namespace Albevo.Mobile.Domain.State
         /// <summary>
         /// The sorted list
         /// </summary>
-        SortedList<T, TComparer> SortedList;
+        Collections.SortedList<T, TComparer> SortedList;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ModelSortedListState{T}" /> class.
@@ -125,7 +125,7 @@ namespace Albevo.Mobile.Domain.State
             lock (_lock)
             {
                 // Creating the list also creates the TComparer that Sort reuses.
-                List = SortedList = new SortedList<T, TComparer>();
+                List = SortedList = new Collections.SortedList<T, TComparer>();
             }
         }
 

@@ -1,0 +1,11 @@
+namespace Albevo.Mobile.Salesforce
+{
+    /// <summary>
+    /// Order matches SalesforceAppConfig.Configs.
+    /// </summary>
+    public enum SalesforceEnvironments
+    {
+        Production,
+        Sandbox
+    }
+}
