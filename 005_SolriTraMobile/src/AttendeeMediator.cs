@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
-using Albevo.Mobile.Core.Data;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using AutoMapper;
@@ -79,7 +78,7 @@ namespace SolriTra.Mobile
         /// <returns></returns>
         async Task loadAttendeeImages(IEnumerable<Attendee> attendees)
         {
-            IPicture imageDataDownloader = null;
+            IPicture imageDataDownloader = SimpleIoc.Default.GetInstance<IPicture>();
 
             foreach (var a in attendees)
             {
@@ -522,6 +521,24 @@ namespace SolriTra.Mobile
                 // The stored opt-in value is taken directly from the response's Success flag.
                 settings.OptIn = reg.Success;
                 await settings.SaveSettingsAsync();
+            }
+            catch (Exception ex)
+            {
+                throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, ex);
+            }
+        }
+
+        /// <summary>
+        /// Case #4052: asks the server to re-send the emails of this registrant whose contributor
+        /// status changed.
+        /// </summary>
+        public async Task UpdateEmails()
+        {
+            try
+            {
+                var parms = new Dictionary<string, string> { { "registrantkey", Configuration.Current.RegistrantKey } };
+                var result = await ServiceProxy.PostJsonAsync<PostRequestResponse>(Constants.UpdateEmailsEndpoint, Configuration.Current.RegistrantKey, parms, BaseHeaders).ConfigureAwait(false);
+                Log.Debug("UpdateEmails : {0} {1}", result.Success, result.Message);
             }
             catch (Exception ex)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SQLite.Net.Attributes;
 using Albevo.Mobile.Domain;
 
@@ -39,6 +40,15 @@ namespace SolriTra.Mobile
 
         [Ignore]
         public int SortOrder { get; set; }
+
+        /// <summary>
+        /// The filter values listed under this category on the filter page, and whether one is selected.
+        /// </summary>
+        [Ignore]
+        public List<Category> Sections { get; set; }
+
+        [Ignore]
+        public bool IsSelected { get; set; }
 
     }
 }

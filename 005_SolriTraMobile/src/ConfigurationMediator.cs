@@ -41,7 +41,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                const string error = ExceptionMessages.GenericErrorMessage;
+                string error = ExceptionMessages.GenericErrorMessage;
                 throw new SolriTraFrameworkException(error, ex);
             }
         }
@@ -62,7 +62,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                const string error = ExceptionMessages.GenericErrorMessage;
+                string error = ExceptionMessages.GenericErrorMessage;
                 throw new SolriTraFrameworkException(error, ex);
             }
 
@@ -80,7 +80,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                const string error = ExceptionMessages.GenericErrorMessage;
+                string error = ExceptionMessages.GenericErrorMessage;
                 throw new SolriTraFrameworkException(error, ex);
             }
         }
@@ -116,7 +116,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                const string error = ExceptionMessages.GenericErrorMessage;
+                string error = ExceptionMessages.GenericErrorMessage;
                 throw new SolriTraFrameworkException(error, ex);
             }
         }
@@ -139,7 +139,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                const string error = ExceptionMessages.GenericErrorMessage;
+                string error = ExceptionMessages.GenericErrorMessage;
                 throw new SolriTraFrameworkException(error, ex);
             }
 

@@ -27,5 +27,7 @@ namespace SolriTra.Mobile
 
         [OneToMany]
         public List<EvaluationQuestion> Questions { get; set; }
+
+        public string SessionTypeName { get; set; }
 	}
 }

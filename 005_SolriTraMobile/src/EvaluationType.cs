@@ -16,6 +16,9 @@ namespace SolriTra.Mobile
 		/// <summary>
 		/// The speaker.
 		/// </summary>
-		Speaker
+		Speaker,
+		// Kinds of evaluation cells: already submitted, or suggested to the user.
+		Completed,
+		Recommended
 	}
 }

@@ -171,11 +171,11 @@ namespace SolriTra.Mobile
 
                 //// check sessions categories against eval Categries
                 //// if null return all session 
-                if (resultsListCategory.Count == 0 || topic.TopicCategories == null)
+                if (resultsListCategory.Count == 0 || topic.CategoryIds == null)
                         return eval;
 
                 //// if matching any category
-                foreach (var entry in topic.TopicCategories)
+                foreach (var entry in topic.CategoryIds)
                 {
                     // Every category on the topic must be among the evaluation's mapped
                     // categories; a single missing one means no evaluation applies to this topic.
@@ -340,7 +340,7 @@ namespace SolriTra.Mobile
                 var responseText = await ServiceProxy.GetJsonAsync(
                     url, parameters, BaseHeaders).ConfigureAwait(false);
 
-                var program = ProgramMediator.TryDeserialize<CompletedSurveys>(responseText);
+                var program = ProgramMediator.TryDeserialize<Framework.UserProgram>(responseText);
 
                 var completedEvals = new List<CompletedEvaluation>();
 
@@ -568,7 +568,7 @@ namespace SolriTra.Mobile
                 var responseText = await ServiceProxy.GetJsonAsync(
                     url, parameters, BaseHeaders).ConfigureAwait(false);
 
-                var program = ProgramMediator.TryDeserialize<PendingSurveys>(responseText);
+                var program = ProgramMediator.TryDeserialize<Framework.UserProgram>(responseText);
 
                 var pendingEvals = new List<PendingEvaluation>();
 

@@ -49,5 +49,16 @@ namespace SolriTra.Mobile
 			get;
 			set;
 		}
+		/// <summary>
+		/// Company info rows naming coordinates on this map start with SystemId.
+		/// </summary>
+		public string Title {
+			get;
+			set;
+		}
+		public string SystemId {
+			get;
+			set;
+		}
 	}
 }

@@ -1,5 +1,4 @@
 using Albevo.Mobile.Core;
-using Albevo.Mobile.Core.Extensions;
 using Albevo.Mobile.Domain.State;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Ioc;
@@ -54,7 +53,7 @@ namespace SolriTra.Mobile
         {
             // Only categories with a non-null, non-empty Id are read, ordered by SortOrder so the
             // dictionary keeps that order for display.
-            var categories = (await DbMediator.GetEntitiesWithChildrenAsync<Category>(c => c.Id != null && c.Id != "")).OrderBy(c => c.SortOrder).ToList();
+            var categories = (await DbMediator.GetEntitiesWithChildrenAsync<Category>(c => c.Id != null && c.Id != Guid.Empty)).OrderBy(c => c.SortOrder).ToList();
 
             // Matching is by Name, not Id: a category is kept only when its Name appears exactly
             // in the filter id list.
@@ -98,7 +97,7 @@ namespace SolriTra.Mobile
         {
             // Reloads categories on every call, so each category in GetFilterData costs one more
             // database read.
-            var categories = (await DbMediator.GetEntitiesWithChildrenAsync<Category>(c => c.Id != null && c.Id != "")).OrderBy(c => c.SortOrder).ToList();
+            var categories = (await DbMediator.GetEntitiesWithChildrenAsync<Category>(c => c.Id != null && c.Id != Guid.Empty)).OrderBy(c => c.SortOrder).ToList();
 
             categories = categories.Where(cat => categoryFiltersIds.Contains(cat.Name)).ToList();
 

@@ -25,6 +25,11 @@ namespace SolriTra.Mobile
 		/// <summary>
 		/// The agenda.
 		/// </summary>
-		Agenda
+		Agenda,
+		// Names the screens use for the same filters.
+		Attendees = Attendee,
+		Session = Schedule,
+		Company = Exhibitor,
+		Exhibitors = Exhibitor
 	}
 }

@@ -14,5 +14,9 @@ namespace SolriTra.Mobile
 		/// <param name="url">URL.</param>
 		/// <param name="imageName">Image name.</param>
 		Task<string> SavePictureToDiskAsync(string url, string imageName);
+		/// <summary>
+		/// Downloads the image at url and returns its bytes as a base64 string.
+		/// </summary>
+		Task<string> GetImageAsBase64String(string url);
 	}
 }

@@ -20,6 +20,7 @@ using SQLite.Net;
 using SQLite.Net.Attributes;
 using Flurl.Http;
 using System.Linq.Expressions;
+using Newtonsoft.Json;
 
 using SolriTra.Mobile.Framework;
 
@@ -123,6 +124,17 @@ namespace SolriTra.Mobile {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
             }
         }
+        /// <summary>
+        /// Reads a JSON reply (text, or the object ServiceProxy.GetJsonAsync returns) as T; null when it does not fit.
+        /// </summary>
+        public static T TryDeserialize<T>(object json) where T : class {
+            try {
+                return JsonConvert.DeserializeObject<T>(json as string ?? JsonConvert.SerializeObject(json));
+            }
+            catch(JsonException) {
+                return null;
+            }
+        }
         public Task GetUpdatedSessions() {
             throw new NotImplementedException("http://api.vendor.example/n.n/program/sessionchanges");
         }
@@ -199,7 +211,7 @@ namespace SolriTra.Mobile {
                         // server's list. If the server reorders tracks, their colours change too.
                         // Track i gets the colour at index i of the bank, so the bank needs an
                         // entry for each track.
-                        track.HexColorCode = Colors.TrackColors.ColorBank[i];
+                        track.HexColorCode = Framework.Colors.TrackColors.ColorBank[i];
                     }
                 }
 
@@ -821,6 +833,21 @@ namespace SolriTra.Mobile {
                 Expression<Func<Document, bool>> where =  x => (x.ObjectId == id);
                 await BackgroundDataLoader.EnsureDataLoaded<Document>();
                 List<Document> docs = await DbMediator.QueryEntitiesAsync<Document>(where);
+                return docs;
+            }
+            catch(Exception e) {
+                throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
+            }
+        }
+        /// <summary>
+        /// Downloads the documents, keeps those of the topic and replaces the topic's stored ones.
+        /// </summary>
+        public async Task<IEnumerable<Document>> GetAndSaveDocumentsForTopic(Guid topicId) {
+            try {
+                var docs = (await ServiceProxy.ReturnInnerList<DocumentsRoot, Document>(Constants.DocumentEndpoint, "Results", null, BaseHeaders).ConfigureAwait(false))
+                    .Where(d => d.ObjectId == topicId).ToList();
+                await DbMediator.DeleteWhereAsync<Document>(d => d.ObjectId == topicId, false).ConfigureAwait(false);
+                await DbMediator.SaveEntitiesAsync(docs).ConfigureAwait(false);
                 return docs;
             }
             catch(Exception e) {

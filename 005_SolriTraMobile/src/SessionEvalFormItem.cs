@@ -24,6 +24,8 @@ namespace SolriTra.Mobile
 
         public string Name { get; set; }
 
+        public string SessionTypeName { get; set; }
+
         /// <summary>
         /// The form content is in its own row, linked back through its ParentId.
         /// </summary>

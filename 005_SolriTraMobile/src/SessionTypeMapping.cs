@@ -33,6 +33,10 @@ namespace SolriTra.Mobile
 			get;
 			set;
 		}
+		public Guid CategoryId {
+			get;
+			set;
+		}
 		/// <summary>
 		/// Gets or sets the name of the session type.
 		/// </summary>

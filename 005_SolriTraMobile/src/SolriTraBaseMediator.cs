@@ -14,8 +14,6 @@ using Connectivity.Plugin;
 using Albevo.Mobile.Domain.State;
 using Albevo.Mobile.Threading;
 using Albevo.Mobile.Collections;
-using Albevo.Mobile.Data.Sqlite;
-using SolriTra.Domain.Messages;
 using SolriTra.Mobile.Framework;
 
 namespace SolriTra.Mobile

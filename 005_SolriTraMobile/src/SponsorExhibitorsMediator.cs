@@ -102,7 +102,7 @@ namespace SolriTra.Mobile
 					var item = company.Info.FirstOrDefault (i => i.Value != String.Empty && i.Name.Contains ("Coordinates"));
 
 					if (item != null) {
-						var expoMap = SimpleIoc.Default.GetInstance<ExpoMapMediator> ();
+						var expoMap = this;
 						var mapData = expoMap.GetExpoMaps ()
 						.FirstOrDefault (em => em.Title.Equals("Exhibitor Map", StringComparison.CurrentCultureIgnoreCase) && 
 							item.Name.StartsWith(em.SystemId));
@@ -136,7 +136,7 @@ namespace SolriTra.Mobile
 			try {
 				// This reads every stored info row synchronously and keeps coordinate rows placed
 				// on this map. A company appears once for each matching coordinate row.
-				var sessionInfo = (from CompanyInfoItem s in App.EP.DbMediator.GetAllEntities<CompanyInfoItem> ()
+				var sessionInfo = (from CompanyInfoItem s in DbMediator.GetAllEntities<CompanyInfoItem> ()
 					where s.Name.Contains ("Coordinates")
 					where s.Name.StartsWith (mapItem.SystemId)
 					where s.Value != string.Empty

@@ -66,6 +66,10 @@ namespace SolriTra.Mobile
             set;
         }
         /// <summary>
+        /// The session type name that evaluation forms are mapped by.
+        /// </summary>
+        public string TopicType { get; set; }
+        /// <summary>
         /// Ignore keeps this flag out of the table, so it is per-run state only and not persisted.
         /// </summary>
         [Ignore]

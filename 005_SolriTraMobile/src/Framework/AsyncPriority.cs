@@ -10,6 +10,9 @@ namespace SolriTra.Mobile.Framework
         Low = 25,
         Medium = 50,
         High = 75,
-        Highest = 100
+        Highest = 100,
+        // Names the view models use: cell details in the background, pull-to-refresh on request.
+        Background = Low,
+        UserInitiated = High
     }
 }

@@ -5,6 +5,7 @@ using Albevo.Mobile.Proxies;
 using Albevo.Mobile.Core;
 using GalaSoft.MvvmLight.Ioc;
 using AutoMapper;
+using Albevo.Mobile.Mapping;
 using Flurl.Http.Configuration;
 using Flurl.Http;
 using ModernHttpClient;
@@ -24,7 +25,7 @@ namespace SolriTra.Mobile.Framework
             // Sets global Flurl settings: a 60 second timeout and a native handler factory.
             FlurlHttp.Configure(c =>
             {
-                c.DefaultTimeout = TimeSpan.FromSeconds(60);
+                c.Timeout = TimeSpan.FromSeconds(60);
                 c.HttpClientFactory = new ModernHttpClientFactory();
             });
 
@@ -85,9 +86,11 @@ namespace SolriTra.Mobile.Framework
 
             // Mapper.Initialize replaces the static mapping set up on each call, so all profiles
             // go in this one call.
+            Mapper.Reset();
             Mapper.Initialize(cfg =>
             {
                 cfg.AddProfile<ServiceModelToAppModelProfile>();
+                cfg.LinkChildEntities();
             });
         }
     }

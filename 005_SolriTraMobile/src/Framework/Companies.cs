@@ -1,7 +1,5 @@
 namespace SolriTra.Mobile.Framework
 {
-    using util;
-
     /// <summary>
     /// Paged web service reply of companies; paging fields come from PagedResult.
     /// </summary>

@@ -10,7 +10,7 @@ namespace SolriTra.Mobile.Framework
         /// </summary>
         public static string AuthTokenPrefix { get { return "Bearer "; } }
         public static string APIVersion { get { return "2.3"; } }
-        public static string APIBase { get { return "https://api.solritra.com/"; } }
+        public static string APIBase { get { return Server("https://api.solritra.com/"); } }
         public static string ProgramCode{ get { return "sollebex2015" ; } }
         public static string RegistrantKeyParam{ get { return "registrantKey"; } }
 
@@ -64,8 +64,23 @@ namespace SolriTra.Mobile.Framework
         /// <summary>
         /// An absolute address, unlike the other relative paths, and it carries ProgramCode.
         /// </summary>
-        public static string ConfigurationEndpoint { get { return "https://configuration.solritra.com/program/" + ProgramCode; } }
+        public static string ConfigurationEndpoint { get { return Server("https://configuration.solritra.com/program/") + ProgramCode; } }
         public static string OptInEndpoint { get { return "registrant/directoryoptin"; } }
         public static string CheckOptInStatusEndpoint { get { return "registrant/optedin"; } }
+        public static string UpdateEmailsEndpoint { get { return "registrant/updateemails"; } }
+        public static string UserProgramComplete { get { return EvaluationsCompleted; } }
+        public static string UserProgramCompleteEvaluationType { get { return "session"; } }
+        public static string UserProgramRetained { get { return SessionsToEvaluate; } }
+        public static string UserProgramSurveyType { get { return "session"; } }
+        public static string PrizeWinnerLookup { get { return "eval/prizewinnerlookup"; } }
+
+        /// <summary>
+        /// Env SOLRITRA_SERVER (e.g. http://127.0.0.1:5080) replaces the scheme, host and port of url.
+        /// </summary>
+        static string Server(string url)
+        {
+            var server = System.Environment.GetEnvironmentVariable("SOLRITRA_SERVER");
+            return string.IsNullOrEmpty(server) ? url : server.TrimEnd('/') + new System.Uri(url).AbsolutePath;
+        }
     }
 }

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 
 namespace SolriTra.Mobile.Framework
 {
-    using util;
-
     /// <summary>
     /// One page of documents: Total counts all matches, Page and Pagesize place this page among
     /// them.

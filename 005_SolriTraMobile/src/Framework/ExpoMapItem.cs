@@ -20,5 +20,13 @@ namespace SolriTra.Mobile.Framework
 			get;
 			set;
 		}
+		public string Title {
+			get;
+			set;
+		}
+		public string SystemId {
+			get;
+			set;
+		}
 	}
 }

@@ -25,7 +25,7 @@ namespace SolriTra.Mobile.Framework
         /// Each CreateMap here is defined once per source and destination pair. A second map for
         /// the same pair replaces the earlier one instead of adding to it.
         /// </summary>
-        protected override void Configure()
+        public ServiceModelToAppModelProfile()
         {
             // Guid.Parse throws ArgumentNullException on a null Id and FormatException on a
             // malformed one, so a bad server Id stops the whole mapping.
@@ -58,7 +58,7 @@ namespace SolriTra.Mobile.Framework
             // A server Meeting becomes a schedule entry under RegistrantSchedule. Its Name is
             // stored as Title, so the two schedule row types share one title column.
             CreateMap<Meeting, RegistrantMeeting>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<RegistrantMeeting, Mobile.RegistrantSchedule>())
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<RegistrantMeeting, Mobile.RegistrantSchedule>())
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => Guid.Parse(sb.Id)))
                 .ForMember(p => p.Title, opt => opt.MapFrom(sb => sb.Name))
                 .AfterMap(
@@ -90,7 +90,7 @@ namespace SolriTra.Mobile.Framework
             // The same ItemInfo source maps to a different row type per owner (speaker, topic,
             // company). The destination type decides which parent the row is linked to.
             CreateMap<ItemInfo, SpeakerItemInfo>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<SpeakerItemInfo, Mobile.Speaker>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<SpeakerItemInfo, Mobile.Speaker>());
 
             CreateMap<Guid, TopicCategory>()
                 .ForMember(dest => dest.CategoryId, opt => opt.MapFrom(sb => sb));
@@ -103,7 +103,7 @@ namespace SolriTra.Mobile.Framework
                 .ConvertUsing<ChildListConverter<Guid, TopicSpeaker, Mobile.Topic>>();
 
             CreateMap<Document, TopicDocument>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<TopicDocument, Mobile.Topic>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<TopicDocument, Mobile.Topic>());
 
             CreateMap<Topic, Mobile.Topic>()
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => Guid.Parse(sb.Id)))
@@ -113,7 +113,7 @@ namespace SolriTra.Mobile.Framework
 
             //Additional conversion.
             CreateMap<Topic, RegistrantScheduleTopic>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<RegistrantScheduleTopic, Mobile.RegistrantSchedule>())
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<RegistrantScheduleTopic, Mobile.RegistrantSchedule>())
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => Guid.Parse(sb.Id)))
                 .AfterMap(
                 async (source, destination) => await InjectTimezone(source, destination)
@@ -124,9 +124,9 @@ namespace SolriTra.Mobile.Framework
 
             // Sessions are stored as children of their Topic.
             CreateMap<Session, Mobile.Session>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.Session, Mobile.Topic>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.Session, Mobile.Topic>());
             CreateMap<ItemInfo, TopicItemInfo>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<TopicItemInfo, Mobile.Topic>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<TopicItemInfo, Mobile.Topic>());
 
             // Back references are set after AutoMapper has built the nested lists, since the
             // mapped answers and questions do not know their owner. Questions and every Answers
@@ -213,51 +213,51 @@ namespace SolriTra.Mobile.Framework
 
             //Configuration of modules
             CreateMap<Floorplan, Mobile.Floorplan>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.Floorplan, Mobile.VenueItem>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.Floorplan, Mobile.VenueItem>());
             CreateMap<ModuleContainer, Mobile.ModuleContainer>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.ModuleContainer, Mobile.Configuration>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.ModuleContainer, Mobile.Configuration>());
             CreateMap<UIConfig, Mobile.UIConfig>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.UIConfig, Mobile.ModuleContainer>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.UIConfig, Mobile.ModuleContainer>());
             CreateMap<UIConfigValue, Mobile.UIConfigValue>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.UIConfigValue, Mobile.UIConfig>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.UIConfigValue, Mobile.UIConfig>());
             CreateMap<SessionEvalFormItem, Mobile.SessionEvalFormItem>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.SessionEvalFormItem, Mobile.ModuleContainer>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.SessionEvalFormItem, Mobile.ModuleContainer>());
             CreateMap<GeneralInfo, Mobile.GeneralInfo>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.GeneralInfo, Mobile.ModuleContainer>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.GeneralInfo, Mobile.ModuleContainer>());
             CreateMap<ScheduleBuilderItem, Mobile.ScheduleBuilderItem>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.ScheduleBuilderItem, Mobile.ModuleContainer>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.ScheduleBuilderItem, Mobile.ModuleContainer>());
             CreateMap<AttendeeDirectoryItem, Mobile.AttendeeDirectoryItem>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.AttendeeDirectoryItem, Mobile.ModuleContainer>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.AttendeeDirectoryItem, Mobile.ModuleContainer>());
             CreateMap<ExhibitorCatalogItem, Mobile.ExhibitorCatalogItem>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.ExhibitorCatalogItem, Mobile.ModuleContainer>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.ExhibitorCatalogItem, Mobile.ModuleContainer>());
             CreateMap<GeneralInfoValue, GeneralInfoValues>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<GeneralInfoValues, Mobile.GeneralInfo>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<GeneralInfoValues, Mobile.GeneralInfo>());
             CreateMap<VenueItem, Mobile.VenueItem>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.VenueItem, GeneralInfoValues>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.VenueItem, GeneralInfoValues>());
             CreateMap<SessionTypeMapping, Mobile.SessionTypeMapping>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.SessionTypeMapping, SessionEvalFormItemValue>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.SessionTypeMapping, SessionEvalFormItemValue>());
             CreateMap<SessionValue, SessionEvalFormItemValue>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<SessionEvalFormItemValue, Mobile.SessionEvalFormItem>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<SessionEvalFormItemValue, Mobile.SessionEvalFormItem>());
             CreateMap<ScheduleValue, ScheduleBuilderItemValue>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<ScheduleBuilderItemValue, Mobile.ScheduleBuilderItem>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<ScheduleBuilderItemValue, Mobile.ScheduleBuilderItem>());
             CreateMap<ExhibitorCatalogItemValue, Mobile.ExhibitorCatalogItemValue>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.ExhibitorCatalogItemValue, Mobile.ExhibitorCatalogItem>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.ExhibitorCatalogItemValue, Mobile.ExhibitorCatalogItem>());
             CreateMap<AttendeeDirectoryItemValue, Mobile.AttendeeDirectoryItemValue>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.AttendeeDirectoryItemValue, Mobile.AttendeeDirectoryItem>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.AttendeeDirectoryItemValue, Mobile.AttendeeDirectoryItem>());
             // One CategoryFilter source feeds three filter tables. The parent given to
             // CreateChildEntity is what separates them.
             CreateMap<CategoryFilter, ScheduleBuilderCategoryFilter>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<ScheduleBuilderCategoryFilter, ScheduleBuilderItemValue>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<ScheduleBuilderCategoryFilter, ScheduleBuilderItemValue>());
             CreateMap<CategoryFilter, AttendeeCategoryFilter>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<AttendeeCategoryFilter, Mobile.AttendeeDirectoryItemValue>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<AttendeeCategoryFilter, Mobile.AttendeeDirectoryItemValue>());
             CreateMap<CategoryFilter, ExhibitorCatalogCategoryFilter>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<ExhibitorCatalogCategoryFilter, Mobile.ExhibitorCatalogItemValue>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<ExhibitorCatalogCategoryFilter, Mobile.ExhibitorCatalogItemValue>());
             CreateMap<CategoryField, ExhibitorCategoryField>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<ExhibitorCategoryField, Mobile.ExhibitorCatalogItemValue>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<ExhibitorCategoryField, Mobile.ExhibitorCatalogItemValue>());
             CreateMap<ExpoMapItem, Mobile.ExpoMapItem>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<Mobile.ExpoMapItem, Mobile.ExhibitorCatalogItemValue>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<Mobile.ExpoMapItem, Mobile.ExhibitorCatalogItemValue>());
             CreateMap<CategoryField, ScheduleCategoryField>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<ScheduleCategoryField, ScheduleBuilderItemValue>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<ScheduleCategoryField, ScheduleBuilderItemValue>());
             
             // Company, Thread, Message and HtmlContent Ids are copied as they are, with no Guid
             // parse.
@@ -270,7 +270,7 @@ namespace SolriTra.Mobile.Framework
                 .ConvertUsing<ChildListConverter<Guid, CompanyCategory, Mobile.Company>>();
 
             CreateMap<ItemInfo, CompanyInfoItem>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<CompanyInfoItem, Mobile.Company>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<CompanyInfoItem, Mobile.Company>());
 
             // Attendee Id comes from Key, not from an Id field.
             CreateMap<Attendee, Mobile.Attendee>()
@@ -297,16 +297,16 @@ namespace SolriTra.Mobile.Framework
             // A Message becomes a ThreadMessage under its Thread as well as a standalone Message.
             // Both get their Created time shifted.
             CreateMap<Message, ThreadMessage>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<ThreadMessage, Mobile.Thread>())
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<ThreadMessage, Mobile.Thread>())
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => sb.Id))
                 .AfterMap(
                 async (source, destination) => await InjectTimezone(source, destination)
             );
             // One Registrant source yields separate author rows for messages and for threads.
             CreateMap<Registrant, MessageAuthor>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<MessageAuthor, Mobile.Message>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<MessageAuthor, Mobile.Message>());
             CreateMap<Registrant, ThreadAuthor>()
-                .ConstructUsing(ctx => ctx.CreateChildEntity<ThreadAuthor, Mobile.Thread>());
+                .ConstructUsing((src, ctx) => ctx.CreateChildEntity<ThreadAuthor, Mobile.Thread>());
 
             CreateMap<HtmlContent, Mobile.HtmlContent>()
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => sb.Id));

@@ -7,11 +7,15 @@ namespace SolriTra.Mobile.Framework
 	{
 		
 		/// <summary>
-		/// Transfer shape holding only the session type name.
+		/// Transfer shape holding the session type name and its category.
 		/// </summary>
 		public SessionTypeMapping ()
 		{
 			
+		}
+		public System.Guid CategoryId {
+			get;
+			set;
 		}
 		public string SessionTypeName {
 			get;

@@ -25,5 +25,6 @@ namespace SolriTra.Mobile.Framework
         public List<RelatedInfo> Related { get; set; }
         public List<ItemInfo> Info { get; set; }
         public List<Document> Documents { get; set; }
+        public string TopicType { get; set; }
     }
 }

@@ -17,7 +17,15 @@ namespace SolriTra.Mobile.Framework
 		/// <summary>
 		/// The constants.
 		/// </summary>
-		Constants		
+		Constants,
+		None,
+		// Names the pages use for the three sources above.
+		Local = Configuration,
+		WebViewSourceLocal = Configuration,
+		InternalFile = HtmlContent,
+		WebViewSourceHtml = HtmlContent,
+		Online = Constants,
+		WebViewSourceRemote = Constants
 	}
 }
 
