@@ -1,6 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
-using Albevo.Mobile.Services;
-using Albevo.Mobile.Messages;
+using CommonServiceLocator;
 using Albevo.Mobile.Domain;
 
 namespace SolriTra.Mobile

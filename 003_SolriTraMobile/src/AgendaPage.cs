@@ -7,6 +7,7 @@ using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.AgendaPage.xaml", "AgendaPage.xaml", typeof(SolriTra.Mobile.AgendaPage))]
 
 namespace SolriTra.Mobile
 {

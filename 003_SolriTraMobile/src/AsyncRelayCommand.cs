@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Albevo.Mobile.Bindables;
-using Albevo.Mobile.Presentation;
 
 namespace SolriTra.Mobile
 {

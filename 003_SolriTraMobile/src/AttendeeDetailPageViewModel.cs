@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Albevo.Mobile.Bindables;
 using Albevo.Mobile.Collections;
-using SolriTra.Mobile.Framework.Extensions;
 using GalaSoft.MvvmLight.Command;
 using SolriTra.Mobile.Framework;
 

@@ -1,4 +1,3 @@
-using Albevo.Mobile.Resolvers;
 
 namespace SolriTra.Mobile
 {

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Albevo.Mobile.Core.ViewModel;
 
 namespace SolriTra.Mobile
 {

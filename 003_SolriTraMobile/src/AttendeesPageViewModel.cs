@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Albevo.Mobile.Collections;
 using GalaSoft.MvvmLight.Command;
-using PropertyChanged;
 using SolriTra.Mobile.Framework;
 
 namespace SolriTra.Mobile

@@ -1,6 +1,3 @@
-using SolriTra.Mobile.Framework.Core;
-using SolriTra.Mobile.Framework.Core.SolriTra.Mobile.Framework.Core;
-using SolriTra.Mobile.Framework.Services;
 using Xamarin.Forms;
 
 namespace SolriTra.Mobile

@@ -1,5 +1,3 @@
-using Albevo.Mobile.Exceptions;
-using Albevo.Mobile.Services;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Command;
 

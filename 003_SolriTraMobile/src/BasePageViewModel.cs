@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Views;
 using Albevo.Mobile.Domain.State;
-using Albevo.Mobile.Domain.Alerts;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Messaging;
 

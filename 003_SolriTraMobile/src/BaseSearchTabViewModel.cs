@@ -1,7 +1,6 @@
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using SolriTra.Mobile.Framework.PageBaseClasses;
 
 namespace SolriTra.Mobile
 {

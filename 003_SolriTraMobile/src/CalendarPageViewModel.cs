@@ -6,7 +6,7 @@ using Xamarin.Forms;
 using GalaSoft.MvvmLight.Messaging;
 using System.Linq;
 using System.Threading.Tasks;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 
 namespace SolriTra.Mobile

@@ -1,4 +1,3 @@
-using SolriTra.Mobile.Properties;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -8,9 +7,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Messaging;
-using SolriTra.Mobile.Models;
 using Albevo.Mobile.Bindables;
-using Albevo.Mobile.Services;
 using Xamarin.Forms;
 using SolriTra.Mobile.Helpers;
 using Punchclock;
@@ -172,7 +169,7 @@ namespace SolriTra.Mobile
 					}
 				}
 
-				Messenger.Default.Send<Mobile.Framework.ScrollToPositionMessage, CalendarTabPage>(new Mobile.Framework.ScrollToPositionMessage()
+				Messenger.Default.Send<ScrollToPositionMessage, CalendarTabPage>(new ScrollToPositionMessage()
 				{
 					Target = this,
 					Item = item,

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
-using Microsoft.Practices.ServiceLocation;
-using SolriTra.Mobile.Services;
+using CommonServiceLocator;
 
 namespace SolriTra.Mobile
 {

@@ -1,11 +1,4 @@
 using Albevo.Mobile.Domain;
-using Albevo.Mobile.Helpers;
-using Albevo.Mobile.Imaging;
-using Albevo.Mobile.IoC;
-using Albevo.Mobile.Messaging;
-using Albevo.Mobile.Metrics;
-using Albevo.Mobile.Navigation;
-using Albevo.Mobile.Net;
 using Xamarin.Forms;
 
 namespace SolriTra.Mobile

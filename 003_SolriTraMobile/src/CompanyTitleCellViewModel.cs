@@ -1,5 +1,4 @@
 using Albevo.Mobile.Bindables;
-using Albevo.Mobile.Imaging;
 
 namespace SolriTra.Mobile
 {

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using SolriTra.Mobile.Framework;
-using Albevo.Mobile.Persistence;
-using Albevo.Mobile.Api;
 using Albevo.Mobile.Utility;
 using System.Text.RegularExpressions;
 

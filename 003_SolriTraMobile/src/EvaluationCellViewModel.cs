@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Albevo.Mobile.Bindables;
 
 namespace SolriTra.Mobile

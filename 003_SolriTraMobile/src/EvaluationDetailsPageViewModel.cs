@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Albevo.Mobile;
-using Albevo.Mobile.Exceptions;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -93,13 +92,13 @@ namespace SolriTra.Mobile
                 // Each pending evaluation is looked up on the server in list order.
                 foreach (var eval in evals)
                 {
-                    var result = await EvaluationDataService.GetEvaluationInfo(UserData.CurrentProfileId, eval.EvaluationId, eval.ObjectId);
-                    if (result != null)
+                    var result = await EvaluationsMediator.CanSubmitSurvey(eval.ObjectId, eval.EvaluationId, CancelToken.Token);
+                    if (result.Success)
                     {
                         var activity = ViewModelBinder.GetViewModel<EvaluationsFormsPageViewModel>();
-                        // The cast assumes GetPendingEvaluations returns PendingEvaluation items.
-                        activity.Init((PendingEvaluation) eval);
-                        NavigationService.NavigateTo(ViewModelLocator.NextPendingEvaluation, null, activity);
+                        await activity.GenerateQuestionViewModels(eval.ObjectId, eval.EvaluationId);
+                        await NavigationService.NavigateTo("EvaluationsFormPage", activity);
+                        break;
                     }
                 }
             }

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
 using Albevo.Mobile.Bindables;
-using Albevo.Mobile.Services;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;

@@ -1,5 +1,4 @@
 using SolriTra.Mobile.Framework;
-using Albevo.Mobile.Services;
 
 namespace SolriTra.Mobile
 {

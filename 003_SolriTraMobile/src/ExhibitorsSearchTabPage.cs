@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.ExhibitorsSearchTabPage.xaml", "ExhibitorsSearchTabPage.xaml", typeof(SolriTra.Mobile.ExhibitorsSearchTabPage))]
 
 namespace SolriTra.Mobile
 {

@@ -1,12 +1,10 @@
 using SolriTra.Mobile.Framework;
-using SolriTra.Mobile.Framework.PageBaseClasses;
 using System.Collections.ObjectModel;
 using Albevo.Mobile.Bindables;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
 using System;
-using SolriTra.Mobile.Framework.Controls;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace SolriTra.Mobile

@@ -4,14 +4,10 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using Albevo.Api.Contracts;
 using Albevo.Mobile.Bindables;
-using SolriTra.Mobile.DataModel;
 using GalaSoft.MvvmLight.Command;
 using Xamarin.Forms;
 using GalaSoft.MvvmLight;
-using CommentResourceData = Albevo.Api.Contracts.CommentResourceData;
-using InteractionData = SolriTra.Mobile.DataModel.InteractionData;
 
 namespace SolriTra.Mobile
 {

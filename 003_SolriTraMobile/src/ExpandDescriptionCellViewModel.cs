@@ -1,6 +1,4 @@
 using Albevo;
-using Albevo.Mobile.Exceptions;
-using Albevo.Mobile.Services;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Command;
 

@@ -4,6 +4,7 @@ using Albevo.Mobile.Utility;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.ExpoPage.xaml", "ExpoPage.xaml", typeof(SolriTra.Mobile.ExpoPage))]
 
 namespace SolriTra.Mobile
 {

@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.FavoritesPage.xaml", "FavoritesPage.xaml", typeof(SolriTra.Mobile.FavoritesPage))]
 
 namespace SolriTra.Mobile {
     public class FavoritesPage : TabbedPage {

@@ -7,6 +7,11 @@ namespace SolriTra.Mobile
     /// A collection with a key, shaped for grouped list views.
     /// </summary>
     public class Grouping<K, T> : ObservableCollection<T> {
+        public Grouping(K key)
+        {
+            Key = key;
+        }
+
         public Grouping(K key, IEnumerable<T> items)
         {
             Key = key;

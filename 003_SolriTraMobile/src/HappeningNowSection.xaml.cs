@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.HappeningNowSection.xaml", "HappeningNowSection.xaml", typeof(SolriTra.Mobile.HappeningNowSection))]
 
 namespace SolriTra.Mobile
 {

@@ -53,7 +53,7 @@ namespace SolriTra.Mobile
 		}
 
 		/// <summary>
-		/// Binds against RecentlyAddedViewModel names; hidden unless CallToActionEnabled is true.
+		/// Binds against CallToActionIconCellViewModel names; hidden unless CallToActionEnabled is true.
 		/// </summary>
 		StackLayout CallToActionSection()
 		{
@@ -75,7 +75,7 @@ namespace SolriTra.Mobile
 				BackgroundColor = Color.Transparent,
 			};
 			button.SetBinding(Button.IsEnabledProperty, "IsEnabled");
-			button.SetBinding(Button.CommandProperty, nameof(RecentlyAddedViewModel.CallToActionCommand));
+			button.SetBinding(Button.CommandProperty, nameof(CallToActionIconCellViewModel.CallToActionCommand));
 
 			StackLayout section = new StackLayout()
 			{
@@ -85,13 +85,13 @@ namespace SolriTra.Mobile
 					button
 				}
 			};
-			section.SetBinding(StackLayout.IsVisibleProperty, nameof(RecentlyAddedViewModel.CallToActionEnabled));
+			section.SetBinding(StackLayout.IsVisibleProperty, nameof(CallToActionIconCellViewModel.CallToActionEnabled));
 
 			return section;
 		}
 
 		/// <summary>
-		/// The link's image, colour, command and visibility all come from the IconViewModel binding
+		/// The link's image, colour, command and visibility all come from the IconCellViewModel binding
 		/// context.
 		/// </summary>
 		static View DetailDisclosure()
@@ -103,10 +103,10 @@ namespace SolriTra.Mobile
 				WidthRequest = 30,
 				HeightRequest = 30
 			};
-			icon.SetBinding(IconButton.IconImageProperty, nameof(IconViewModel.DetailDisclosureImage));
-			icon.SetBinding(IconButton.ColorProperty, nameof(IconViewModel.DetailDisclosureImageBackgroundColor));
-			icon.SetBinding(IconButton.CommandProperty, nameof(IconViewModel.DetailDisclosureTappedCommand));
-			icon.SetBinding(IconButton.IsVisibleProperty, nameof(IconViewModel.DetailDisclosureEnabled));
+			icon.SetBinding(IconButton.IconImageProperty, nameof(IconCellViewModel.DetailDisclosureImage));
+			icon.SetBinding(IconButton.ColorProperty, nameof(IconCellViewModel.DetailDisclosureImageBackgroundColor));
+			icon.SetBinding(IconButton.CommandProperty, nameof(DetailDisclosureCellViewModel.DetailDisclosureTappedCommand));
+			icon.SetBinding(IconButton.IsVisibleProperty, nameof(IconCellViewModel.DetailDisclosureEnabled));
 
 			return icon;
 		}
@@ -119,7 +119,7 @@ namespace SolriTra.Mobile
 				FontFamily = Fonts.H1,
 				LineBreakMode = LineBreakMode.TailTruncation,
 			};
-			title.SetBinding(Label.TextProperty, nameof(IconViewModel.Title));
+			title.SetBinding(Label.TextProperty, nameof(IconCellViewModel.Title));
 			title.HorizontalOptions = LayoutOptions.FillAndExpand;
 			title.VerticalOptions = LayoutOptions.CenterAndExpand;
 
@@ -137,8 +137,8 @@ namespace SolriTra.Mobile
 
 			// Subtitle collapses when SubtitleEnabled is false, leaving the title alone in the
 			// section.
-			subtitle.SetBinding(Label.IsVisibleProperty, nameof(IconViewModel.SubtitleEnabled));
-			subtitle.SetBinding(Label.TextProperty, nameof(IconViewModel.Subtitle));
+			subtitle.SetBinding(Label.IsVisibleProperty, nameof(IconCellViewModel.SubtitleEnabled));
+			subtitle.SetBinding(Label.TextProperty, nameof(IconCellViewModel.Subtitle));
 
 			var section = new StackLayout()
 			{

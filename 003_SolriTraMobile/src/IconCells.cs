@@ -18,8 +18,8 @@ namespace SolriTra.Mobile
                 HorizontalOptions = LayoutOptions.Start,
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
-            image.SetBinding(Image.SourceProperty, nameof(IconViewModel.ImageSource));
-            image.SetBinding(Image.BackgroundColorProperty, nameof(IconViewModel.IconBackgroundColor));
+            image.SetBinding(Image.SourceProperty, nameof(IconCellViewModel.ImageSource));
+            image.SetBinding(Image.BackgroundColorProperty, nameof(IconCellViewModel.IconBackgroundColor));
             return image;
         }
     }
@@ -40,7 +40,7 @@ namespace SolriTra.Mobile
                 Padding = 15,
                 ShapeType = ShapeType.Circle
             };
-            image.SetBinding(ShapeView.ColorProperty, nameof(IconViewModel.IconBackgroundColor));
+            image.SetBinding(ShapeView.ColorProperty, nameof(IconCellViewModel.IconBackgroundColor));
 
             return image;
         }
@@ -58,10 +58,10 @@ namespace SolriTra.Mobile
         protected override View GetIconSection()
         {
             var image = new CircleImage();
-            image.SetBinding(FastImage.ImageSourceProperty, nameof(IconViewModel.Icon));
-            image.SetBinding(FastImage.RemoteImageProperty, nameof(IconViewModel.RemoteImage));
-            image.SetBinding(FastImage.DefaultResourceProperty, nameof(IconViewModel.DefaultResource));
-            image.SetBinding(FastImage.BackgroundColorProperty, nameof(IconViewModel.IconBackgroundColor));
+            image.SetBinding(FastImage.ImageSourceProperty, nameof(IconCellViewModel.Icon));
+            image.SetBinding(FastImage.RemoteImageProperty, nameof(IconCellViewModel.RemoteImage));
+            image.SetBinding(FastImage.DefaultResourceProperty, nameof(IconCellViewModel.DefaultResource));
+            image.SetBinding(FastImage.BackgroundColorProperty, nameof(IconCellViewModel.IconBackgroundColor));
 
 			// Android gets 50x50, every other platform 40x40.
 			if (Device.OS == TargetPlatform.Android)

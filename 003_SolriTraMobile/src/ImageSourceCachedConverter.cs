@@ -1,6 +1,6 @@
 using SolriTra.Mobile.Framework;
 using Xamarin.Forms;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 
 namespace SolriTra.Mobile

@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.LatestAnnouncementSection.xaml", "LatestAnnouncementSection.xaml", typeof(SolriTra.Mobile.LatestAnnouncementSection))]
 
 namespace SolriTra.Mobile
 {
@@ -15,7 +16,7 @@ namespace SolriTra.Mobile
 
         private void InitializeComponent()
         {
-            Extensions.LoadFromXaml<LatestAnnouncementSection>(this, typeof(LatestAnnouncementSection));
+            Xamarin.Forms.Xaml.Extensions.LoadFromXaml<LatestAnnouncementSection>(this, typeof(LatestAnnouncementSection));
         }
     }
 }

@@ -39,7 +39,7 @@ namespace SolriTra.Mobile
         /// </summary>
         public void Init(Topic topic)
         {
-            Init(string.IsNullOrWhiteSpace(topic.Room) ? TBD : "Room: " + topic.Room, iconName: "location_icon");
+            Init(string.IsNullOrWhiteSpace(topic.Room) ? TBD : "Room: " + topic.Room, null, "location_icon");
 
             Topic = topic;
 

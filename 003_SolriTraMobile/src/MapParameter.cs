@@ -1,5 +1,4 @@
 using Albevo.Mobile.Domain;
-using Albevo.Mobile.Imaging;
 using Xamarin.Forms;
 
 namespace SolriTra.Mobile

@@ -1,7 +1,4 @@
-using SolriTra.Mobile.Framework.Core;
 using Xamarin.Forms;
-using SolriTra.Mobile.Framework.Core.SolriTra.Mobile.Framework.Core;
-using SolriTra.Mobile.Framework.Services;
 
 namespace SolriTra.Mobile
 {

@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.MoreInfoSection.xaml", "MoreInfoSection.xaml", typeof(SolriTra.Mobile.MoreInfoSection))]
 
 namespace SolriTra.Mobile
 {

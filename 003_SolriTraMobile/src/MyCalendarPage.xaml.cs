@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.MyCalendarPage.xaml", "MyCalendarPage.xaml", typeof(SolriTra.Mobile.MyCalendarPage))]
 
 namespace SolriTra.Mobile {
     public class MyCalendarPage : TabbedPage {

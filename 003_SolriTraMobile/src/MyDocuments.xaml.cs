@@ -1,15 +1,9 @@
-using Albevo.Mobile.Core.Resources;
 using SolriTra.Mobile.Framework;
-using SolriTra.Mobile.Framework.Models;
-using SolriTra.Mobile.Framework.Models.Cell;
-using SolriTra.Mobile.Framework.RestClient.Interfaces;
-using SolriTra.Mobile.Framework.Settings;
-using SolriTra.Mobile.Pages.Persons;
-using SolriTra.Mobile.Resources;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.MyDocuments.xaml", "MyDocuments.xaml", typeof(SolriTra.Mobile.MyDocuments))]
 
 namespace SolriTra.Mobile {
     /// <summary>

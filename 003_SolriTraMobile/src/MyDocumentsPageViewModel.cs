@@ -72,14 +72,14 @@ namespace SolriTra.Mobile
                 var sessions = await ScheduleMediator.GetAndSaveRegistrantSchedule(false);
 
                 var documents = new Grouping<string, DocumentCellViewModel>(string.Empty);
-                foreach (var item in sessions)
+                foreach (var item in sessions.Topics)
                 {
                     // The topic is fetched but not used in building the cells.
-                    var topic = await ProgramMediator.GetTopic(item.TopicId);
-                    var docs = await ProgramMediator.GetAndSaveDocumentsForTopic(item.TopicId);
+                    var topic = await ProgramMediator.GetTopic(item.Id);
+                    var docs = await ProgramMediator.GetAndSaveDocumentsForTopic(item.Id);
                     foreach (var doc in docs)
                     {
-                        var docCell = CreateDynamicCellViewModel<DocumentCellViewModel>();
+                        var docCell = ViewModelBinder.GetViewModel<DocumentCellViewModel>();
                         docCell.Init(doc);
                         documents.Add(docCell);
                     }

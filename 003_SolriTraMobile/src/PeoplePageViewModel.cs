@@ -1,4 +1,3 @@
-using System.Infrastructure;
 
 namespace SolriTra.Mobile
 {

@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.PlacesSearchTabPage.xaml", "PlacesSearchTabPage.xaml", typeof(SolriTra.Mobile.PlacesSearchTabPage))]
 
 namespace SolriTra.Mobile
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
-using Albevo.Mobile.Success;
 using System.Collections;
 using Albevo.Mobile.Collections;
 using SolriTra.Mobile.Framework;

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Albevo.Mobile.Domain;
-using Albevo.Mobile.Messages;
 
 namespace SolriTra.Mobile
 {

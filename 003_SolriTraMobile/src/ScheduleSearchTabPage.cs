@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.ScheduleSearchTabPage.xaml", "ScheduleSearchTabPage.xaml", typeof(SolriTra.Mobile.ScheduleSearchTabPage))]
 
 namespace SolriTra.Mobile
 {

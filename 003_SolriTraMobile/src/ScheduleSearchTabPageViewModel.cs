@@ -1,5 +1,4 @@
 using SolriTra.Mobile.Framework;
-using SolriTra.Mobile.Framework.Controls;
 using System.Collections.ObjectModel;
 using Albevo.Mobile.Bindables;
 using System.Threading.Tasks;

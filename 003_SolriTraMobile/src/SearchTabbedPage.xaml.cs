@@ -1,7 +1,4 @@
 using System.Linq;
-using SolriTra.Mobile.Framework.Core;
-using SolriTra.Mobile.Framework.Core.SolriTra.Mobile.Framework.Core;
-using SolriTra.Mobile.Framework.Services;
 using Punchclock;
 using Xamarin.Forms;
 

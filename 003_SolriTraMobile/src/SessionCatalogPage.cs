@@ -6,6 +6,7 @@ using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.SessionCatalogPage.xaml", "SessionCatalogPage.xaml", typeof(SolriTra.Mobile.SessionCatalogPage))]
 
 namespace SolriTra.Mobile
 {

@@ -49,7 +49,7 @@ namespace SolriTra.Mobile
             try
             {
                 // The button starts as "Not Available" until the status check below finishes.
-                Init(evaluation.Name, string.Empty, NotYetAvailable, true);
+                Init(evaluation.Name, string.Empty, NotYetAvailable, true, false);
                 Evaluation = evaluation;
                 ObjectId = objectId;
 

@@ -1,7 +1,6 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Xamarin.Forms;
 using Albevo.Mobile.Domain;
-using Albevo.Mobile.Messages;
 
 namespace SolriTra.Mobile
 {

@@ -6,8 +6,6 @@ using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 using GalaSoft.MvvmLight.Views;
 using SolriTra.Mobile.Framework;
-using Albevo.Mobile.Domain.Collections;
-using Albevo.Mobile.Domain.Alerts;
 using Punchclock;
 using Albevo.Mobile.Domain.State;
 

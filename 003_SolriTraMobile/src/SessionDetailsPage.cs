@@ -3,6 +3,7 @@ using Albevo.Mobile.Utility;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.SessionDetailsPage.xaml", "SessionDetailsPage.xaml", typeof(SolriTra.Mobile.SessionDetailsPage))]
 
 namespace SolriTra.Mobile
 {

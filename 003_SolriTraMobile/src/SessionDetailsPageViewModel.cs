@@ -290,7 +290,7 @@ namespace SolriTra.Mobile
                 SessionDetailsListHeaderViewModel titleHvm = new SessionDetailsListHeaderViewModel(string.Empty, true);
                 List<SessionDetailsTitleCellViewModel> titleCellList = new List<SessionDetailsTitleCellViewModel>();
                 SessionDetailsTitleCellViewModel titleCellVm = ViewModelBinder.GetViewModel<SessionDetailsTitleCellViewModel>();
-                titleCellVm.Init(Topic);
+                titleCellVm.Init(Topic, false);
                 titleCellList.Add(titleCellVm);
 
                 return new Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>(titleHvm, titleCellList);

@@ -8,8 +8,6 @@ using GalaSoft.MvvmLight.Command;
 using SolriTra.Mobile.Framework;
 using Xamarin.Forms;
 using Punchclock;
-using Albevo.Mobile.Domain.Collections;
-using Albevo.Mobile.Domain.Alerts;
 
 namespace SolriTra.Mobile
 {

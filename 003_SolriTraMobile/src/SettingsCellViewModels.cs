@@ -19,7 +19,7 @@ namespace SolriTra.Mobile
 		/// </summary>
 		public void Init(string htmlContentCode,string title, string icon,WebViewContentSource source)
         {
-            Init(title, iconName: icon);
+            Init(title, null, icon);
 
 			HtmlContentCode = htmlContentCode;
 

@@ -149,6 +149,8 @@ namespace SolriTra.Mobile
     public class SynchronizedMessage
     {
         readonly TaskCompletionSource<bool> CompletionSource;
+        public enum SynchronizationType { Online, Offline }
+        public SynchronizationType UpdateType { get; set; }
         public SynchronizedMessage()
         {
             CompletionSource = new TaskCompletionSource<bool>();

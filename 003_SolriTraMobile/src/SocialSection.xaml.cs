@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+[assembly: XamlResourceId("SolriTra.Mobile.SocialSection.xaml", "SocialSection.xaml", typeof(SolriTra.Mobile.SocialSection))]
 
 namespace SolriTra.Mobile
 {

@@ -1,6 +1,4 @@
 using System;
-using Albevo.Mobile.Api;
-using Albevo.Mobile.Persistence;
 using Albevo.Mobile.Utility;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Command;

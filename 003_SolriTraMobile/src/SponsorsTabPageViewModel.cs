@@ -1,17 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using SolriTra.Mobile.Chat;
-using SolriTra.Mobile.Models;
 using GalaSoft.MvvmLight;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Messaging;
 using Albevo.Mobile.Bindables;
-using Albevo.Mobile.Services;
-using Albevo.Mobile.Presenters;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
-using Albevo.Mobile.ViewModels;
 
 namespace SolriTra.Mobile
 {

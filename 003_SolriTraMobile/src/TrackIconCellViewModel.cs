@@ -1,4 +1,3 @@
-using Albevo.Mobile.Exceptions;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Command;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using SolriTra.Mobile.ViewModels;
 using Xamarin.Forms;
 
 namespace SolriTra.Mobile

@@ -1,4 +1,3 @@
-using Albevo.Mobile.Core.ViewModel;
 using Xamarin.Forms;
 
 namespace SolriTra.Mobile

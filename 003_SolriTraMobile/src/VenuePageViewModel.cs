@@ -1,5 +1,4 @@
 using Albevo.Mobile.Bindables;
-using SolriTra.Mobile.Domain;
 using GalaSoft.MvvmLight.Command;
 using System;
 using System.Collections.ObjectModel;

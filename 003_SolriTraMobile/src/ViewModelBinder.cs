@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Views;
 using Xamarin.Forms;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace SolriTra.Mobile
 {
@@ -17,7 +17,7 @@ namespace SolriTra.Mobile
 		/// With refresh true a new instance is built and not cached, so the cached one other pages
 		/// share stays untouched.
 		/// </summary>
-		public static TViewModel BindViewModel<TViewModel>(this BindableObject bindable, bool refresh = false) where TViewModel : ViewModelBase
+		public static TViewModel BindViewModel<TViewModel>(this BindableObject bindable, bool refresh = false, bool updateAppPropVM = false, bool useCleanupWrapper = false) where TViewModel : ViewModelBase
 		{
 			if (!SimpleIoc.Default.IsRegistered<TViewModel>())
 			{
@@ -71,9 +71,11 @@ namespace SolriTra.Mobile
 	    }
 
         /// <summary>
-        /// Same resolution as BindViewModel without touching any BindableObject.
+        /// Same resolution as BindViewModel without touching any BindableObject, except that a new
+        /// instance is the default: list builders call it once per row. isCacheable, isModal and
+        /// useCleanupWrapper (and BindViewModel's updateAppPropVM, useCleanupWrapper) change nothing.
         /// </summary>
-        public static TViewModel GetViewModel<TViewModel>(bool refresh = false) where TViewModel : ViewModelBase
+        public static TViewModel GetViewModel<TViewModel>(bool refresh = true, bool isCacheable = false, bool isModal = false, bool useCleanupWrapper = false) where TViewModel : ViewModelBase
         {
             if (!SimpleIoc.Default.IsRegistered<TViewModel>())
             {

@@ -1,5 +1,4 @@
 using SolriTra.Mobile.Framework;
-using SolriTra.Mobile.Framework.PageBaseClasses;
 using GalaSoft.MvvmLight.Command;
 using Xamarin.Forms;
 

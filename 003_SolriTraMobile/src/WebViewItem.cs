@@ -29,7 +29,7 @@ namespace SolriTra.Mobile
 		/// title, null code and source None, never null, so callers check Source rather than the
 		/// reference.
 		/// </summary>
-		public static WebViewItem GetWebViewItemForHtmlContentType(string code, WebViewContentSource source)
+		public static WebViewItem GetWebViewItemForHtmlContentType(string code, WebViewContentSource source = WebViewContentSource.HtmlContent)
 		{
 			switch (code) {
 			case "APP_Resources":

@@ -6,9 +6,7 @@ using Xamarin.Forms;
 using Albevo.Mobile.Bindables;
 using GalaSoft.MvvmLight.Command;
 using System.Linq.Expressions;
-using SolriTra.Mobile.Framework.Messages;
 using System.Runtime.CompilerServices;
-using SolriTra.Mobile.Framework.API;
 
 namespace SolriTra.Mobile {
     public partial class WelcomePageViewModel : BasePageViewModel {

@@ -3,12 +3,10 @@ using System.Collections.ObjectModel;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using SolriTra.Mobile.ViewModels.Schedule;
 using Albevo.Mobile.Bindables;
 using GalaSoft.MvvmLight.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Albevo.Mobile.Messages;
 
 namespace SolriTra.Mobile
 {
@@ -135,6 +133,8 @@ namespace SolriTra.Mobile
 	public interface IExtendedDialogService : IDialogService
 	{
 		Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons);
+		Task ShowAlert(string title, string message, string cancel);
+		Task<bool> ShowMessage(string message, string title, string buttonConfirmText, string buttonCancelText);
 	}
 
 	public interface IFastImageProvider

@@ -70,6 +70,16 @@ namespace SolriTra.Mobile.Helpers
 			return confirmed;
 		}
 
+		public Task<bool> ShowMessage (string message, string title, string buttonConfirmText, string buttonCancelText)
+		{
+			return ShowMessage (message, title, buttonConfirmText, buttonCancelText, null);
+		}
+
+		public Task ShowAlert (string title, string message, string cancel)
+		{
+			return DialogPage.DisplayAlert(title, message, cancel);
+		}
+
 	    public async Task ShowMessageBox(string message, string title)
 	    {
             await DialogPage.DisplayAlert(title, message, "OK");
