@@ -27,14 +27,8 @@ namespace SolriTra.Mobile
             //Hold for layouts to finish
             await Task.Delay(200);
 
-            // The message item must be an Agenda; any other type leaves agenda null and the next
-            // line throws.
-            var agenda = message.Item as Agenda;
-
-            // The cell view model is looked up by the agenda Id as a string, the key the list
-            // cells are registered under.
-            var item = ViewModelBinder.GetViewModelByKey<AgendaCellViewModel>(agenda.Id.ToString());
-            AgendaList.ScrollTo(item, null, message.Position, message.Animate);
+            // The list holds the agenda items themselves, grouped by day.
+            AgendaList.ScrollTo(message.Item, message.Group, message.Position, message.Animate);
         }
 
         private void InitializeComponent()

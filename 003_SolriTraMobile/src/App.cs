@@ -57,7 +57,7 @@ namespace SolriTra.Mobile
                 navigationService.Configure("EvaluationsFormPage", typeof(EvaluationsFormPage), NavigationStyle.Modal);
                 navigationService.Configure("AttributeListPage", typeof(AttributeListPage), NavigationStyle.Modal);
                 navigationService.Configure("WebViewPage", typeof(WebViewPage), NavigationStyle.Modal);
-                navigationService.Configure("SponsorsAndExhibitors", typeof(ExhibitorsTabPage), NavigationStyle.MasterDetailPage);
+                navigationService.Configure("SponsorsAndExhibitors", typeof(SponsorsAndExhibitorsTabbedPage), NavigationStyle.MasterDetailPage);
                 navigationService.Configure("CompanyDetails", typeof(CompanyDetailPage), NavigationStyle.NavigationPage);
                 navigationService.Configure("VenueDetails", typeof(VenueDetailsPage), NavigationStyle.NavigationPage);
                 navigationService.Configure("MessagesPage", typeof(MessagesTabbedPage), NavigationStyle.MasterDetailPage);

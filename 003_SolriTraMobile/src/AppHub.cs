@@ -86,6 +86,13 @@ namespace SolriTra.Mobile
 					Log.Error (tce, $"AppHub--OnAuthenticated operations cancelled.");
 				}
 
+				// The rest of the program (sessions, agenda, speakers, documents, pages...) loads
+				// in the background.
+				ProgramMediator.LoadRemainingProgramData ();
+				AttendeeMediator.LoadAttendeeData ();
+				ExhibitorsMediator.LoadCompanyData ();
+				EvaluationsMediator.LoadEvaluationData ();
+
 				// flusth Refit RequestCache - it's in memory and makes build REST client would safe as providers get loaded
 				RestApiManager.FlushCache ();
 

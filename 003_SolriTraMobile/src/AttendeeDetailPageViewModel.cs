@@ -79,8 +79,6 @@ namespace SolriTra.Mobile
 			get { 
 				return expandDescriptionCommand ?? (expandDescriptionCommand = new RelayCommand<object>((obj) => { 
 					LogEvent ("Session", EventActions.Click, EventLabels.ExpandSessionDescription);
-					// Passes fullBio, which nothing in this class assigns; the page gets whatever
-					// value the field holds.
 					NavigationService.NavigateTo ("ExpandedDescriptionModalPage", fullBio); }));
 			}
 		}
@@ -119,6 +117,7 @@ namespace SolriTra.Mobile
 				Title = string.IsNullOrWhiteSpace (Person.JobTitle) ? "Not Available" : Person.JobTitle;
 				Company = string.IsNullOrWhiteSpace (Person.CompanyName) ? "Not Available" : Person.CompanyName;
 				Bio = string.IsNullOrWhiteSpace (Person.Bio) ? "Not Available" : Person.Bio;
+				fullBio = Bio;
 				// RemoteImage is false because Image is a local file path.
 				Image = Person.PhotoLocalPath;
 				RemoteImage = false;

@@ -1,10 +1,19 @@
+using System;
 using Xamarin.Forms;
 
 namespace SolriTra.Mobile
 {
 	public partial class AttendeeDetailsPage : ContentPage
 	{
-		public AttendeeDetailsPage (Speaker person)
+		/// <summary>
+		/// A presenter is shown as the attendee holding the presenter's registrant key (empty when not registered).
+		/// </summary>
+		public AttendeeDetailsPage (Speaker person) : this(new Attendee { Key = Guid.TryParse(person.RegistrantKey, out var key) ? key : Guid.Empty, Id = key,
+			Name = person.Name, JobTitle = person.JobTitle, CompanyName = person.CompanyName, Bio = person.Bio })
+		{
+		}
+
+		public AttendeeDetailsPage (AttendeeNavData data) : this(data.Attendee)
 		{
 		}
 

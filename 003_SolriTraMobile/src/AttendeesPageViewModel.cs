@@ -195,8 +195,8 @@ namespace SolriTra.Mobile
 
 		async Task RefreshData()
 		{
-			// Navigates first, then reloads from page 0.
-			await NavigationService.NavigateTo("AttendeesPage");
+			// Navigates first (the "PeoplePage" key opens this list), then reloads from page 0.
+			await NavigationService.NavigateTo("PeoplePage");
 			RefreshAttendeeData();
 		}
 

@@ -13,7 +13,7 @@ namespace SolriTra.Mobile
             this.SetBinding(TitleProperty, nameof(MessagesTabbedPageViewModel.Title));
 
             var inbox = new ContentPage { Title = "Inbox" };
-            ViewModelBinder.BindViewModel<InboxPageViewModel>(inbox);
+            ViewModelBinder.BindViewModel<InboxPageViewModel>(inbox, true); // a fresh inbox load on every visit
 
             var list = new ExtendedListView { HasUnevenRows = true, IsPullToRefreshEnabled = true, ItemTemplate = new DataTemplate(typeof(MessagesListCell)) };
             list.SetBinding(ListView.ItemsSourceProperty, "Messages.Result");

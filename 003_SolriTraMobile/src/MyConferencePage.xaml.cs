@@ -11,7 +11,7 @@ namespace SolriTra.Mobile
 		public MyConferencePage()
 		{
 			InitializeComponent();
-			ViewModelBinder.BindViewModel<MyConferencePageViewModel>(this);
+			ViewModelBinder.BindViewModel<MyConferencePageViewModel>(this, true);
 			Messenger.Default.Register<MyConferenceScrollToMessage>(this, ScrollDown);
 		}
 

@@ -30,13 +30,15 @@ namespace SolriTra.Mobile
         #region HomepageStatics
 
         /// <summary>
-        /// The tap command is created once, on first access, and then reused; it completes at once
-        /// and does nothing with the tapped cell.
+        /// The tap command is created once, on first access, and then reused; like the other search
+        /// tabs it leaves the search page, then opens the tapped venue's details.
         /// </summary>
         public AsyncRelayCommand<VenueCellViewModel> ItemTappedCommand => itemTappedCommand ?? (itemTappedCommand = new AsyncRelayCommand<VenueCellViewModel>(viewModel =>
         {
-
-            return Task.FromResult(true);
+            if (viewModel == null)
+                return Task.FromResult(true);
+            NavigationService.GoBack();
+            return NavigationService.NavigateTo("VenueDetails", viewModel.VenueItem);
         }));
 
         public NotifyTaskCompletion<ObservableCollection<VenueCellViewModel>> ItemsSource

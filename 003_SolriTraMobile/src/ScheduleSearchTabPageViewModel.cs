@@ -153,6 +153,7 @@ namespace SolriTra.Mobile
                     }
                 }
 
+                NoResults = !groupedTopics.Any();
                 return groupedTopics;
             }
             catch (Exception ex)

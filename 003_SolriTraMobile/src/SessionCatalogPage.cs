@@ -26,12 +26,8 @@ namespace SolriTra.Mobile
 			//Hold for layouts to finish
 			await Task.Delay(200);
 
-			var topic = message.Item as Topic;
-
-			// The row view model is found by the topic Id as a string key; the item must be a
-			// Topic.
-			var item = ViewModelBinder.GetViewModelByKey<SessionCellViewModel>(topic.Id.ToString());
-            SessionList.ScrollTo(item, null, message.Position, message.Animate);
+			// The list holds the topics themselves, grouped by day.
+            SessionList.ScrollTo(message.Item, message.Group, message.Position, message.Animate);
         }
 
         private void InitializeComponent()

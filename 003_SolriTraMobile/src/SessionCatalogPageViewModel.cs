@@ -288,7 +288,9 @@ namespace SolriTra.Mobile
                 return refreshListData ?? (refreshListData = new RelayCommand(async () => 
 					{
 						LogEvent("Schedule", EventActions.Click, EventLabels.ResetAllFilters);
-						await ResetAllFilters();
+						// The sessions are fetched again from the server before the list is rebuilt.
+						try { await ProgramMediator.LoadData(GetSessions); } catch (Exception ex) { HandleException(ex, true); }
+						RefreshSessionData();
 					}));
             }
         }

@@ -23,9 +23,8 @@ namespace SolriTra.Mobile
             {
                 return itemSelectedCommand ?? (itemSelectedCommand = new RelayCommand<object>((attendee) =>
                 {
-                    // The command parameter is passed through unchanged as the navigation argument
-                    // for the attendee detail page.
-                    NavigationService.NavigateTo("AttendeeDetailPage", attendee);
+                    // The command parameter, else this cell's speaker, is the detail page's argument.
+                    NavigationService.NavigateTo("AttendeeDetailPage", attendee ?? Speaker);
                 }));
             }
         }

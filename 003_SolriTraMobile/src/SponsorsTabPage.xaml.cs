@@ -7,8 +7,9 @@ namespace SolriTra.Mobile
         public SponsorsTabPage()
         {
             InitializeComponent();
-            // Runs after InitializeComponent, so the markup's controls already exist when bound.
-            ViewModelBinder.BindViewModel<SponsorsTabPageViewModel>(this);
+            // Runs after InitializeComponent, so the markup's controls already exist when bound. A
+            // new view model per page, since it reads the companies only when built.
+            ViewModelBinder.BindViewModel<SponsorsTabPageViewModel>(this, true);
         }
     }
 }

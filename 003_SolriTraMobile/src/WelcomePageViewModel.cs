@@ -116,6 +116,8 @@ namespace SolriTra.Mobile {
             try {
                 ShowSpinner = true;
                 ActivityText = "Tiny robots are configuring your experience...";
+                // Read again: a log out since start-up has deleted the token read then.
+                authenticationData = await ConfigurationMediator.GetAuthentication();
 
                 // A fresh source is made per attempt so DataLoad waits on this run;
                 // HandleAuthResult completes it when interactive sign-in reports back through the
@@ -139,8 +141,7 @@ namespace SolriTra.Mobile {
 
                 }
 
-                // If sign-in never reports an authenticated result, this await does not return,
-                // because HandleAuthResult leaves the source pending.
+                // A failed sign-in ends this await with its error (see HandleAuthResult).
                 await DataLoad.Task;
 
                 if (DataLoad.IsSuccessfullyCompleted) {
@@ -209,6 +210,8 @@ namespace SolriTra.Mobile {
                     LogEvent("Login",
                         EventActions.Click,
                         EventLabels.LoginNotSuccess);
+                    ShowSpinner = false;
+                    configurationLoadTask?.TrySetException(new SolriTraFrameworkException(authResult.Message));
                 }
             }
             catch (Exception ex) {

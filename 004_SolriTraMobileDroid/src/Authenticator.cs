@@ -3,6 +3,7 @@ using System;
 using Xamarin.Forms;
 using GalaSoft.MvvmLight.Messaging;
 
+[assembly: Dependency(typeof(SolriTra.Mobile.Droid.Authenticator))]
 namespace SolriTra.Mobile.Droid
 {
     public class Authenticator : IAuthenticate
@@ -19,8 +20,8 @@ namespace SolriTra.Mobile.Droid
 			var auth = new OAuth2Authenticator (
 				clientId: "YOUR_CLIENT_ID",
 				scope: "configApi",
-				authorizeUrl: new Uri("https://identity.example/identity/connect/authorize"),
-                redirectUrl: new Uri("https://identity.example/auth/client.html"),
+				authorizeUrl: new Uri(Server("https://identity.example/identity/connect/authorize")),
+                redirectUrl: new Uri(Server("https://identity.example/auth/client.html")),
 				getUsernameAsync: null);
 		
 			auth.Error += (sender, e) => {
@@ -57,6 +58,16 @@ namespace SolriTra.Mobile.Droid
 		}
 
 		#endregion
+
+		/// <summary>
+		/// Env SOLRITRA_SERVER (e.g. http://127.0.0.1:5080) replaces the scheme, host and port of url.
+		/// </summary>
+		static string Server(string url)
+		{
+			var server = Environment.GetEnvironmentVariable("SOLRITRA_SERVER");
+			return string.IsNullOrEmpty(server) ? url : server.TrimEnd('/') + new Uri(url).AbsolutePath;
+		}
+
 		public Authenticator()
         {
         }

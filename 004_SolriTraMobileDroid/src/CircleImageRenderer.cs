@@ -10,6 +10,7 @@ using System;
 using Android.OS;
 using Android.Provider;
 
+[assembly: ExportRenderer(typeof(SolriTra.Mobile.CircleImage), typeof(SolriTra.Mobile.Droid.CircleImageRenderer))]
 namespace SolriTra.Mobile.Droid
 {
 	public class CircleImageRenderer :  FastImageRenderer

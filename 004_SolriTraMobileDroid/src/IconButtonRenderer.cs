@@ -10,6 +10,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using SolriTra.Mobile.Framework;
 
+[assembly: ExportRenderer(typeof(SolriTra.Mobile.IconButton), typeof(SolriTra.Mobile.Droid.IconButtonRenderer))]
 namespace SolriTra.Mobile.Droid
 {
     public class IconButtonRenderer : ButtonRenderer

@@ -2,7 +2,6 @@ using System;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using SolriTra.Mobile.Core;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Helpers;
 using BindingMode = GalaSoft.MvvmLight.Helpers.BindingMode;
@@ -12,7 +11,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using GalaSoft.MvvmLight.Ioc;
 using Android.Graphics.Drawables;
+using ImageButton = Android.Widget.ImageButton;
 
+[assembly: ExportRenderer(typeof(SolriTra.Mobile.IconCell), typeof(SolriTra.Mobile.Droid.IconCellRenderer))]
 namespace SolriTra.Mobile.Droid
 {
     /// <summary>

@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Views;
 using Albevo.Mobile.Core;
 using Albevo.Mobile.Domain;
-using SolriTra.Mobile.Domain;
 using GalaSoft.MvvmLight.Ioc;
 using SQLite.Net;
 using SQLite.Net.Interop;

@@ -6,6 +6,7 @@ using System;
 using SolriTra.Mobile.Droid;
 using Gcm;
 
+[assembly: Dependency(typeof(SolriTra.Mobile.Droid.NativeServices))]
 namespace SolriTra.Mobile.Droid
 {
     public class NativeServices :INativeServices
@@ -144,6 +145,16 @@ namespace SolriTra.Mobile.Droid
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// True when the device's Android version is major.minor or later.
+        /// </summary>
+        public bool CheckSystemVersion(int major, int minor)
+        {
+            var release = Android.OS.Build.VERSION.Release.Split('.');
+            int releaseMajor = int.Parse(release[0]), releaseMinor = release.Length > 1 ? int.Parse(release[1]) : 0;
+            return releaseMajor > major || (releaseMajor == major && releaseMinor >= minor);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using SolriTra.Mobile.Core;
 using SolriTra.Mobile.Framework;
 using GalaSoft.MvvmLight.Helpers;
 using BindingMode = GalaSoft.MvvmLight.Helpers.BindingMode;
@@ -13,7 +12,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using GalaSoft.MvvmLight.Ioc;
 using Android.Graphics.Drawables;
+using ImageButton = Android.Widget.ImageButton;
+using ProgressBar = Android.Widget.ProgressBar;
 
+[assembly: ExportRenderer(typeof(SolriTra.Mobile.ScheduleItemCell), typeof(SolriTra.Mobile.Droid.ScheduleItemCellRenderer))]
 namespace SolriTra.Mobile.Droid
 {
     /// <summary>

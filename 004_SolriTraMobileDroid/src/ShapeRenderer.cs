@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using System.ComponentModel;
 
+[assembly: ExportRenderer(typeof(SolriTra.Mobile.ShapeView), typeof(SolriTra.Mobile.Droid.ShapeRenderer))]
 namespace SolriTra.Mobile.Droid
 {
         public class ShapeRenderer : Xamarin.Forms.Platform.Android.ViewRenderer<ShapeView, SolriTra.Mobile.Droid.Shape>

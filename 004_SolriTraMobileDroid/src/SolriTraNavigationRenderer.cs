@@ -8,7 +8,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using System.ComponentModel;
 
-[assembly: ExportRenderer(typeof(SolriTraNavigationPage), typeof(SolriTra.Mobile.Droid.SolriTraNavigationRenderer))]
+[assembly: ExportRenderer(typeof(SolriTra.Mobile.SolriTraNavigationPage), typeof(SolriTra.Mobile.Droid.SolriTraNavigationRenderer))]
 namespace SolriTra.Mobile.Droid
 {
 	/// <summary>

@@ -395,7 +395,8 @@ namespace SolriTra.Mobile
         {
             try
             {
-                List<List<Category>> subLists = new List<List<Category>>();
+                // One list per filter section: any category of a section matches, and every section must match.
+                List<List<Category>> subLists = filters.GroupBy(f => f.ParentCategoryId).Select(g => g.ToList()).ToList();
                 List<Attendee> attendees = new List<Attendee>();
 
                 foreach (List<Category> subList in subLists)
@@ -422,7 +423,7 @@ namespace SolriTra.Mobile
                     }
                 }
 
-                return attendees;
+                return attendees.OrderBy(a => a.Name).Skip(pageNumber * pageSize).Take(pageSize).ToList();
             }
             catch (Exception ex)
             {

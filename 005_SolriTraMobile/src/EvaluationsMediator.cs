@@ -124,7 +124,7 @@ namespace SolriTra.Mobile
             try
             {
                 // Get a list of session types with corresponding sessions
-                var sessions = new List<SessionEvalFormItem>();
+                var sessions = await DbMediator.GetAllWithChildrenAsync<Evaluation>();
                 
                 var data = sessions.FirstOrDefault(ts =>
                     ts.SessionTypeName == topic.TopicType);

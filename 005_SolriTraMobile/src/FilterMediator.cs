@@ -73,15 +73,16 @@ namespace SolriTra.Mobile
                 }).ToList();
 
                 //Return Filter list not the filtered entity list. 
-                item.Sections = await GetFilterList(updatedCfids);
+                item.Sections = (await GetFilterList(updatedCfids)).Where(c => c.ParentCategoryId == item.Id).ToList();
+                // Titles are in the same order as the ids, so the id's index gives its title.
+                item.FilterTitle = categoryFilterTitles[updatedCfids.IndexOf(item.Name)];
             }
             var filterData = new Dictionary<Category, List<Category>>();
 
             foreach (var cat in categories)
             {
-                // Only sections whose Name is in the saved titles are returned and flagged; a
-                // section renamed with "&amp;" will not match a title holding a plain "&".
-                var selectedSections = cat.Sections.Where(section => categoryFilterTitles.Contains(section.Name)).ToList();
+                // Every value of the filter is returned and flagged.
+                var selectedSections = cat.Sections;
                 foreach (var section in selectedSections)
                     section.IsSelected = true;
 
@@ -99,11 +100,9 @@ namespace SolriTra.Mobile
             // database read.
             var categories = (await DbMediator.GetEntitiesWithChildrenAsync<Category>(c => c.Id != null && c.Id != Guid.Empty)).OrderBy(c => c.SortOrder).ToList();
 
-            categories = categories.Where(cat => categoryFiltersIds.Contains(cat.Name)).ToList();
-
-            //special character '&' not parsing correctly. 
-            foreach (var section in categories.Where(ct => ct.Name.Contains("&")))
-                section.Name = section.Name.Replace("&", "&amp;");           
+            // The filter values are the children of the categories the ids name.
+            var filterIds = categories.Where(cat => categoryFiltersIds.Contains(cat.Name)).Select(cat => cat.Id).ToList();
+            categories = categories.Where(cat => filterIds.Contains(cat.ParentCategoryId)).ToList();
 
             // Result is sorted by Name, unlike the SortOrder order used for the outer categories.
             return categories.OrderBy(c => c.Name).ToList();

@@ -657,7 +657,7 @@ namespace SolriTra.Mobile {
             }
         }
         /// <summary>
-        /// pageNumber and pageSize are not applied, so the whole filtered list is returned.
+        /// Page pageNumber (from 0) of the filtered topics in start order, pageSize per page.
         /// </summary>
         public async Task<List<Topic>> GetFilteredTopicsByPage(int pageNumber, int pageSize) {
             try{
@@ -665,7 +665,7 @@ namespace SolriTra.Mobile {
 
                 List<Category> filters = await GetScheduleBuilderFilters();
                 var whatsOnList = await GetFilteredTopics().ConfigureAwait(false);
-                return whatsOnList;
+                return whatsOnList.OrderBy(t => t.Start).Skip(pageNumber * pageSize).Take(pageSize).ToList();
 
             }
             catch(Exception e) {
@@ -866,7 +866,7 @@ namespace SolriTra.Mobile {
                 Dictionary<Category, List<Category>> CategoryTree = new Dictionary<Category, List<Category>>();
 
                 var allCategories = await DbMediator.GetEntitiesInListAsync<Category, TopicCategory>("Id", topicCategories, ts => ts.CategoryId);
-                foreach (var catId in allCategories) {
+                foreach (var catId in allCategories.ToList()) {
                     if (catId.ParentCategoryId == Guid.Empty) {
                         // Duplicate links to the same category add it only once.
                         if (!CategoryTree.ContainsKey(catId)) {
@@ -874,9 +874,11 @@ namespace SolriTra.Mobile {
                         }
                     }
                     else {
-                        // The parent is looked up only among this topic's own categories. The
-                        // parent must itself be linked to the topic to be found here.
+                        // The parent is looked up among this topic's own categories, else read
+                        // once from the database and kept with them.
                         Category mainCategory = allCategories.FirstOrDefault(x => x.Id == catId.ParentCategoryId);
+                        if (mainCategory == null)
+                            allCategories.Add(mainCategory = await DbMediator.FirstOrDefaultAsync<Category>(x => x.Id == catId.ParentCategoryId));
                         if (!CategoryTree.ContainsKey(mainCategory)) {
                             CategoryTree.Add(mainCategory, new List<Category>());
                         }

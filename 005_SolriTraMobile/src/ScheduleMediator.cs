@@ -131,7 +131,7 @@ namespace SolriTra.Mobile
                     // The cached path reads back from the local database, so the result carries
                     // whatever the last successful refresh saved, or null if nothing was ever
                     // saved.
-                    result = await GetRegistrantSchedule().ConfigureAwait(false);
+                    result = await GetSavedRegistrantSchedule().ConfigureAwait(false);
                     //Note that we did NOT need set to the current app state
                     //as the call chain will do that if required
                 }
@@ -225,8 +225,8 @@ namespace SolriTra.Mobile
         {
             try
             {
-                await BackgroundDataLoader.EnsureDataLoaded<RegistrantSchedule>();
-
+                // Reads the cache without waiting on the loader: the cached path of
+                // GetAndSaveRegistrantSchedule runs inside the loader's own RegistrantSchedule load.
                 var model = await DbMediator.FirstOrDefaultAsync<RegistrantSchedule>().ConfigureAwait( false );
 
                 if( model != null )

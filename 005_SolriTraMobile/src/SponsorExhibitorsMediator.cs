@@ -315,7 +315,7 @@ namespace SolriTra.Mobile
 				//loop thru filters 
 				foreach (var f in filters) {
 
-					var topicsForFilter = await DbMediator.GetChildrenAsync<CompanyCategory, Category>(f, "CompanyId");
+					var topicsForFilter = await DbMediator.GetChildrenAsync<CompanyCategory, Category>(f, "ParentId");
 					nestedLists.Add (topicsForFilter);
 
 				}

@@ -55,7 +55,7 @@ namespace SolriTra.Tests.App
             SimpleIoc.Default.Register<IReportUtility, AnalyticsUtility>();
             SimpleIoc.Default.Register<IDateTimeHelper, EventTime>();
             SimpleIoc.Default.Register<ISettings, Settings>();
-            Bootstrap.Run();
+            SolriTra.Mobile.Framework.Bootstrap.Run();
             return Get<DatabaseMediator>().InitAsync(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db"), new SQLitePlatformAndroid(), typeof(SolriTra.Mobile.Program));
         }
 

@@ -30,14 +30,18 @@ namespace SolriTra.Mobile.Helpers
                 if (navigation == null)
                     return null;
 
-                var lastPage = navigation.NavigationStack.LastOrDefault();
+                // The page on screen: the top modal page, else the detail, else the root page,
+                // taken out of the navigation pages that wrap it.
+                var lastPage = navigation.ModalStack.LastOrDefault() ?? masterDetail?.Detail ?? Application.Current.MainPage;
+                while (lastPage is NavigationPage navigationPage)
+                    lastPage = navigationPage.CurrentPage;
                 if (lastPage == null)
                     return null;
 
                 var pageType = lastPage.GetType();
 
                 // The page is matched by exact type, so when two keys share a type the first one
-                // found wins, and a page wrapped in SolriTraNavigationPage matches no key.
+                // found wins.
                 var item = pagesByKey.FirstOrDefault(x => x.Value.Type == pageType);
                 
                 // An empty pair means no registration matched the page type.
@@ -149,6 +153,10 @@ namespace SolriTra.Mobile.Helpers
                 {
                     case NavigationStyle.NewRoot:
                         Application.Current.MainPage = page;
+                        // The master-detail page goes with the old root; the next master-detail
+                        // navigation builds a new one.
+                        masterDetail = null;
+                        Initialize(page.Navigation);
                         break;
                     case NavigationStyle.Modal:
                         // Modal pages are wrapped so they get their own navigation bar and stack.
@@ -163,6 +171,15 @@ namespace SolriTra.Mobile.Helpers
 
                         break;
                     case NavigationStyle.MasterDetailPage:
+
+                        // The first master-detail navigation builds the menu page and shows it in
+                        // place of the root page.
+                        if (masterDetail == null && masterDetailFactory != null)
+                        {
+                            masterDetail = masterDetailFactory();
+                            Application.Current.MainPage = masterDetail;
+                            Initialize(masterDetail.Navigation);
+                        }
 
                         // Pops to the root first so no detail pages are left pushed on the old
                         // detail before it is replaced.

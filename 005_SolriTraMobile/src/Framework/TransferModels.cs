@@ -122,6 +122,7 @@ namespace SolriTra.Mobile.Framework
         public int EvaluationType { get; set; }
         public List<Guid> CategoryIds { get; set; }
         public List<EvaluationQuestion> Questions { get; set; }
+        public string SessionTypeName { get; set; }
     }
 
     public class EvaluationAnswer

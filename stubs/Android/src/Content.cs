@@ -187,7 +187,7 @@ namespace Android.Content.Res
         internal static void UseAppResources(Assembly assembly)
         {
             if (AppResourceClass?.Assembly != assembly)
-                AppResourceClass = assembly.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.DeclaringType == null) ?? AppResourceClass;
+                AppResourceClass = assembly.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.DeclaringType == null && t != typeof(Android.Resource)) ?? AppResourceClass;
         }
 
         internal static string Norm(string s) => s.Replace("_", "").ToLowerInvariant();
@@ -258,6 +258,7 @@ namespace Android.OS
         public class VERSION : Java.Lang.Object
         {
             public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.Lollipop;
+            public static string Release { get; set; } = "5.0";
         }
     }
 }

@@ -49,6 +49,7 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             DependencyService.Register<IDeserializer, Deserializer>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+            AlertDialogs.Subscribe();
             IsInitialized = true;
         }
     }
@@ -182,6 +183,8 @@ namespace Xamarin.Forms.Platform.Android
         {
             layout.RemoveAllViews();
             if (application.MainPage != null) AddRenderers(layout, application.MainPage);
+            // The platform's renderer marks the page shown: alerts it was asked for meanwhile come up now.
+            if (application.MainPage != null) application.MainPage.IsPlatformEnabled = true;
             layout.Layout(0, 0, Resources.DisplayMetrics.WidthPixels, Resources.DisplayMetrics.HeightPixels);
         }
 
@@ -193,6 +196,42 @@ namespace Xamarin.Forms.Platform.Android
                 parent = r.View;
             }
             foreach (var child in element.LogicalChildren) AddRenderers(parent, child);
+        }
+    }
+
+    /// <summary>The AlertDialogs the platform shows for Page.DisplayAlert and DisplayActionSheet; each stays in Shown until a host presses a button.</summary>
+    public static class AlertDialogs
+    {
+        public sealed class Dialog
+        {
+            internal Action<string> OnPress;
+            public string Title { get; internal set; }
+            public string Message { get; internal set; }
+            public string[] Buttons { get; internal set; }
+
+            public void Press(string button)
+            {
+                if (!Buttons.Contains(button)) throw new ArgumentException($"The dialog \"{Title}\" has no button \"{button}\".");
+                shown.Remove(this);
+                OnPress(button);
+            }
+        }
+
+        static readonly List<Dialog> shown = new List<Dialog>();
+        static readonly object subscriber = new object();
+        public static IReadOnlyList<Dialog> Shown => shown;
+
+        internal static void Subscribe()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (p, a) => Show(a.Title, a.Message, new[] { a.Accept, a.Cancel }, b => a.SetResult(b == a.Accept)));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (p, a) => Show(a.Title, null, a.Buttons.Concat(new[] { a.Destruction, a.Cancel }).ToArray(), a.SetResult));
+        }
+
+        static void Show(string title, string message, string[] buttons, Action<string> onPress)
+        {
+            buttons = buttons.Where(b => b != null).ToArray();
+            shown.Add(new Dialog { Title = title, Message = message, Buttons = buttons, OnPress = onPress });
+            Console.WriteLine($"Dialog: {title}: {message} [{string.Join(" | ", buttons)}]");
         }
     }
 

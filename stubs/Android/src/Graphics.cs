@@ -128,6 +128,7 @@ namespace Android.Graphics
     public class RectF : Java.Lang.Object
     {
         public RectF(Rect r) { Left = r.Left; Top = r.Top; Right = r.Right; Bottom = r.Bottom; }
+        public RectF(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
         public float Left { get; }
         public float Top { get; }
         public float Right { get; }
@@ -153,6 +154,8 @@ namespace Android.Graphics
         public void DrawColor(Color color) => Rec("DrawColor", color);
         public void DrawBitmap(Bitmap bitmap, Rect src, Rect dst, Paint paint) => Rec("DrawBitmap", bitmap.Name, src, dst, paint);
         public void DrawCircle(float cx, float cy, float radius, Paint paint) => Rec("DrawCircle", cx, cy, radius, paint);
+        public void DrawRect(float left, float top, float right, float bottom, Paint paint) => Rec("DrawRect", left, top, right, bottom, paint);
+        public void DrawArc(RectF oval, float startAngle, float sweepAngle, bool useCenter, Paint paint) => Rec("DrawArc", oval, startAngle, sweepAngle, useCenter, paint);
         public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) => Rec("DrawLine", startX, startY, stopX, stopY, paint);
         public void DrawPath(Path path, Paint paint) => Rec("DrawPath", path, paint);
         public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) => Rec("DrawRoundRect", rect, rx, ry, paint);
