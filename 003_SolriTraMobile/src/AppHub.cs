@@ -87,8 +87,10 @@ namespace SolriTra.Mobile
 				}
 
 				// The rest of the program (sessions, agenda, speakers, documents, pages...) loads
-				// in the background.
+				// in the background, and so does the schedule again: a background load is what
+				// releases the screens waiting for it (EnsureDataLoaded).
 				ProgramMediator.LoadRemainingProgramData ();
+				ScheduleMediator.LoadScheduleData ();
 				AttendeeMediator.LoadAttendeeData ();
 				ExhibitorsMediator.LoadCompanyData ();
 				EvaluationsMediator.LoadEvaluationData ();
@@ -101,6 +103,8 @@ namespace SolriTra.Mobile
 
 				// Case #4052: Contributor changes: Immediately before the attendee gets to the Home Screen, we'd like to call which will determine which emails need re-sent (for changing from Contributor to not) and send those appropriately.
 				await AttendeeMediator.UpdateEmails ();
+				// The settings' directory opt-in switch shows the server's value.
+				await AttendeeMediator.SetOptInStatus ();
 				BeginBackgroundAppLoop (TimeSpan.FromMinutes (BackgroundAppLoopInterval));
 
 #if DEBUG

@@ -8,8 +8,9 @@ namespace SolriTra.Mobile
         public CompanyDetailPage(Guid companyid)
         {
             InitializeComponent();
-            var viewModel = ViewModelBinder.BindViewModel<CompanyDetailPageViewModel>(this, updateAppPropVM: true);
-            // Init is called on the bound instance, after binding, with the company id.
+            var viewModel = ViewModelBinder.BindViewModel<CompanyDetailPageViewModel>(this, true, updateAppPropVM: true);
+            // Init is called on the bound instance (this page's own, as on the other detail pages),
+            // after binding, with the company id.
             viewModel.Init(companyid);
         }
 	}

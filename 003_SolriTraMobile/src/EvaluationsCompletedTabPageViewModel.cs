@@ -41,6 +41,7 @@ namespace SolriTra.Mobile
                     await EvaluationsMediator.DownloadAndSaveCompletedEvaluations();
                 }
 
+                Messenger.Default.Send(new RefreshEvaluationMetersMessage());
                 // The bound Evaluations object is replaced, so the view rebinds to the new task.
                 Evaluations = new NotifyTaskCompletion<ObservableCollection<BaseDynamicListViewCellViewModel>>(GetEvaluations());
             }

@@ -43,6 +43,7 @@ namespace SolriTra.Mobile
                     // the freshly saved pending data.
                     await EvaluationsMediator.DownloadAndSaveSessionsToEvaluate();
                 }
+                Messenger.Default.Send(new RefreshEvaluationMetersMessage());
                 // Assigning a new NotifyTaskCompletion replaces the bound list object rather than
                 // editing the old collection in place.
                 Evaluations = new NotifyTaskCompletion<ObservableCollection<BaseDynamicListViewCellViewModel>>(GetEvaluations());

@@ -20,8 +20,9 @@ namespace SolriTra.Mobile
 			// Create the View Model and pass the message in
 			Message = message;
 			// BindViewModel is expected to set this page's BindingContext, which
-			// HandleMessageSentNotification later casts back to the view model.
-			var vm = ViewModelBinder.BindViewModel<MessagesThreadPageViewModel>(this);
+			// HandleMessageSentNotification later casts back to the view model. A new one per page:
+			// it keeps the signed-in registrant's key to tell their messages from the others'.
+			var vm = ViewModelBinder.BindViewModel<MessagesThreadPageViewModel>(this, true);
 			vm.SetMessage(Message);
 
 			// Any sent message reloads this thread from the stored root message, whether or not it

@@ -74,12 +74,13 @@ namespace SolriTra.Mobile
 
                 //Return Filter list not the filtered entity list. 
                 item.Sections = (await GetFilterList(updatedCfids)).Where(c => c.ParentCategoryId == item.Id).ToList();
-                // Titles are in the same order as the ids, so the id's index gives its title.
-                item.FilterTitle = categoryFilterTitles[updatedCfids.IndexOf(item.Name)];
+                // Titles are in the same order as the ids, so the id's index gives its title and place.
+                item.SortOrder = updatedCfids.IndexOf(item.Name);
+                item.FilterTitle = categoryFilterTitles[item.SortOrder];
             }
             var filterData = new Dictionary<Category, List<Category>>();
 
-            foreach (var cat in categories)
+            foreach (var cat in categories.OrderBy(c => c.SortOrder))
             {
                 // Every value of the filter is returned and flagged.
                 var selectedSections = cat.Sections;

@@ -74,6 +74,10 @@ namespace SolriTra.Tests.Jobs
         public static IEnumerable<Element> Tree(Element root) => root is VisualElement v && !v.IsVisible ? Enumerable.Empty<Element>()
             : new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Tree));
 
+        /// <summary>The texts of the visible labels and buttons on the page on screen (or under root).</summary>
+        public static List<string> Texts(Element root = null) =>
+            Tree(root ?? Shown).Select(e => e is Label l ? l.Text : (e as Button)?.Text).Where(t => t != null).ToList();
+
         /// <summary>Taps what shows text on the page on screen (or under root): a toolbar item, a button, or a view with a tap gesture holding that label.</summary>
         public static void Tap(string text, Element root = null)
         {

@@ -1,6 +1,7 @@
 using System.Linq;
 using Gcm;
 using SolriTra.Mobile;
+using SolriTra.Mobile.Framework;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -16,26 +17,30 @@ namespace SolriTra.Tests.Jobs
 
         const string Keynote = "Opening Keynote: The Solar Decade", Workshop = "Perovskite Cells in Practice";
 
-        /// <summary>Opens the evaluations page on the tab titled tab; its view model once its list is loaded.</summary>
-        static EvaluationsTabPageViewModel Tab(string tab)
+        static EvaluationsTabPageViewModel Tab => ViewModel<EvaluationsTabPageViewModel>();
+
+        static string[] Titles => Tab.Evaluations.Result.OfType<EvaluationCellViewModel>().Select(e => e.Title).ToArray();
+
+        /// <summary>Once sign-in's background loads are done, opens the evaluations page on the tab titled tab and pulls its list
+        /// to refresh; the row titled title, or null.</summary>
+        static EvaluationCellViewModel Row(string tab, string title)
         {
+            Await(() => Get<ApiDataLoader>().CheckAndClearBackgroundQueue());
             if (!(Shown is EvaluationsTabPage)) Menu("Evaluations");
             var tabs = (TabbedPage)Show<EvaluationsTabPage>().Parent;
             Run(() => tabs.CurrentPage = tabs.Children.First(p => p.Title == tab));
-            var vm = ViewModel<EvaluationsTabPageViewModel>();
-            Wait(() => vm.Evaluations.IsCompleted, tab + " evaluations");
-            return vm;
+            var vm = Tab;
+            var list = vm.Evaluations;
+            Run(Tree(Shown).OfType<ListView>().Single().RefreshCommand);
+            Wait(() => vm.Evaluations != list && vm.Evaluations.IsCompleted, tab + " evaluations");
+            return vm.Evaluations.Result.OfType<EvaluationCellViewModel>().FirstOrDefault(e => e.Title == title);
         }
-
-        static EvaluationCellViewModel Row(EvaluationsTabPageViewModel tab, string title) => tab.Evaluations.Result.OfType<EvaluationCellViewModel>().FirstOrDefault(e => e.Title == title);
-
-        static string[] Titles(string tab) => Tab(tab).Evaluations.Result.OfType<EvaluationCellViewModel>().Select(e => e.Title).ToArray();
 
         /// <summary>Taps the pending evaluation titled title; the form's first question page.</summary>
         static BaseEvaluationFormQuestionPage Open(string title)
         {
-            var tab = Tab("Pending");
-            Run(tab.ItemTappedCommand, Row(tab, title));
+            var row = Row("Pending", title);
+            Run(Tab.ItemTappedCommand, row);
             return Show<BaseEvaluationFormQuestionPage>();
         }
 
@@ -48,13 +53,14 @@ namespace SolriTra.Tests.Jobs
         public void J35_EvaluationsListPendingAndCompletedWithTheProgressMeter()
         {
             SignIn("sam");
-            var pending = Titles("Pending");
-            Assert.Contains(Workshop, pending);
-            Assert.Equal(new[] { Keynote }, Titles("Completed"));
+            Assert.NotNull(Row("Completed", Keynote));
+            Assert.Single(Titles);
+            Assert.NotNull(Row("Pending", Workshop));
+            var pending = Titles;
             var meter = (EvaluationProgressSectionViewModel)Tree(Shown).OfType<EvaluationProgressSection>().Single().BindingContext;
-            Wait(() => meter.EvaluationLoader.IsCompleted, "the progress meter");
-            Assert.Equal(new[] { 1, pending.Length, pending.Length + 1, 100 / (pending.Length + 1) }, new[] { meter.Completed, meter.Pending, meter.Total, meter.EvaluationPercentage });
-            Assert.Equal($"1 of {pending.Length + 1} Completed", Shown.BindingContext is BasePageViewModel p ? p.Subtitle : null);
+            Wait(() => meter.EvaluationLoader.IsCompleted && meter.Total == pending.Length + 1, "the progress meter");
+            Assert.Equal(new[] { 1, pending.Length, 100 / (pending.Length + 1) }, new[] { meter.Completed, meter.Pending, meter.EvaluationPercentage });
+            Wait(() => ((BasePageViewModel)Shown.BindingContext).Subtitle == $"1 of {pending.Length + 1} Completed", "the tab's subtitle");
         }
 
         [Fact]
@@ -62,11 +68,16 @@ namespace SolriTra.Tests.Jobs
         {
             SignIn("alex");
             var question = Open(Keynote);
+            var pending = Get<EvaluationsTabbedPageViewModel>().Tabs[0];
+            var list = pending.Evaluations;
             TapCell(Tree(question).OfType<TableView>().Single(), "Yes");
             Tap("Next", question);
             Run(() => Tree(Show<BaseEvaluationFormQuestionPage>()).OfType<Editor>().Single().Text = "Inspiring.");
             Tap("Save", Form);
-            Wait(() => Row(Tab("Pending"), Keynote)?.Started.Result == true, "the draft marked in progress");
+            Wait(() => pending.Evaluations != list && pending.Evaluations.IsCompleted, "the pending list refreshed");
+            var row = pending.Evaluations.Result.OfType<EvaluationCellViewModel>().Single(e => e.Title == Keynote);
+            Wait(() => row.Started.IsCompleted, "the draft's state");
+            Assert.True(row.Started.Result);
             var single = (EvaluationSingleChoicePageViewModel)Open(Keynote).BindingContext;
             Assert.Equal("Yes", single.Answers.Single(a => a.Selected).Text);
             Tap("Next", Shown);
@@ -87,7 +98,7 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal("All required items must be completed", Answer("Evaluation Submission", "OK"));
             Wait(() => Shown == first, "the required question shown again");
             Tap("Cancel", Form);
-            Assert.Contains(Workshop, Titles("Pending"));
+            Assert.NotNull(Row("Pending", Workshop));
             Assert.DoesNotContain(Await(() => Get<EvaluationsMediator>().DownloadAndSaveCompletedEvaluations()), e => e.Title == Workshop);
         }
 
@@ -95,15 +106,16 @@ namespace SolriTra.Tests.Jobs
         public void J37_ACompletedEvaluationOpensItsDetailsAndDoneRefreshesTheTabs()
         {
             SignIn("sam");
-            var tab = Tab("Completed");
+            var row = Row("Completed", Keynote);
+            var tab = Tab;
             var list = tab.Evaluations;
-            Run(tab.ItemTappedCommand, Row(tab, Keynote));
+            Run(tab.ItemTappedCommand, row);
             var details = Show<EvaluationDetailsPage>();
             Assert.Contains(Tree(details).OfType<Label>(), l => l.Text == Keynote);
             Tap("Done", details);
             Show<EvaluationsTabPage>();
             Wait(() => tab.Evaluations != list && tab.Evaluations.IsCompleted, "the refreshed list");
-            Assert.NotNull(Row(tab, Keynote));
+            Assert.Contains(Keynote, Titles);
         }
 
         [Fact]

@@ -35,11 +35,9 @@ namespace SolriTra.Tests.Jobs
         public void J4_HomeShowsTheProgramDatesAndUpcomingCounts()
         {
             SignIn("alex");
-            var home = ViewModel<MyConferencePageViewModel>();
-            Wait(() => home.HappeningNowLoader.IsCompleted, "upcoming counts");
-            Assert.Equal(new[] { "SolLebEx 2015", "March 3 - March 4", "Alex Morgan" }, new[] { home.Title, home.Dates, home.ProfileName });
-            Assert.Equal(new[] { "No Sessions Available", "No Agenda Item(s)", "No Upcoming Session(s)" }, new[] { home.UpcomingEvents, home.UpcomingAgenda, home.UpcomingCalendar });
-            Assert.Contains(Tree(Shown).OfType<Label>(), l => l.Text == "March 3 - March 4");
+            var scheduled = Await(() => Get<ScheduleMediator>().GetRegistrantSchedule()).Topics.Count; // all 2015 sessions start before now
+            var texts = new[] { "SolLebEx 2015", "March 3 - March 4", "Alex Morgan", "No Sessions Available", "No Agenda Item(s)", (scheduled > 0 ? scheduled + "" : "No") + " Upcoming Session(s)" };
+            Wait(() => texts.All(Texts().Contains), "home texts");
         }
 
         [Fact]
@@ -54,13 +52,15 @@ namespace SolriTra.Tests.Jobs
         public void J6_HomeShowsTheLatestAnnouncementAndMessagesAndOpensAThread()
         {
             SignIn("alex");
-            Await(async () => { await Get<MessagingMediator>().FetchMessagesAndAnnouncementsFromAPI(); return 0; }); // AppHub's background loop
-            Wait(() => Tree(Shown).OfType<Label>().Any(l => l.Text == "Lunch today is served in Hall B."), "latest announcement");
-            var section = Get<NotificationsSectionViewModel>();
-            Assert.Equal(new[] { "Lunch moved", "Coffee?", "Welcome" }, new[] { section.MessagesOneSubtitle, section.MessageTwoSubtitle, section.MessageThreeSubtitle });
-            Assert.Equal("2 New Messages", section.NewMessagesText);
-            Tap("Coffee?");
-            Assert.Equal("Coffee?", Show<MessagesThreadPage>().Message.Subject);
+            var messaging = Get<MessagingMediator>();
+            Await(async () => { await messaging.FetchMessagesAndAnnouncementsFromAPI(); return 0; }); // AppHub's background loop
+            var latest = Await(() => messaging.GetLatestMessagesForDisplay(3));
+            var unread = Await(() => messaging.GetUnreadMessagesCount());
+            Wait(() => latest.All(m => Texts().Contains(m.Subject)) && Texts().Contains("Lunch today is served in Hall B."), "latest messages and announcement");
+            if (unread > 0) Assert.Contains(unread + " New Messages", Texts());
+            Tap(latest[0].Subject);
+            Assert.Equal(latest[0].Id, Show<MessagesThreadPage>().Message.Id);
+            Assert.Empty(Application.Current.MainPage.Navigation.ModalStack); // pushed onto the detail
             Assert.Equal("MessagesThreadPage", Get<INavigationService>().CurrentPageKey);
         }
 

@@ -1,40 +1,227 @@
+using System;
 using System.Linq;
 using SolriTra.Mobile;
 using Xamarin.Forms;
 using Xunit;
-using Xunit.Abstractions;
 using static SolriTra.Tests.Jobs.AppHarness;
 
 namespace SolriTra.Tests.Jobs
 {
+    /// <summary>People and messages (J19-J26, J39), from MainActivity's start against the server stand-in. Alex's inbox is only read (HomeJobs counts it); messages go between sam and dana.</summary>
     [Collection(ServerFixture.Collection)]
     public class PeopleJobsTests
     {
-        readonly ITestOutputHelper o;
-        public PeopleJobsTests(ServerFixture server, ITestOutputHelper o) { this.o = o; StartApp(server); }
+        public PeopleJobsTests(ServerFixture server) => StartApp(server);
+
+        static AttendeesPageViewModel Directory()
+        {
+            Menu("People");
+            var vm = ViewModel<AttendeesPageViewModel>();
+            Wait(() => vm.SpeakerLoader.IsCompleted, "attendees");
+            return vm;
+        }
 
         static string[] Rows(AttendeesPageViewModel vm) { Wait(() => vm.SpeakerLoader.IsCompleted, "attendees"); return vm.SpeakerLoader.Result.SelectMany(g => g.Select(a => g.Key + ": " + a.Title)).ToArray(); }
 
+        static AttendeeCellViewModel Row(string name) => Directory().SpeakerLoader.Result.SelectMany(g => g).First(a => a.Title == name);
+
+        static AttendeeDetailPageViewModel Profile(string name)
+        {
+            var vm = ViewModel<AttendeeDetailPageViewModel>();
+            Assert.Equal(name, vm.Name);
+            Wait(() => vm.DataSource.IsCompleted, "profile");
+            return vm;
+        }
+
+        static string[] Groups(AttendeeDetailPageViewModel vm) => vm.DataSource.Result.Select(g => g.Key + ": " + string.Join(", ", g.OfType<TextCellViewModel>().Select(t => t.Text))).ToArray();
+
+        /// <summary>Types the subject (null: leaves it) and body on the compose page and sends.</summary>
+        static MessageComposePageViewModel Compose(string subject, string body)
+        {
+            var page = Show<MessageComposePage>();
+            Run(() => { if (subject != null) Tree(page).OfType<Entry>().Single().Text = subject; page.FindByName<Editor>("ComposeEditor").Text = body; });
+            Tap("Send");
+            return (MessageComposePageViewModel)page.BindingContext;
+        }
+
+        static InboxPageViewModel Inbox()
+        {
+            Menu("Messages");
+            var vm = ViewModel<InboxPageViewModel>();
+            Wait(() => vm.Messages.IsCompleted, "inbox");
+            return vm;
+        }
+
+        /// <summary>Whether the inbox on screen shows row's unread dot.</summary>
+        static bool Unread(MessagesListCellViewModel row) =>
+            Tree(((ViewCell)((ITemplatedItemsView<Cell>)Tree(Shown).OfType<ListView>().Single()).TemplatedItems.First(c => c.BindingContext == row)).View).OfType<BoxView>().Any();
+
+        /// <summary>sam writes to dana from her profile; dana opens it, unread, from her inbox.</summary>
+        static MessagesThreadPageViewModel DanaOpensSamsMessage(string subject)
+        {
+            SignIn("sam");
+            Run(Directory().ItemTappedCommand, Row("Dana Whitfield"));
+            Profile("Dana Whitfield");
+            Tap("Send Message");
+            Assert.True(Compose(subject, "Hello Dana").CanEdit);
+            Answer("Success!", "OK");
+            SignIn("dana");
+            return Open(r => r.Subtitle == subject, true);
+        }
+
+        /// <summary>Opens Messages and the row which picks, after checking its unread dot; the thread page's view model once loaded.</summary>
+        static MessagesThreadPageViewModel Open(Func<MessagesListCellViewModel, bool> which, bool unread)
+        {
+            var inbox = Inbox();
+            var row = inbox.Messages.Result.First(which);
+            Assert.Equal(unread, Unread(row));
+            Run(inbox.ItemTappedCommand, row);
+            var thread = ViewModel<MessagesThreadPageViewModel>();
+            Wait(() => thread.Messages?.IsCompleted == true, "thread");
+            return thread;
+        }
+
         [Fact]
-        public void J19_Explore()
+        public void J19_TheDirectoryListsAttendeesAToZAndFiltersThem()
         {
             SignIn("alex");
-            Menu("People");
-            var vm = ViewModel<AttendeesPageViewModel>();
-            o.WriteLine(string.Join(" | ", Rows(vm)));
+            var vm = Directory();
+            Assert.Equal(new[] { "A: Alex Morgan", "D: Dana Whitfield", "S: Sam Rivera" }, Rows(vm));
             Tap("Filter");
-            var page = Show<FilterPage>();
-            Wait(() => ((FilterPageViewModel)page.BindingContext).TableVisible, "filters");
-            var table = (TableView)page.FindByName("FilterTableView");
-            foreach (var s in table.Root) o.WriteLine(s.Title + ": " + string.Join(", ", s.Select(c => ((FilterCellViewModel)c.BindingContext).Text)));
-            var cell = (FilterSwitchCell)table.Root.SelectMany(s => s).First(c => ((FilterCellViewModel)c.BindingContext).Text == "Researcher");
-            Run(() => ((Switch)cell.FindByName("FilterSwitch")).IsToggled = true);
+            var filter = ViewModel<FilterPageViewModel>();
+            Wait(() => filter.TableVisible, "filters");
+            var cell = ((FilterPage)Shown).FindByName<TableView>("FilterTableView").Root.SelectMany(s => s).First(c => ((FilterCellViewModel)c.BindingContext).Text == "Researcher");
+            Run(() => { cell.SendAppearing(); Tree(((ViewCell)cell).View).OfType<Switch>().First().IsToggled = true; });
             Tap("Done");
-            Show<AttendeesPage>();
-            o.WriteLine(string.Join(" | ", Rows(vm)));
+            Wait(() => Rows(vm).Length == 2, "filtered attendees");
+            Assert.Equal(new[] { "D: Dana Whitfield", "S: Sam Rivera" }, Rows(vm));
             Tap("Reset");
-            Wait(() => Rows(vm).Length == 3, "reset");
-            o.WriteLine(string.Join(" | ", Rows(vm)));
+            Wait(() => Rows(vm).Length == 3, "all attendees again");
+            Run(vm.RefreshListData); // pull to refresh
+            Assert.Equal(3, Rows(ViewModel<AttendeesPageViewModel>()).Length);
+        }
+
+        [Fact]
+        public void J20_AnAttendeesProfileShowsThePersonCategoriesAndBio()
+        {
+            SignIn("alex");
+            Run(Directory().ItemTappedCommand, Row("Sam Rivera"));
+            var vm = Profile("Sam Rivera");
+            Assert.Equal(("Research Fellow", "Sunforge Labs"), (vm.Title, vm.Company));
+            Assert.Equal(new[] { "BIO: Studies cell lifetimes.", "ATTENDEE TYPE: Researcher" }, Groups(vm));
+            Run(vm.ExpandDescriptionCommand);
+            Assert.Equal("Studies cell lifetimes.", ((ExpandDescriptionModalPageViewModel)Show<ExpandedDescriptionModalPage>().BindingContext).Text);
+        }
+
+        [Fact]
+        public void J21_APresentersProfileOpensFromASessionsSpeakerCell()
+        {
+            SignIn("alex");
+            var topic = Await(() => Get<ProgramMediator>().GetTopic(new Guid("b3000000-0000-4000-8000-000000000001")));
+            Run(() => Get<INavigationService>().NavigateTo("SessionDetailsPage", topic));
+            var session = ViewModel<SessionDetailsPageViewModel>();
+            Wait(() => session.DataSource.IsCompleted, "session details");
+            Run(session.ItemTappedCommand, session.DataSource.Result.SelectMany(g => g).OfType<SpeakerCellViewModel>().Single());
+            var vm = Profile("Dana Whitfield");
+            Assert.Equal(new[] { "BIO: Dana has built solar farms on four continents.", "ATTENDEE TYPE: Researcher" }, Groups(vm));
+        }
+
+        [Fact]
+        public void J22_AMessageFromADirectoryRowReachesTheReceiver()
+        {
+            var subject = "Lunch? " + Guid.NewGuid().ToString("N");
+            SignIn("sam");
+            Run(Row("Dana Whitfield").DetailDisclosureTappedCommand);
+            var compose = Compose(subject, "Meet at noon?");
+            Assert.Equal(("Dana Whitfield", true), (compose.To, compose.CanEdit));
+            Answer("Success!", "OK");
+            Assert.IsType<AttendeesPage>(Show<AttendeesPage>());
+            SignIn("dana");
+            var row = Inbox().Messages.Result.First();
+            Assert.Equal(("Sam Rivera", subject, true), (row.Title, row.Subtitle, Unread(row)));
+        }
+
+        [Fact]
+        public void AnEmptySubjectOrBodyIsRefused()
+        {
+            SignIn("sam");
+            Run(Directory().ItemTappedCommand, Row("Dana Whitfield"));
+            Profile("Dana Whitfield");
+            Tap("Send Message");
+            Compose("", "Hello");
+            Assert.Equal("Please enter a subject", Answer("Error", "OK"));
+            Compose("Hello", " ");
+            Assert.Equal("Please enter some message text", Answer("Error", "OK"));
+            Assert.IsType<MessageComposePage>(Shown);
+        }
+
+        [Fact]
+        public void J23_TheInboxListsMessagesAndAnnouncementsNewestFirstUnreadMarked()
+        {
+            SignIn("alex");
+            var rows = Inbox().Messages.Result;
+            Assert.Equal(new[] { "Announcement: Lunch moved", "Sam Rivera: Coffee?", "Announcement: Welcome" }, rows.Select(r => r.Title + ": " + r.Subtitle));
+            Assert.True(Unread(rows[0]) && Unread(rows[2]));
+        }
+
+        [Fact]
+        public void J24_AThreadOpensIsMarkedReadAndTheReplyJoinsIt()
+        {
+            var subject = "Slides " + Guid.NewGuid().ToString("N");
+            var thread = DanaOpensSamsMessage(subject);
+            Assert.Equal((subject, "Hello Dana"), (thread.Title, thread.Messages.Result.Single().Text));
+            Tap("Reply");
+            var reply = Compose(null, "Sure, here they are");
+            Assert.Equal((false, subject, "Sam Rivera"), (reply.CanEdit, reply.Subject, reply.To));
+            Answer("Success!", "OK");
+            Open(r => r.Subtitle == subject, false);
+            SignIn("sam");
+            thread = Open(r => r.Subtitle == subject && r.Title == "Dana Whitfield", true);
+            Assert.Equal(new[] { "Hello Dana Start", "Sure, here they are End" }, thread.Messages.Result.Select(m => m.Text + " " + m.HorizontalOptions.Alignment));
+        }
+
+        [Fact]
+        public void AnAnnouncementOpensWithoutReplyAndIsThenRead()
+        {
+            SignIn("jo");
+            var vm = Open(r => r.Subtitle == "Welcome", true);
+            Assert.Equal(("Announcement", false), (vm.Title, vm.ComposeEnabled));
+            Assert.StartsWith("Welcome to SolLebEx 2015!", vm.Messages.Result.Single().Text);
+            Open(r => r.Subtitle == "Welcome", false);
+        }
+
+        [Fact]
+        public void J25_TheOtherPersonsProfileOpensFromTheThread()
+        {
+            Run(DanaOpensSamsMessage("Profile " + Guid.NewGuid().ToString("N")).NavigateToProfile);
+            Assert.Equal(new[] { "BIO: Studies cell lifetimes.", "ATTENDEE TYPE: Researcher" }, Groups(Profile("Sam Rivera")));
+        }
+
+        [Fact]
+        public void J26_NewConversationOffersTheAttendeeList()
+        {
+            SignIn("alex");
+            Inbox();
+            Tap("New", ((TabbedPage)Shown.Parent).Children[0]);
+            Answer("Go to...", "Attendees List");
+            Assert.Contains("S: Sam Rivera", Rows(ViewModel<AttendeesPageViewModel>()));
+        }
+
+        [Fact]
+        public void J39_TheOptInSwitchShowsAndChangesTheDirectoryOptInOnTheServer()
+        {
+            SignIn("dana");
+            bool Listed() => Await(() => Get<AttendeeMediator>().SearchAttendeesFromAPI("Whitfield")).Any();
+            foreach (var on in new[] { false, true })
+            {
+                Menu("Settings");
+                var cell = Tree(Show<SettingsPage>()).OfType<TableView>().Single().Root[0].OfType<SettingsSwitchCell>().Single();
+                var toggle = Tree(cell.View).OfType<Switch>().Single();
+                Assert.Equal(!on, toggle.IsToggled);
+                Run(() => { cell.SendAppearing(); toggle.IsToggled = on; });
+                Wait(() => toggle.IsEnabled && ((SettingsSwitchCellViewModel)cell.BindingContext).IsToggled == on, "the switch");
+                Assert.Equal(on, Listed());
+            }
         }
     }
 }

@@ -20,10 +20,11 @@ namespace SolriTra.Tests.Jobs
 
         const string Alex = "a1000000-0000-4000-8000-000000000001", Jo = "a1000000-0000-4000-8000-000000000003", K1 = "b3000000-0000-4000-8000-000000000001";
 
-        static void Sign(string name)
+        /// <summary>Signs in and waits for the loads AppHub queued in the background (sessions, speakers...), as a user browsing later would.</summary>
+        static void SignedIn(string name)
         {
             SignIn(name);
-            Run(() => Get<ScheduleMediator>().LoadScheduleData()); // TEMP until AppHub queues the schedule load
+            Await(() => Get<ApiDataLoader>().CheckAndClearBackgroundQueue());
         }
 
         static SessionCatalogPageViewModel Catalogue()
@@ -60,7 +61,9 @@ namespace SolriTra.Tests.Jobs
         static SessionDetailsPageViewModel Details(string code)
         {
             Catalogue();
-            TapRow<SessionCellViewModel>(s => s.Topic.Code == code);
+            var row = Session(code);
+            Wait(() => row.ItemInfo?.IsCompleted == true, "the row"); // the row has read the session's details before it can be tapped
+            TapRow<SessionCellViewModel>(s => s == row);
             var vm = ViewModel<SessionDetailsPageViewModel>();
             Wait(() => vm.DataSource.IsCompleted, "session details");
             return vm;
@@ -97,7 +100,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J8_TheCatalogueListsTheTopicsByDayJumpsToNowAndRefreshes()
         {
-            Sign("alex");
+            SignedIn("alex");
             var vm = Catalogue();
             Assert.Equal(new[] { 3, 4 }, vm.SessionLoader.Result.Select(g => g.Key.Day));
             Assert.Equal("K1 K2 W1 W2 W3", Codes(vm));
@@ -118,24 +121,24 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void TheCatalogueLoadsTopicsPageByPageInStartOrder()
         {
-            Sign("alex");
+            SignedIn("alex");
             Catalogue();
             var pages = Enumerable.Range(0, 3).Select(p => Await(() => Get<ProgramMediator>().GetFilteredTopicsByPage(p, 2))).ToList();
             Assert.Equal(new[] { 2, 2, 1 }, pages.Select(p => p.Count));
             Assert.Equal("K1 W1 W2 K2 W3", string.Join(" ", pages.SelectMany(p => p).Select(t => t.Code)).Replace("W2 W1", "W1 W2"));
         }
 
-        static FilterPageViewModel Filter()
+        static TableRoot Table() => ((FilterPage)Shown).FindByName<TableView>("FilterTableView").Root;
+
+        static void Filter()
         {
             Tap("Filter");
-            var vm = ViewModel<FilterPageViewModel>();
-            Wait(() => vm.TableVisible, "filters");
-            return vm;
+            Wait(() => Shown is FilterPage && Table().Count > 0, "filters");
         }
 
-        static List<FilterSwitchCell> Switches() => ((FilterPage)Shown).FindByName<TableView>("FilterTableView").Root.SelectMany(s => s).Cast<FilterSwitchCell>().ToList();
+        static List<FilterSwitchCell> Switches() => Table().SelectMany(s => s).Cast<FilterSwitchCell>().ToList();
 
-        static string Sections() => string.Join(" / ", ((FilterPage)Shown).FindByName<TableView>("FilterTableView").Root
+        static string Sections() => string.Join(" / ", Table()
             .Select(s => s.Title + ": " + string.Join(", ", s.Select(c => ((FilterCellViewModel)c.BindingContext).Text + (((FilterCellViewModel)c.BindingContext).IsToggled ? " on" : "")))));
 
         static void Toggle(string name)
@@ -147,7 +150,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J9_FiltersListTheCategoriesDoneAppliesThemResetClearsThemCancelLeavesThem()
         {
-            Sign("alex");
+            SignedIn("alex");
             var vm = Catalogue();
             Filter();
             Assert.Equal("Track: Grid & Storage, Solar Energy / Session Type: Keynote, Workshop", Sections());
@@ -170,7 +173,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J10_TheAgendaListsTheAgendaItemsByDay()
         {
-            Sign("alex");
+            SignedIn("alex");
             Catalogue();
             var tabs = (TabbedPage)Shown.Parent;
             Run(() => tabs.CurrentPage = tabs.Children[1]);
@@ -182,8 +185,8 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J11_SessionDetailsShowTheSessionItsPeoplePlaceResourcesCategoriesAndEvaluation()
         {
-            Sign("alex");
-            var vm = Details("K1");
+            SignedIn("alex");
+            var vm = Details("W2");
             var feedback = vm.DataSource.Result.SelectMany(g => g).OfType<SessionDetailsEvaluationCellViewModel>().Single();
             Wait(() => feedback.ButtonTitle == "Take Evaluation", "the evaluation cell");
             string Text(BaseDynamicListViewCellViewModel c) => c switch
@@ -195,15 +198,15 @@ namespace SolriTra.Tests.Jobs
                 CallToActionButtonListViewCellViewModel b => b.ButtonTitle,
                 _ => c.GetType().Name
             };
-            Assert.Equal(new[] { ": K1 Opening Keynote: The Solar Decade Tuesday, March 03 9:00 AM - 10:00 AM", "DESCRIPTION: Where solar power goes in the next ten years.",
-                "PRESENTERS: Dana Whitfield", "LOCATION: Room: Hall A", "RESOURCES: Keynote slides", "TRACK: Solar Energy", "FEEDBACK: Take Evaluation", "SESSION TYPE: Keynote" },
+            Assert.Equal(new[] { ": W2 Grid Storage at Scale Tuesday, March 03 10:30 AM - 11:30 AM", "DESCRIPTION: Batteries, pumped hydro and the city grid.",
+                "PRESENTERS: Ines Kowalski", "LOCATION: Room: Room 102", "RESOURCES: Storage workshop handout", "TRACK: Grid & Storage", "FEEDBACK: Take Evaluation", "SESSION TYPE: Workshop" },
                 vm.DataSource.Result.Select(g => g.Key.Title + ": " + string.Join(", ", g.Select(Text))));
         }
 
         [Fact]
         public void J12_AddingAndRemovingASessionChangesTheServerScheduleAndTheRowIcons()
         {
-            Sign("alex");
+            SignedIn("alex");
             Catalogue();
             var row = Session("W2");
             Wait(() => row.ButtonIconSource == "plus.png", "the row's add icon");
@@ -221,7 +224,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void AddingASessionThatAllowsNoSchedulingSaysSoAndKeepsTheAddIcon()
         {
-            Sign("alex");
+            SignedIn("alex");
             Catalogue();
             var row = Session("K2");
             Wait(() => row.ButtonIconSource == "plus.png", "the row's add icon");
@@ -234,7 +237,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J13_OneNoteOpensOneNoteOrItsStorePage()
         {
-            Sign("alex");
+            SignedIn("alex");
             Details("K1");
             Tap("OneNote");
             Assert.Equal("market://details?id=com.microsoft.office.onenote", ContextWrapper.StartedIntents.Last().Data.ToString());
@@ -243,7 +246,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J14_TheDocumentAndFloorPlanLinksOpenTheirUris()
         {
-            Sign("alex");
+            SignedIn("alex");
             Details("K1");
             TapRow<DocumentCellViewModel>();
             Assert.Equal(Server.BaseUrl + "/files/keynote-slides.pdf", AndroidPlatformServices.OpenedUris.Last().AbsoluteUri);
@@ -255,7 +258,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J15_ALongDescriptionAndMoreAttributesOpenInTheirOwnPages()
         {
-            Sign("alex");
+            SignedIn("alex");
             Details("W3");
             Assert.EndsWith("before conne...", Row<ExpandDescriptionCellViewModel>(d => true).Description);
             TapRow<ExpandDescriptionCellViewModel>();
@@ -272,7 +275,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J16_MyCalendarShowsEachDayWithMySessionsMeetingsAndAgenda()
         {
-            Sign("sam");
+            SignedIn("sam");
             Assert.Equal("Registration, Opening Keynote: The Solar Decade, Perovskite Cells in Practice, Grid Storage at Scale, Lunch, HelioWorks booth visit", Day(0).Replace("Grid Storage at Scale, Perovskite Cells in Practice", "Perovskite Cells in Practice, Grid Storage at Scale"));
             Assert.Equal(new[] { "Tuesday, Mar 03", "Wednesday, Mar 04" }, Calendar().Children.Select(p => p.Title));
             Assert.Equal("Expo Reception", Day(1));
@@ -281,7 +284,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void ADayWithNothingOfMineShowsOnlyTheAgendaAndARefreshBringsWhatTheServerAdded()
         {
-            Sign("jo");
+            SignedIn("jo");
             Assert.Equal("Registration, Lunch", Day(0));
             ServerSchedule("add", Jo, K1);
             try
@@ -298,7 +301,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J17_ExportOpensTheCalendarLinkFromTheServer()
         {
-            Sign("alex");
+            SignedIn("alex");
             Tap("Export", Calendar());
             Wait(() => AndroidPlatformServices.OpenedUris.LastOrDefault()?.AbsoluteUri == $"{Server.BaseUrl}/ics/{Alex}.ics", "the calendar link");
             Assert.Contains("SUMMARY:Opening Keynote: The Solar Decade", Ics(Alex));
@@ -307,7 +310,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J18_AddFromMyCalendarOffersSessionsAndOpensTheSchedule()
         {
-            Sign("alex");
+            SignedIn("alex");
             Tap("Add", Calendar());
             Answer("Choose an item to add", "Session");
             Show<SessionCatalogPage>();
