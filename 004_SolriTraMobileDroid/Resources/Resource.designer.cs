@@ -6,6 +6,7 @@ namespace SolriTra.Mobile.Droid
         public partial class Drawable
         {
             public const int check = 0x7f020000;
+            public const int document_link = 0x7f02000b;
             public const int etandoNavigationLogo = 0x7f020001;
             public const int fav_hero_locked = 0x7f020002;
             public const int fav_selected = 0x7f020003;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Albevo.Mobile.Domain.State;
 using Android.OS;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
@@ -40,6 +41,8 @@ namespace SolriTra.Tests.Jobs
         /// <summary>Launches MainActivity again over the app's files, as a new process would: SimpleIoc and the messenger start empty.</summary>
         public static void Restart()
         {
+            // The old process's memory goes with it: its timers (AppHub's loop) find no registrant to load for.
+            if (SimpleIoc.Default.IsRegistered<IModelState<Configuration>>()) Get<IModelState<Configuration>>().Current = null;
             SimpleIoc.Default.Reset();
             Messenger.Reset();
             AndroidHost.Launch(typeof(MainActivity).Assembly);

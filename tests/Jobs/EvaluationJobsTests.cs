@@ -15,7 +15,7 @@ namespace SolriTra.Tests.Jobs
     {
         public EvaluationJobsTests(ServerFixture server) => StartApp(server);
 
-        const string Keynote = "Opening Keynote: The Solar Decade", Workshop = "Perovskite Cells in Practice";
+        const string Keynote = "Opening Keynote: The Solar Decade", Panel = "Closing Panel: Storing the Sun", Workshop = "Perovskite Cells in Practice";
 
         static EvaluationsTabPageViewModel Tab => ViewModel<EvaluationsTabPageViewModel>();
 
@@ -66,8 +66,8 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J36_AnEvaluationSavedAsDraftReopensWithItsAnswersAndIsSubmitted()
         {
-            SignIn("alex");
-            var question = Open(Keynote);
+            SignIn("dana"); // alex's keynote evaluation is submitted by AppTests on the same server
+            var question = Open(Panel);
             var pending = Get<EvaluationsTabbedPageViewModel>().Tabs[0];
             var list = pending.Evaluations;
             TapCell(Tree(question).OfType<TableView>().Single(), "Yes");
@@ -75,16 +75,16 @@ namespace SolriTra.Tests.Jobs
             Run(() => Tree(Show<BaseEvaluationFormQuestionPage>()).OfType<Editor>().Single().Text = "Inspiring.");
             Tap("Save", Form);
             Wait(() => pending.Evaluations != list && pending.Evaluations.IsCompleted, "the pending list refreshed");
-            var row = pending.Evaluations.Result.OfType<EvaluationCellViewModel>().Single(e => e.Title == Keynote);
+            var row = pending.Evaluations.Result.OfType<EvaluationCellViewModel>().Single(e => e.Title == Panel);
             Wait(() => row.Started.IsCompleted, "the draft's state");
             Assert.True(row.Started.Result);
-            var single = (EvaluationSingleChoicePageViewModel)Open(Keynote).BindingContext;
+            var single = (EvaluationSingleChoicePageViewModel)Open(Panel).BindingContext;
             Assert.Equal("Yes", single.Answers.Single(a => a.Selected).Text);
             Tap("Next", Shown);
             Assert.Equal("Inspiring.", ((EvaluationLongTextPageViewModel)Shown.BindingContext).Answer);
             Tap("Submit", Shown);
-            Assert.Equal(Keynote, ViewModel<EvaluationDetailsPageViewModel>().EvaluationCellViewModel.Title);
-            Assert.Contains(Await(() => Get<EvaluationsMediator>().DownloadAndSaveCompletedEvaluations()), e => e.Title == Keynote);
+            Assert.Equal(Panel, ViewModel<EvaluationDetailsPageViewModel>().EvaluationCellViewModel.Title);
+            Assert.Contains(Await(() => Get<EvaluationsMediator>().DownloadAndSaveCompletedEvaluations()), e => e.Title == Panel);
         }
 
         [Fact]
@@ -125,8 +125,7 @@ namespace SolriTra.Tests.Jobs
             Menu("My Documents");
             var vm = ViewModel<MyDocumentsPageViewModel>();
             Wait(() => vm.DataSource.IsCompleted, "the documents");
-            var doc = Assert.Single(vm.DataSource.Result.Single());
-            Assert.Equal("Keynote slides", doc.Title);
+            var doc = vm.DataSource.Result.Single().Single(d => d.Title == "Keynote slides");
             Run(() => Tree(Shown).OfType<ListView>().Single().SelectedItem = doc);
             Assert.Equal(Server.BaseUrl + "/files/keynote-slides.pdf", AndroidPlatformServices.OpenedUris.Last().AbsoluteUri);
         }

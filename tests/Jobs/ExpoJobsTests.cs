@@ -43,7 +43,7 @@ namespace SolriTra.Tests.Jobs
         static string Name(object row) => (row as IconCellViewModel)?.Title ?? (row as Topic)?.Title ?? (row as CompanyTitleCellViewModel)?.Name;
         static string Names(Page page) => string.Join(", ", Groups(page).SelectMany(g => g).Select(Name));
 
-        /// <summary>Taps the first row of the list on screen that match picks, as a finger does.</summary>
+        /// <summary>Taps the first row of the list on screen that match accepts, as a finger does.</summary>
         static void TapRow(Func<object, bool> match)
         {
             var list = Tree(Shown).OfType<ListView>().First();

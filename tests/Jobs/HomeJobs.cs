@@ -65,7 +65,7 @@ namespace SolriTra.Tests.Jobs
         }
 
         [Fact]
-        public void J7_TheSideMenuOpensEachPageAndNavigationPagesPushOntoTheDetail()
+        public void J7_TheSideMenuIsBuiltOnSignInAndOpensEachOfItsPages()
         {
             SignIn("alex");
             Assert.IsType<MainMasterDetailPage>(Application.Current.MainPage);

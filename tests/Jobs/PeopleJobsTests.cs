@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using SolriTra.Mobile;
+using SolriTra.Mobile.Framework;
 using Xamarin.Forms;
 using Xunit;
 using static SolriTra.Tests.Jobs.AppHarness;
@@ -13,11 +14,18 @@ namespace SolriTra.Tests.Jobs
     {
         public PeopleJobsTests(ServerFixture server) => StartApp(server);
 
+        /// <summary>Signs in and waits for the background loads it queued: the directory is saved again (its categories are briefly gone).</summary>
+        static void Sign(string name)
+        {
+            SignIn(name);
+            Await(() => Get<ApiDataLoader>().CheckAndClearBackgroundQueue());
+        }
+
         static AttendeesPageViewModel Directory()
         {
             Menu("People");
             var vm = ViewModel<AttendeesPageViewModel>();
-            Wait(() => vm.SpeakerLoader.IsCompleted, "attendees");
+            Rows(vm);
             return vm;
         }
 
@@ -59,13 +67,13 @@ namespace SolriTra.Tests.Jobs
         /// <summary>sam writes to dana from her profile; dana opens it, unread, from her inbox.</summary>
         static MessagesThreadPageViewModel DanaOpensSamsMessage(string subject)
         {
-            SignIn("sam");
+            Sign("sam");
             Run(Directory().ItemTappedCommand, Row("Dana Whitfield"));
             Profile("Dana Whitfield");
             Tap("Send Message");
             Assert.True(Compose(subject, "Hello Dana").CanEdit);
             Answer("Success!", "OK");
-            SignIn("dana");
+            Sign("dana");
             return Open(r => r.Subtitle == subject, true);
         }
 
@@ -84,7 +92,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J19_TheDirectoryListsAttendeesAToZAndFiltersThem()
         {
-            SignIn("alex");
+            Sign("alex");
             var vm = Directory();
             Assert.Equal(new[] { "A: Alex Morgan", "D: Dana Whitfield", "S: Sam Rivera" }, Rows(vm));
             Tap("Filter");
@@ -104,7 +112,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J20_AnAttendeesProfileShowsThePersonCategoriesAndBio()
         {
-            SignIn("alex");
+            Sign("alex");
             Run(Directory().ItemTappedCommand, Row("Sam Rivera"));
             var vm = Profile("Sam Rivera");
             Assert.Equal(("Research Fellow", "Sunforge Labs"), (vm.Title, vm.Company));
@@ -116,7 +124,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J21_APresentersProfileOpensFromASessionsSpeakerCell()
         {
-            SignIn("alex");
+            Sign("alex");
             var topic = Await(() => Get<ProgramMediator>().GetTopic(new Guid("b3000000-0000-4000-8000-000000000001")));
             Run(() => Get<INavigationService>().NavigateTo("SessionDetailsPage", topic));
             var session = ViewModel<SessionDetailsPageViewModel>();
@@ -130,13 +138,13 @@ namespace SolriTra.Tests.Jobs
         public void J22_AMessageFromADirectoryRowReachesTheReceiver()
         {
             var subject = "Lunch? " + Guid.NewGuid().ToString("N");
-            SignIn("sam");
+            Sign("sam");
             Run(Row("Dana Whitfield").DetailDisclosureTappedCommand);
             var compose = Compose(subject, "Meet at noon?");
             Assert.Equal(("Dana Whitfield", true), (compose.To, compose.CanEdit));
             Answer("Success!", "OK");
             Assert.IsType<AttendeesPage>(Show<AttendeesPage>());
-            SignIn("dana");
+            Sign("dana");
             var row = Inbox().Messages.Result.First();
             Assert.Equal(("Sam Rivera", subject, true), (row.Title, row.Subtitle, Unread(row)));
         }
@@ -144,7 +152,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void AnEmptySubjectOrBodyIsRefused()
         {
-            SignIn("sam");
+            Sign("sam");
             Run(Directory().ItemTappedCommand, Row("Dana Whitfield"));
             Profile("Dana Whitfield");
             Tap("Send Message");
@@ -158,7 +166,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J23_TheInboxListsMessagesAndAnnouncementsNewestFirstUnreadMarked()
         {
-            SignIn("alex");
+            Sign("alex");
             var rows = Inbox().Messages.Result;
             Assert.Equal(new[] { "Announcement: Lunch moved", "Sam Rivera: Coffee?", "Announcement: Welcome" }, rows.Select(r => r.Title + ": " + r.Subtitle));
             Assert.True(Unread(rows[0]) && Unread(rows[2]));
@@ -175,7 +183,7 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal((false, subject, "Sam Rivera"), (reply.CanEdit, reply.Subject, reply.To));
             Answer("Success!", "OK");
             Open(r => r.Subtitle == subject, false);
-            SignIn("sam");
+            Sign("sam");
             thread = Open(r => r.Subtitle == subject && r.Title == "Dana Whitfield", true);
             Assert.Equal(new[] { "Hello Dana Start", "Sure, here they are End" }, thread.Messages.Result.Select(m => m.Text + " " + m.HorizontalOptions.Alignment));
         }
@@ -183,7 +191,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void AnAnnouncementOpensWithoutReplyAndIsThenRead()
         {
-            SignIn("jo");
+            Sign("jo");
             var vm = Open(r => r.Subtitle == "Welcome", true);
             Assert.Equal(("Announcement", false), (vm.Title, vm.ComposeEnabled));
             Assert.StartsWith("Welcome to SolLebEx 2015!", vm.Messages.Result.Single().Text);
@@ -200,7 +208,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J26_NewConversationOffersTheAttendeeList()
         {
-            SignIn("alex");
+            Sign("alex");
             Inbox();
             Tap("New", ((TabbedPage)Shown.Parent).Children[0]);
             Answer("Go to...", "Attendees List");
@@ -210,7 +218,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J39_TheOptInSwitchShowsAndChangesTheDirectoryOptInOnTheServer()
         {
-            SignIn("dana");
+            Sign("dana");
             bool Listed() => Await(() => Get<AttendeeMediator>().SearchAttendeesFromAPI("Whitfield")).Any();
             foreach (var on in new[] { false, true })
             {

@@ -58,12 +58,11 @@ namespace SolriTra.Tests.Jobs
 
         static SessionCellViewModel Session(string code) => Row<SessionCellViewModel>(s => s.Topic.Code == code);
 
-        static SessionDetailsPageViewModel Details(string code)
+        /// <summary>Taps the session's row in the catalogue (opened unless on screen), without a code takes the page on screen; the details' view model once loaded.</summary>
+        static SessionDetailsPageViewModel Details(string code = null)
         {
-            Catalogue();
-            var row = Session(code);
-            Wait(() => row.ItemInfo?.IsCompleted == true, "the row"); // the row has read the session's details before it can be tapped
-            TapRow<SessionCellViewModel>(s => s == row);
+            if (code != null && !(Shown is SessionCatalogPage)) Catalogue();
+            if (code != null) TapRow<SessionCellViewModel>(s => s.Topic.Code == code);
             var vm = ViewModel<SessionDetailsPageViewModel>();
             Wait(() => vm.DataSource.IsCompleted, "session details");
             return vm;
@@ -80,7 +79,6 @@ namespace SolriTra.Tests.Jobs
             Assert.Contains("\"Success\":true", http.PostAsync($"{Server.BaseUrl}/2.3/schedule/{action}?registrantkey={key}&Id={topic}", null).Result.Content.ReadAsStringAsync().Result);
         }
 
-        /// <summary>Opens My Calendar on day tab index; the titles of that day's items once loaded.</summary>
         static MyCalendarPage Calendar()
         {
             Menu("My Calendar");
@@ -88,6 +86,7 @@ namespace SolriTra.Tests.Jobs
             return (MyCalendarPage)Shown.Parent;
         }
 
+        /// <summary>Opens My Calendar on day tab index; the titles of that day's items once loaded.</summary>
         static string Day(int index)
         {
             var tabs = Calendar();
@@ -136,15 +135,13 @@ namespace SolriTra.Tests.Jobs
             Wait(() => Shown is FilterPage && Table().Count > 0, "filters");
         }
 
-        static List<FilterSwitchCell> Switches() => Table().SelectMany(s => s).Cast<FilterSwitchCell>().ToList();
-
         static string Sections() => string.Join(" / ", Table()
             .Select(s => s.Title + ": " + string.Join(", ", s.Select(c => ((FilterCellViewModel)c.BindingContext).Text + (((FilterCellViewModel)c.BindingContext).IsToggled ? " on" : "")))));
 
         static void Toggle(string name)
         {
-            var cell = Switches().First(c => ((FilterCellViewModel)c.BindingContext).Text == name);
-            Run(() => { cell.SendAppearing(); Tree(cell.View).OfType<Switch>().First().IsToggled = true; });
+            var cell = Table().SelectMany(s => s).OfType<FilterSwitchCell>().First(c => ((FilterCellViewModel)c.BindingContext).Text == name);
+            Run(() => { cell.SendAppearing(); Tree(cell.View).OfType<Switch>().First().IsToggled = true; }); // the switch shows, then is turned on
         }
 
         [Fact]
@@ -215,8 +212,9 @@ namespace SolriTra.Tests.Jobs
             Wait(() => details.MyCalendarIcon == ToolbarIcons.CheckNoFill, "the details' added icon");
             Assert.Contains("SUMMARY:Grid Storage at Scale", Ics(Alex));
             Assert.Equal("check.png", row.ButtonIconSource);
-            Catalogue();
-            Run(Session("W2").ButtonTapCommand);
+            Run(Get<INavigationService>().GoBack);
+            Show<SessionCatalogPage>();
+            Run(row.ButtonTapCommand);
             Wait(() => row.ButtonIconSource == "plus.png" && !row.IsWorking, "the row's add icon again");
             Assert.DoesNotContain("Grid Storage at Scale", Ics(Alex));
         }
@@ -277,8 +275,10 @@ namespace SolriTra.Tests.Jobs
         {
             SignedIn("sam");
             Assert.Equal("Registration, Opening Keynote: The Solar Decade, Perovskite Cells in Practice, Grid Storage at Scale, Lunch, HelioWorks booth visit", Day(0).Replace("Grid Storage at Scale, Perovskite Cells in Practice", "Perovskite Cells in Practice, Grid Storage at Scale"));
-            Assert.Equal(new[] { "Tuesday, Mar 03", "Wednesday, Mar 04" }, Calendar().Children.Select(p => p.Title));
+            TapRow<SessionCellViewModel>();
+            Assert.Equal("Opening Keynote: The Solar Decade", ((SessionDetailsTitleCellViewModel)Details().DataSource.Result[0][0]).SessionTitle);
             Assert.Equal("Expo Reception", Day(1));
+            Assert.Equal(new[] { "Tuesday, Mar 03", "Wednesday, Mar 04" }, Calendar().Children.Select(p => p.Title));
         }
 
         [Fact]
