@@ -130,15 +130,19 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal(Server.BaseUrl + "/files/keynote-slides.pdf", AndroidPlatformServices.OpenedUris.Last().AbsoluteUri);
         }
 
-        [Fact]
-        public void J40_J41_PushSwitchUnregistersAndRegistersAndHelpOpensTheSupportMail()
+        static TableView Settings()
         {
             SignIn("alex");
             Menu("Settings");
-            var table = Tree(Show<SettingsPage>()).OfType<TableView>().Single();
-            var cell = table.Root.SelectMany(s => s).OfType<SettingsSwitchCell>().Single(c => ((SettingsSwitchCellViewModel)c.BindingContext).SettingsKey == "PushNotificationsEnabled");
+            return Tree(Show<SettingsPage>()).OfType<TableView>().Single();
+        }
+
+        [Fact]
+        public void J40_ThePushSwitchUnregistersAndRegistersThroughGcm()
+        {
+            var cell = Settings().Root.SelectMany(s => s).OfType<SettingsSwitchCell>().Single(c => ((SettingsSwitchCellViewModel)c.BindingContext).SettingsKey == "PushNotificationsEnabled");
             var push = Tree(cell.View).OfType<Switch>().Single();
-            Run(cell.SendAppearing);
+            Run(cell.SendAppearing); // as the table shows it
             foreach (var (on, call) in new[] { (false, "UnRegister"), (true, "Register YOUR_SENDER_ID") })
             {
                 Run(() => push.IsToggled = on);
@@ -146,7 +150,12 @@ namespace SolriTra.Tests.Jobs
                 Assert.Equal(on, push.IsToggled);
                 Assert.Equal(call, GcmClient.Calls.Last());
             }
-            TapCell(table, "Help");
+        }
+
+        [Fact]
+        public void J41_HelpOpensTheSupportMail()
+        {
+            TapCell(Settings(), "Help");
             Assert.Equal("mailto:support@conference-app.example?subject=Conference%20App%20Support", AndroidPlatformServices.OpenedUris.Last().OriginalString);
         }
     }
