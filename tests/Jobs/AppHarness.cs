@@ -42,6 +42,8 @@ namespace SolriTra.Tests.Jobs
         public static void Restart()
         {
             // The old process's memory goes with it: its timers (AppHub's loop) find no registrant to load for.
+            // Its queued loads finish first, so none maps (and fetches a configuration) after that.
+            if (SimpleIoc.Default.IsRegistered<SolriTra.Mobile.Framework.ApiDataLoader>()) Await(() => Get<SolriTra.Mobile.Framework.ApiDataLoader>().CheckAndClearBackgroundQueue());
             if (SimpleIoc.Default.IsRegistered<IModelState<Configuration>>()) Get<IModelState<Configuration>>().Current = null;
             SimpleIoc.Default.Reset();
             Messenger.Reset();
