@@ -43,7 +43,12 @@ namespace SolriTra.Tests.Jobs
         {
             // The old process's memory goes with it: its timers (AppHub's loop) find no registrant to load for.
             // Its queued loads finish first, so none maps (and fetches a configuration) after that.
-            if (SimpleIoc.Default.IsRegistered<SolriTra.Mobile.Framework.ApiDataLoader>()) Await(() => Get<SolriTra.Mobile.Framework.ApiDataLoader>().CheckAndClearBackgroundQueue());
+            if (SimpleIoc.Default.IsRegistered<SolriTra.Mobile.Framework.ApiDataLoader>())
+            {
+                Task queue = null;
+                Run(() => queue = Get<SolriTra.Mobile.Framework.ApiDataLoader>().CheckAndClearBackgroundQueue());
+                Until(() => queue.IsCompleted);
+            }
             if (SimpleIoc.Default.IsRegistered<IModelState<Configuration>>()) Get<IModelState<Configuration>>().Current = null;
             SimpleIoc.Default.Reset();
             Messenger.Reset();
