@@ -167,5 +167,22 @@ namespace SolriTra.Tests.Jobs
         }
 
         public static MyConferencePage Home() { Menu("My Conference"); return Show<MyConferencePage>(); }
+
+        /// <summary>The rows of the filter page on screen.</summary>
+        public static TableRoot FilterTable() => ((FilterPage)Shown).FindByName<TableView>("FilterTableView").Root;
+
+        /// <summary>Opens the filters of the page on screen and waits for their switches.</summary>
+        public static void OpenFilters()
+        {
+            Tap("Filter");
+            Wait(() => Shown is FilterPage && FilterTable().Count > 0, "filters");
+        }
+
+        /// <summary>Turns on the filter switch labelled text, as a finger does: the switch shows, then is turned on.</summary>
+        public static void ToggleFilter(string text)
+        {
+            var cell = FilterTable().SelectMany(s => s).OfType<FilterSwitchCell>().First(c => ((FilterCellViewModel)c.BindingContext).Text == text);
+            Run(() => { cell.SendAppearing(); Tree(cell.View).OfType<Switch>().First().IsToggled = true; });
+        }
     }
 }

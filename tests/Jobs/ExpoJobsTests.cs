@@ -78,13 +78,6 @@ namespace SolriTra.Tests.Jobs
 
         static string Sections(CompanyDetailPageViewModel vm) => string.Join(", ", vm.DataSource.Result.Select(g => g.Key.Title));
 
-        static void Toggle(string filter)
-        {
-            Wait(() => Tree(Shown).OfType<TableView>().Any(), "the filters");
-            var cell = Tree(Shown).OfType<TableView>().First().Root.SelectMany(s => s).Cast<FilterSwitchCell>().First(c => ((FilterCellViewModel)c.BindingContext).Text == filter);
-            Run(() => { cell.SendAppearing(); Tree(cell.View).OfType<Switch>().First().IsToggled = true; });
-        }
-
         static TabbedPage Search(string text)
         {
             Exhibitors();
@@ -102,9 +95,8 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal(All, Names(Shown));
             Assert.Equal(new[] { "G", "H", "S", "V" }, vm.GroupedCompanies.Result.Select(g => g.Key));
             Assert.Equal("Booth 101", vm.GroupedCompanies.Result[1][0].Subtitle);
-            Tap("Filter");
-            Show<FilterPage>();
-            Toggle("Gold");
+            OpenFilters();
+            ToggleFilter("Gold");
             Tap("Done");
             Wait(() => Names(Show<ExhibitorsTabPage>()) == "HelioWorks", "the Gold exhibitors");
             Tap("Reset");

@@ -95,11 +95,8 @@ namespace SolriTra.Tests.Jobs
             Sign("alex");
             var vm = Directory();
             Assert.Equal(new[] { "A: Alex Morgan", "D: Dana Whitfield", "S: Sam Rivera" }, Rows(vm));
-            Tap("Filter");
-            var filter = ViewModel<FilterPageViewModel>();
-            Wait(() => filter.TableVisible, "filters");
-            var cell = ((FilterPage)Shown).FindByName<TableView>("FilterTableView").Root.SelectMany(s => s).First(c => ((FilterCellViewModel)c.BindingContext).Text == "Researcher");
-            Run(() => { cell.SendAppearing(); Tree(((ViewCell)cell).View).OfType<Switch>().First().IsToggled = true; });
+            OpenFilters();
+            ToggleFilter("Researcher");
             Tap("Done");
             Wait(() => Rows(vm).Length == 2, "filtered attendees");
             Assert.Equal(new[] { "D: Dana Whitfield", "S: Sam Rivera" }, Rows(vm));

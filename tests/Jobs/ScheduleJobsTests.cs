@@ -127,41 +127,27 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal("K1 W1 W2 K2 W3", string.Join(" ", pages.SelectMany(p => p).Select(t => t.Code)).Replace("W2 W1", "W1 W2"));
         }
 
-        static TableRoot Table() => ((FilterPage)Shown).FindByName<TableView>("FilterTableView").Root;
-
-        static void Filter()
-        {
-            Tap("Filter");
-            Wait(() => Shown is FilterPage && Table().Count > 0, "filters");
-        }
-
-        static string Sections() => string.Join(" / ", Table()
+        static string Sections() => string.Join(" / ", FilterTable()
             .Select(s => s.Title + ": " + string.Join(", ", s.Select(c => ((FilterCellViewModel)c.BindingContext).Text + (((FilterCellViewModel)c.BindingContext).IsToggled ? " on" : "")))));
-
-        static void Toggle(string name)
-        {
-            var cell = Table().SelectMany(s => s).OfType<FilterSwitchCell>().First(c => ((FilterCellViewModel)c.BindingContext).Text == name);
-            Run(() => { cell.SendAppearing(); Tree(cell.View).OfType<Switch>().First().IsToggled = true; }); // the switch shows, then is turned on
-        }
 
         [Fact]
         public void J9_FiltersListTheCategoriesDoneAppliesThemResetClearsThemCancelLeavesThem()
         {
             SignedIn("alex");
             var vm = Catalogue();
-            Filter();
+            OpenFilters();
             Assert.Equal("Track: Grid & Storage, Solar Energy / Session Type: Keynote, Workshop", Sections());
-            Toggle("Workshop");
+            ToggleFilter("Workshop");
             Tap("Done");
             Wait(() => Shown is SessionCatalogPage && vm.SessionLoader.IsCompleted && Codes(vm) == "W1 W2", "the workshops");
-            Filter();
+            OpenFilters();
             Assert.Equal("Track: Grid & Storage, Solar Energy / Session Type: Keynote, Workshop on", Sections());
             Tap("Reset");
             Assert.Equal("Track: Grid & Storage, Solar Energy / Session Type: Keynote, Workshop", Sections());
             Tap("Cancel");
             Show<SessionCatalogPage>();
             Assert.Equal("W1 W2", Codes(vm));
-            Filter();
+            OpenFilters();
             Tap("Reset");
             Tap("Done");
             Wait(() => Shown is SessionCatalogPage && vm.SessionLoader.IsCompleted && Codes(vm) == "K1 K2 W1 W2 W3", "every session");
