@@ -38,8 +38,9 @@ namespace SolriTra.Mobile
             {
                 var dataTemplate = TemplateSelector.SelectTemplate(cell, cell.BindingContext);
                 // The chosen template must create a ViewCell. Only its View is kept; the created
-                // cell itself is dropped.
-                cell.View = ((ViewCell)dataTemplate.CreateContent()).View;
+                // cell itself is dropped. With no template the cell is left as it is.
+                if (dataTemplate != null)
+                    cell.View = ((ViewCell)dataTemplate.CreateContent()).View;
             }
         }
     }

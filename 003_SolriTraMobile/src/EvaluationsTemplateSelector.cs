@@ -19,8 +19,8 @@ namespace SolriTra.Mobile
                     return EvaluationCellTemplate;
                 case CellTypes.OverallEvaluation:
                     return OverallEvaluationCellTemplate;
-                // Cell types other than the two evaluation kinds return null, leaving the choice
-                // to the list view.
+                // Cell types other than the two evaluation kinds return null, and the list view
+                // leaves that cell as it is.
                 default:
                     return null;
             }

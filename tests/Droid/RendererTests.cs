@@ -87,6 +87,10 @@ namespace SolriTra.Tests.Droid
             Assert.Equal("check", Name(((ButtonRenderer)renderer).Control.Background));
             Assert.Equal(new[] { "Save", "ClipPath circle(50,50,45)", "DrawColor #FFFF0000" }, Drawn(renderer.View).Take(3));
             Assert.Equal("DrawPath circle(50,50,45) STROKE #FFFFFFFF w=5", Drawn(renderer.View).Last());
+            var info = Tree(new EvaluationCell { BindingContext = ViewModelBinder.GetViewModel<EvaluationCellViewModel>() }.View).OfType<IconButton>().Single();
+            renderer = Render<IconButtonRenderer>(info);
+            Run(() => info.Text = " ");
+            Assert.Equal("info_color", Name(((ButtonRenderer)renderer).Control.Background));
         }
 
         [Fact]

@@ -33,6 +33,8 @@ namespace SolriTra.Tests.Jobs
             var list = vm.Evaluations;
             Run(Tree(Shown).OfType<ListView>().Single().RefreshCommand);
             Wait(() => vm.Evaluations != list && vm.Evaluations.IsCompleted, tab + " evaluations");
+            var rows = ((ITemplatedItemsView<Cell>)Tree(Shown).OfType<ListView>().Single()).TemplatedItems;
+            Run(() => rows.ToList()); // the rows on screen, as the platform makes them
             return vm.Evaluations.Result.OfType<EvaluationCellViewModel>().FirstOrDefault(e => e.Title == title);
         }
 
