@@ -20,6 +20,9 @@ namespace SolriTra.Tests
 
         public string BaseUrl { get; }
 
+        /// <summary>What the server has written so far.</summary>
+        public string Output { get { lock (output) return output.ToString(); } }
+
         public ServerFixture()
         {
 #if DEBUG

@@ -80,6 +80,9 @@ namespace SolriTra.Mobile
 				Task scheduleTask = ScheduleMediator.GetAndSaveRegistrantSchedule (true);
 				requiredTask.Add (scheduleTask);
 
+				// The signed-in user's inbox, for the home screen and the messages
+				requiredTask.Add (MessagingMediator.FetchMessagesAndAnnouncementsFromAPI ());
+
 				try {
 					await Task.WhenAll (requiredTask);
 				} catch (TaskCanceledException tce) {

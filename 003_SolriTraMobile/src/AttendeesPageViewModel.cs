@@ -169,9 +169,8 @@ namespace SolriTra.Mobile
 				HandleException(ex);
 			}
 
-			// Reached on an empty page or on error; for load-more this replaces the accumulated
-			// result with an empty list.
-			return new ObservableCollection<Grouping<string, AttendeeCellViewModel>>();
+			// Reached on an empty page or on error; load-more keeps the list it was given.
+			return groupedPeople ?? new ObservableCollection<Grouping<string, AttendeeCellViewModel>>();
 		}
 
 		async Task ResetAllFilters()

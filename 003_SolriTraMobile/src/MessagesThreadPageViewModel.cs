@@ -49,7 +49,7 @@ namespace SolriTra.Mobile
 		public bool ComposeEnabled
 		{
 			get { return composeEnabled; }
-			set { Set(() => ComposeEnabled, ref composeEnabled, value); }
+			set { if (Set(() => ComposeEnabled, ref composeEnabled, value)) AddMessageCommand.RaiseCanExecuteChanged(); }
 		}
 		bool tableVisible;
 		public bool TableVisible
@@ -82,7 +82,7 @@ namespace SolriTra.Mobile
 			get
 			{
 				return addMessageCommand
-					?? (addMessageCommand = new RelayCommand(() => NavigationService.NavigateTo("MessageComposePage", new MessageData(RootMessage, SendToRegistrant))));
+					?? (addMessageCommand = new RelayCommand(() => NavigationService.NavigateTo("MessageComposePage", new MessageData(RootMessage, SendToRegistrant)), () => ComposeEnabled));
 			}
 		}
 

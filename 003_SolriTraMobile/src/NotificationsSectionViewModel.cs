@@ -54,6 +54,8 @@ namespace SolriTra.Mobile
 				}
 
 				var latestMessages = await MessagingMediator.GetLatestMessagesForDisplay(3);
+				// Rows that no message fills below are hidden.
+				HasMessageOne = HasMessageTwo = HasMessageThree = false;
 
 				if (latestMessages != null && latestMessages.Count > 0)
 				{

@@ -132,7 +132,8 @@ api.MapGet("/registrant/directoryoptin", (HttpRequest r) =>
 });
 api.MapGet("/registrant/optedin", (HttpRequest r) => Reg(r) is JsonObject reg ? J(r, Response((bool)reg["DirectoryOptIn"], "", S(reg, "Key"))) : Results.Unauthorized());
 
-// Contributor e-mails: when a registrant's contributor status differs from the one its e-mails were sent for, they are sent again (kept in SentEmails).
+// Contributor e-mails: when a registrant's contributor status differs from the one its e-mails were sent for, they are sent again (kept in SentEmails
+// and written to the output, as this stand-in's mail).
 api.MapPost("/registrant/updateemails", (HttpRequest r) =>
 {
     var reg = Reg(r);
@@ -140,7 +141,9 @@ api.MapPost("/registrant/updateemails", (HttpRequest r) =>
     bool contributor = (bool?)reg["Contributor"] ?? false;
     if (((bool?)reg["EmailedAsContributor"] ?? false) == contributor) return J(r, Response(true, "No emails to re-send", S(reg, "Key")));
     reg["EmailedAsContributor"] = contributor;
-    st.Seed["SentEmails"].AsArray().Add(new JsonObject { ["To"] = S(reg, "Email"), ["Subject"] = contributor ? "Your contributor details" : "Your attendee details", ["Created"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ") });
+    var mail = new JsonObject { ["To"] = S(reg, "Email"), ["Subject"] = contributor ? "Your contributor details" : "Your attendee details", ["Created"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ") };
+    st.Seed["SentEmails"].AsArray().Add(mail);
+    Console.WriteLine($"Mail to {mail["To"]}: {mail["Subject"]}");
     return J(r, Response(true, "1 email re-sent", S(reg, "Key")));
 });
 

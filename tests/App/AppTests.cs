@@ -156,6 +156,8 @@ namespace SolriTra.Tests.App
         {
             await SignIn("dana");
             await Get<AttendeeMediator>().UpdateEmails();
+            // dana is a contributor not yet mailed as one: the run's first call (here or at a sign-in in the app) mails her.
+            Assert.True(SpinWait.SpinUntil(() => server.Output.Contains("Mail to dana@helioworks.example: Your contributor details"), 5000));
         }
 
         [Fact]

@@ -98,7 +98,7 @@ namespace SolriTra.Tests.Jobs
 
         static Action Tappable(Element root, string text)
         {
-            if (root is Page page && page.ToolbarItems.FirstOrDefault(t => t.Text == text) is ToolbarItem item) return ((IMenuItemController)item).Activate;
+            if (root is Page page && page.ToolbarItems.FirstOrDefault(t => t.Text == text && t.IsEnabled) is ToolbarItem item) return ((IMenuItemController)item).Activate;
             if (Tree(root).OfType<Button>().FirstOrDefault(b => b.Text == text && b.IsEnabled) is Button button) return ((IButtonController)button).SendClicked;
             var view = Tree(root).OfType<View>().FirstOrDefault(x => x.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && Tree(x).OfType<Label>().Any(l => l.Text == text));
             return view == null ? null : (Action)(() => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view));

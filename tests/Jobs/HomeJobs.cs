@@ -1,5 +1,6 @@
 using System.Linq;
 using SolriTra.Mobile;
+using SolriTra.Mobile.Framework;
 using SolriTra.Mobile.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -62,6 +63,17 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal(latest[0].Id, Show<MessagesThreadPage>().Message.Id);
             Assert.Empty(Application.Current.MainPage.Navigation.ModalStack); // pushed onto the detail
             Assert.Equal("MessagesThreadPage", Get<INavigationService>().CurrentPageKey);
+        }
+
+        [Fact]
+        public void AfterALogOutTheNextUsersHomeShowsOnlyTheirMessages()
+        {
+            SignIn("alex");
+            Wait(() => new[] { "Lunch moved", "Coffee?", "Welcome" }.All(Texts().Contains), "alex's messages");
+            SignOut();
+            SignIn("jo"); // jo has the announcements only
+            Await(() => Get<ApiDataLoader>().CheckAndClearBackgroundQueue());
+            Assert.Equal(new[] { "Lunch moved", "Welcome" }, Texts().Where(new[] { "Lunch moved", "Coffee?", "Welcome" }.Contains));
         }
 
         [Fact]

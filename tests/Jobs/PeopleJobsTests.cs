@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Albevo.Mobile.Core;
 using SolriTra.Mobile;
 using SolriTra.Mobile.Framework;
 using Xamarin.Forms;
@@ -107,6 +108,26 @@ namespace SolriTra.Tests.Jobs
         }
 
         [Fact]
+        public void AFullPageOfAttendeesStaysWhenScrollingToTheEndFindsNoMore()
+        {
+            Sign("alex");
+            var db = Get<DatabaseMediator>();
+            Await(async () => { await db.SaveEntitiesAsync(Enumerable.Range(0, 37).Select(i => new SolriTra.Mobile.Attendee { Id = Guid.NewGuid(), Key = Guid.NewGuid(), Name = $"Zoe Page{i:00}" })); return 0; });
+            try
+            {
+                var vm = Directory();
+                Assert.Equal(40, Rows(vm).Length); // one full page
+                var list = (ListView)Tree(Shown).Single(e => e is ProgressiveLoadListView);
+                var groups = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+                var last = groups.GetGroup(groups.Count - 1);
+                Run(() => list.SendCellAppearing(last[last.Count - 1])); // scrolled to the end
+                Wait(() => !vm.LoadMoreAttendeesCommand.CanExecute(null), "the next page");
+                Assert.Equal(40, Rows(vm).Length);
+            }
+            finally { Await(async () => { await db.DeleteWhereAsync<SolriTra.Mobile.Attendee>(a => a.Name.StartsWith("Zoe Page")); return 0; }); }
+        }
+
+        [Fact]
         public void J20_AnAttendeesProfileShowsThePersonCategoriesAndBio()
         {
             Sign("alex");
@@ -191,6 +212,7 @@ namespace SolriTra.Tests.Jobs
             Sign("jo");
             var vm = Open(r => r.Subtitle == "Welcome", true);
             Assert.Equal(("Announcement", false), (vm.Title, vm.ComposeEnabled));
+            Assert.False(Shown.ToolbarItems.Single(t => t.Text == "Reply").IsEnabled);
             Assert.StartsWith("Welcome to SolLebEx 2015!", vm.Messages.Result.Single().Text);
             Open(r => r.Subtitle == "Welcome", false);
         }
