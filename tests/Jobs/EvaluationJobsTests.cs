@@ -31,10 +31,10 @@ namespace SolriTra.Tests.Jobs
             Run(() => tabs.CurrentPage = tabs.Children.First(p => p.Title == tab));
             var vm = Tab;
             var list = vm.Evaluations;
-            Run(Tree(Shown).OfType<ListView>().Single().RefreshCommand);
+            var listView = Tree(Shown).OfType<ListView>().Single();
+            Run(listView.RefreshCommand);
             Wait(() => vm.Evaluations != list && vm.Evaluations.IsCompleted, tab + " evaluations");
-            var rows = ((ITemplatedItemsView<Cell>)Tree(Shown).OfType<ListView>().Single()).TemplatedItems;
-            Run(() => rows.ToList()); // the rows on screen, as the platform makes them
+            Run(() => ((ITemplatedItemsView<Cell>)listView).TemplatedItems.ToList()); // the rows on screen, as the platform makes them
             return vm.Evaluations.Result.OfType<EvaluationCellViewModel>().FirstOrDefault(e => e.Title == title);
         }
 

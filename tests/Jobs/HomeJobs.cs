@@ -68,12 +68,13 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void AfterALogOutTheNextUsersHomeShowsOnlyTheirMessages()
         {
+            var subjects = new[] { "Lunch moved", "Coffee?", "Welcome" };
             SignIn("alex");
-            Wait(() => new[] { "Lunch moved", "Coffee?", "Welcome" }.All(Texts().Contains), "alex's messages");
+            Wait(() => subjects.All(Texts().Contains), "alex's messages");
             SignOut();
             SignIn("jo"); // jo has the announcements only
             Await(() => Get<ApiDataLoader>().CheckAndClearBackgroundQueue());
-            Assert.Equal(new[] { "Lunch moved", "Welcome" }, Texts().Where(new[] { "Lunch moved", "Coffee?", "Welcome" }.Contains));
+            Assert.Equal(new[] { "Lunch moved", "Welcome" }, Texts().Where(subjects.Contains));
         }
 
         [Fact]

@@ -117,7 +117,7 @@ namespace SolriTra.Tests.Jobs
             {
                 var vm = Directory();
                 Assert.Equal(40, Rows(vm).Length); // one full page
-                var list = (ListView)Tree(Shown).Single(e => e is ProgressiveLoadListView);
+                var list = Tree(Shown).OfType<ProgressiveLoadListView>().Single();
                 var groups = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
                 var last = groups.GetGroup(groups.Count - 1);
                 Run(() => list.SendCellAppearing(last[last.Count - 1])); // scrolled to the end
