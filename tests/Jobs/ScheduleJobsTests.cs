@@ -82,7 +82,9 @@ namespace SolriTra.Tests.Jobs
         static MyCalendarPage Calendar()
         {
             Menu("My Calendar");
-            Wait(() => Shown?.Parent is MyCalendarPage p && p.Children.Count == 2, "day tabs");
+            // The page selects the current day's tab itself 250 ms after it opens; a tab chosen before that may be left unloaded.
+            Wait(() => Shown?.Parent is MyCalendarPage p && p.Children.Count == 2 && p.BindingContext is CalendarPageViewModel vm
+                && vm.SelectedItem != null && p.CurrentPage.BindingContext == vm.SelectedItem, "day tabs, the current day selected");
             return (MyCalendarPage)Shown.Parent;
         }
 
