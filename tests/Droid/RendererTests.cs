@@ -53,6 +53,7 @@ namespace SolriTra.Tests.Droid
             var view = Cell(cell);
             Assert.Equal(new[] { "Batteries for Homes", "9:00  AM - 10:00  AM" }, new[] { Resource.Id.itemTitle, Resource.Id.itemTime }.Select(id => view.FindViewById<TextView>(id).Text));
             var button = view.FindViewById<ImageButton>(Resource.Id.mainImageButton);
+            Wait(() => vm.ButtonIconSource == "plus.png", "the row's add icon"); // the row has read the schedule
             foreach (var icon in new[] { "check", "plus" })
             {
                 Run(() => button.PerformClick());
