@@ -45,7 +45,7 @@ namespace SolriTra.Tests.Droid
         [Fact]
         public void D1_ScheduleItemCellShowsTheSessionAndItsButtonAddsAndRemovesIt()
         {
-            SignIn("jo");
+            SignedIn("jo"); // the schedule the row reads is loaded
             var topic = new Topic { Id = Guid.Parse("b3000000-0000-4000-8000-000000000005"), Title = "Batteries for Homes", Room = "Hall B", Start = new DateTime(2015, 3, 4, 9, 0, 0), Finish = new DateTime(2015, 3, 4, 10, 0, 0) };
             var cell = new ScheduleItemCell();
             Run(() => cell.BindingContext = topic);

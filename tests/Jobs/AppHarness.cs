@@ -133,6 +133,13 @@ namespace SolriTra.Tests.Jobs
             user = name;
         }
 
+        /// <summary>Signs in and waits for the loads sign-in queued in the background (sessions, speakers, the directory...), as a user browsing later would.</summary>
+        public static void SignedIn(string name)
+        {
+            SignIn(name);
+            Await(() => Get<SolriTra.Mobile.Framework.ApiDataLoader>().CheckAndClearBackgroundQueue());
+        }
+
         /// <summary>Waits for home and for AppHub's start-up load (its debug alert tells when it is done; it is dismissed).</summary>
         public static void Loaded()
         {

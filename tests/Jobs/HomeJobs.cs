@@ -1,6 +1,5 @@
 using System.Linq;
 using SolriTra.Mobile;
-using SolriTra.Mobile.Framework;
 using SolriTra.Mobile.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -72,8 +71,7 @@ namespace SolriTra.Tests.Jobs
             SignIn("alex");
             Wait(() => subjects.All(Texts().Contains), "alex's messages");
             SignOut();
-            SignIn("jo"); // jo has the announcements only
-            Await(() => Get<ApiDataLoader>().CheckAndClearBackgroundQueue());
+            SignedIn("jo"); // jo has the announcements only
             Assert.Equal(new[] { "Lunch moved", "Welcome" }, Texts().Where(subjects.Contains));
         }
 

@@ -15,13 +15,6 @@ namespace SolriTra.Tests.Jobs
     {
         public PeopleJobsTests(ServerFixture server) => StartApp(server);
 
-        /// <summary>Signs in and waits for the background loads it queued: the directory is saved again (its categories are briefly gone).</summary>
-        static void Sign(string name)
-        {
-            SignIn(name);
-            Await(() => Get<ApiDataLoader>().CheckAndClearBackgroundQueue());
-        }
-
         static AttendeesPageViewModel Directory()
         {
             Menu("People");
@@ -68,13 +61,13 @@ namespace SolriTra.Tests.Jobs
         /// <summary>sam writes to dana from her profile; dana opens it, unread, from her inbox.</summary>
         static MessagesThreadPageViewModel DanaOpensSamsMessage(string subject)
         {
-            Sign("sam");
+            SignedIn("sam");
             Run(Directory().ItemTappedCommand, Row("Dana Whitfield"));
             Profile("Dana Whitfield");
             Tap("Send Message");
             Assert.True(Compose(subject, "Hello Dana").CanEdit);
             Answer("Success!", "OK");
-            Sign("dana");
+            SignedIn("dana");
             return Open(r => r.Subtitle == subject, true);
         }
 
@@ -93,7 +86,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J19_TheDirectoryListsAttendeesAToZAndFiltersThem()
         {
-            Sign("alex");
+            SignedIn("alex");
             var vm = Directory();
             Assert.Equal(new[] { "A: Alex Morgan", "D: Dana Whitfield", "S: Sam Rivera" }, Rows(vm));
             OpenFilters();
@@ -110,7 +103,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void AFullPageOfAttendeesStaysWhenScrollingToTheEndFindsNoMore()
         {
-            Sign("alex");
+            SignedIn("alex");
             var db = Get<DatabaseMediator>();
             Await(async () => { await db.SaveEntitiesAsync(Enumerable.Range(0, 37).Select(i => new SolriTra.Mobile.Attendee { Id = Guid.NewGuid(), Key = Guid.NewGuid(), Name = $"Zoe Page{i:00}" })); return 0; });
             try
@@ -130,7 +123,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J20_AnAttendeesProfileShowsThePersonCategoriesAndBio()
         {
-            Sign("alex");
+            SignedIn("alex");
             Run(Directory().ItemTappedCommand, Row("Sam Rivera"));
             var vm = Profile("Sam Rivera");
             Assert.Equal(("Research Fellow", "Sunforge Labs"), (vm.Title, vm.Company));
@@ -142,7 +135,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J21_APresentersProfileOpensFromASessionsSpeakerCell()
         {
-            Sign("alex");
+            SignedIn("alex");
             var topic = Await(() => Get<ProgramMediator>().GetTopic(new Guid("b3000000-0000-4000-8000-000000000001")));
             Run(() => Get<INavigationService>().NavigateTo("SessionDetailsPage", topic));
             var session = ViewModel<SessionDetailsPageViewModel>();
@@ -156,13 +149,13 @@ namespace SolriTra.Tests.Jobs
         public void J22_AMessageFromADirectoryRowReachesTheReceiver()
         {
             var subject = "Lunch? " + Guid.NewGuid().ToString("N");
-            Sign("sam");
+            SignedIn("sam");
             Run(Row("Dana Whitfield").DetailDisclosureTappedCommand);
             var compose = Compose(subject, "Meet at noon?");
             Assert.Equal(("Dana Whitfield", true), (compose.To, compose.CanEdit));
             Answer("Success!", "OK");
             Assert.IsType<AttendeesPage>(Show<AttendeesPage>());
-            Sign("dana");
+            SignedIn("dana");
             var row = Inbox().Messages.Result.First();
             Assert.Equal(("Sam Rivera", subject, true), (row.Title, row.Subtitle, Unread(row)));
         }
@@ -170,7 +163,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void AnEmptySubjectOrBodyIsRefused()
         {
-            Sign("sam");
+            SignedIn("sam");
             Run(Directory().ItemTappedCommand, Row("Dana Whitfield"));
             Profile("Dana Whitfield");
             Tap("Send Message");
@@ -184,7 +177,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J23_TheInboxListsMessagesAndAnnouncementsNewestFirstUnreadMarked()
         {
-            Sign("alex");
+            SignedIn("alex");
             var rows = Inbox().Messages.Result;
             Assert.Equal(new[] { "Announcement: Lunch moved", "Sam Rivera: Coffee?", "Announcement: Welcome" }, rows.Select(r => r.Title + ": " + r.Subtitle));
             Assert.True(Unread(rows[0]) && Unread(rows[2]));
@@ -201,7 +194,7 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal((false, subject, "Sam Rivera"), (reply.CanEdit, reply.Subject, reply.To));
             Answer("Success!", "OK");
             Open(r => r.Subtitle == subject, false);
-            Sign("sam");
+            SignedIn("sam");
             thread = Open(r => r.Subtitle == subject && r.Title == "Dana Whitfield", true);
             Assert.Equal(new[] { "Hello Dana Start", "Sure, here they are End" }, thread.Messages.Result.Select(m => m.Text + " " + m.HorizontalOptions.Alignment));
         }
@@ -209,7 +202,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void AnAnnouncementOpensWithoutReplyAndIsThenRead()
         {
-            Sign("jo");
+            SignedIn("jo");
             var vm = Open(r => r.Subtitle == "Welcome", true);
             Assert.Equal(("Announcement", false), (vm.Title, vm.ComposeEnabled));
             Assert.False(Shown.ToolbarItems.Single(t => t.Text == "Reply").IsEnabled);
@@ -227,7 +220,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J26_NewConversationOffersTheAttendeeList()
         {
-            Sign("alex");
+            SignedIn("alex");
             Inbox();
             Tap("New", ((TabbedPage)Shown.Parent).Children[0]);
             Answer("Go to...", "Attendees List");
@@ -237,7 +230,7 @@ namespace SolriTra.Tests.Jobs
         [Fact]
         public void J39_TheOptInSwitchShowsAndChangesTheDirectoryOptInOnTheServer()
         {
-            Sign("dana");
+            SignedIn("dana");
             bool Listed() => Await(() => Get<AttendeeMediator>().SearchAttendeesFromAPI("Whitfield")).Any();
             foreach (var on in new[] { false, true })
             {

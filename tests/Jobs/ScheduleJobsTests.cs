@@ -20,13 +20,6 @@ namespace SolriTra.Tests.Jobs
 
         const string Alex = "a1000000-0000-4000-8000-000000000001", Jo = "a1000000-0000-4000-8000-000000000003", K1 = "b3000000-0000-4000-8000-000000000001";
 
-        /// <summary>Signs in and waits for the loads AppHub queued in the background (sessions, speakers...), as a user browsing later would.</summary>
-        static void SignedIn(string name)
-        {
-            SignIn(name);
-            Await(() => Get<ApiDataLoader>().CheckAndClearBackgroundQueue());
-        }
-
         static SessionCatalogPageViewModel Catalogue()
         {
             Menu("Schedule");
