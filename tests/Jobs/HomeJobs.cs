@@ -52,12 +52,11 @@ namespace SolriTra.Tests.Jobs
         public void J6_HomeShowsTheLatestAnnouncementAndMessagesAndOpensAThread()
         {
             SignIn("alex");
-            var messaging = Get<MessagingMediator>();
-            Await(async () => { await messaging.FetchMessagesAndAnnouncementsFromAPI(); return 0; }); // AppHub's background loop
+            var messaging = Get<MessagingMediator>(); // sign-in fetched the inbox
             var latest = Await(() => messaging.GetLatestMessagesForDisplay(3));
             var unread = Await(() => messaging.GetUnreadMessagesCount());
-            Wait(() => latest.All(m => Texts().Contains(m.Subject)) && Texts().Contains("Lunch today is served in Hall B."), "latest messages and announcement");
-            if (unread > 0) Assert.Contains(unread + " New Messages", Texts());
+            Wait(() => latest.All(m => Texts().Contains(m.Subject)) && Texts().Contains("Lunch today is served in Hall B.")
+                && (unread == 0 || Texts().Contains(unread + " New Messages")), "latest messages, announcement and unread count");
             Tap(latest[0].Subject);
             Assert.Equal(latest[0].Id, Show<MessagesThreadPage>().Message.Id);
             Assert.Empty(Application.Current.MainPage.Navigation.ModalStack); // pushed onto the detail
