@@ -14,6 +14,8 @@ using Xunit;
 
 namespace SolriTra.Tests.Droid
 {
+    /// <summary>In the server tests' collection: AnalyticsUtility's tracker is static state that the app's start also sets, so these do not run beside it.</summary>
+    [Collection(ServerFixture.Collection)]
     public class DroidTests
     {
         /// <summary>002's services, registered as 004's Bootstrap.Run registers them.</summary>

@@ -52,7 +52,8 @@ namespace SolriTra.Tests.Jobs
         public void J6_HomeShowsTheLatestAnnouncementAndMessagesAndOpensAThread()
         {
             SignIn("alex");
-            var messaging = Get<MessagingMediator>(); // sign-in fetched the inbox
+            var messaging = Get<MessagingMediator>();
+            Await(async () => { await messaging.FetchMessagesAndAnnouncementsFromAPI(); return 0; }); // AppHub's background loop
             var latest = Await(() => messaging.GetLatestMessagesForDisplay(3));
             var unread = Await(() => messaging.GetUnreadMessagesCount());
             Wait(() => latest.All(m => Texts().Contains(m.Subject)) && Texts().Contains("Lunch today is served in Hall B.")
