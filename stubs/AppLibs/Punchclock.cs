@@ -1,4 +1,4 @@
-// Stand-in for Punchclock's OperationQueue: runs queued operations, highest priority first, at most N at once.
+// Stand-in for Punchclock's OperationQueue: runs queued operations on the thread that dispatches them, highest priority first, at most N at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,21 +39,27 @@ namespace Punchclock
 
         void Pump()
         {
-            Func<Task> next;
-            lock (waiting)
+            while (true)
             {
-                if (running >= maximumConcurrent || waiting.Count == 0)
-                    return;
-                var item = waiting.OrderByDescending(w => w.Priority).ThenBy(w => w.Order).First();
-                waiting.Remove(item);
-                next = item.Run;
-                running++;
+                Func<Task> next;
+                lock (waiting)
+                {
+                    if (running >= maximumConcurrent || waiting.Count == 0)
+                        return;
+                    var item = waiting.OrderByDescending(w => w.Priority).ThenBy(w => w.Order).First();
+                    waiting.Remove(item);
+                    next = item.Run;
+                    running++;
+                }
+                Start(next);
             }
-            Task.Run(next).ContinueWith(_ =>
-            {
-                lock (waiting) running--;
-                Pump();
-            });
+        }
+
+        // Starts the operation on the dispatching thread; when it ends, its slot goes to the next one there.
+        async void Start(Func<Task> operation)
+        {
+            await operation();
+            lock (waiting) running--;
             Pump();
         }
     }

@@ -87,6 +87,11 @@ namespace SolriTra.Tests.Jobs
             Tap("Submit", Shown);
             Assert.Equal(Panel, ViewModel<EvaluationDetailsPageViewModel>().EvaluationCellViewModel.Title);
             Assert.Contains(Await(() => Get<EvaluationsMediator>().DownloadAndSaveCompletedEvaluations()), e => e.Title == Panel);
+            var submitted = Row("Completed", Panel);
+            var cell = (ViewCell)((ITemplatedItemsView<Cell>)Tree(Shown).OfType<ListView>().Single()).TemplatedItems.First(c => c.BindingContext == submitted);
+            Wait(() => submitted.Started.IsCompleted, "the submitted row's state");
+            Assert.Contains($"Completed {submitted.CompletedDate:d}", Texts(cell.View));
+            Assert.DoesNotContain("In Progress", Texts(cell.View));
         }
 
         [Fact]
