@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Albevo.Mobile.Core;
 using SolriTra.Mobile;
-using SolriTra.Mobile.Framework;
 using Xamarin.Forms;
 using Xunit;
 using static SolriTra.Tests.Jobs.AppHarness;
