@@ -86,9 +86,12 @@ namespace SolriTra.Mobile
                 
                 #endregion
 
-                // Push notifications are turned on at every start, overwriting whatever value the
-                // settings already held.
-                settings.PushNotificationsEnabled = true;
+                // Push notifications are on until the user turns them off in the settings; a stored
+                // choice to turn them off also undoes the registration the platform made at start.
+                if (!Properties.ContainsKey(SettingsKeys.PushNotifications))
+                    settings.PushNotificationsEnabled = true;
+                else if (!settings.PushNotificationsEnabled)
+                    DependencyService.Get<INativeServices>()?.TogglePushNotifications(false);
 
                 // This only stores a factory; no master-detail page is built here, and NavigateTo
                 // still treats the master-detail page as absent until one is assigned.

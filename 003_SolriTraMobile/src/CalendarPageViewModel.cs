@@ -103,9 +103,9 @@ namespace SolriTra.Mobile
             {
                 return switchToTab ?? (switchToTab = new AsyncRelayCommand(() =>
                 {
-                    // The scroll continuation runs on the captured UI context, after the tab
-                    // selection has finished.
-                    return Task.Run(async () => await SwitchToNowTab())
+                    // The tab is selected on the UI thread; the scroll continuation runs on the
+                    // captured UI context, after the tab selection has finished.
+                    return SwitchToNowTab()
                         .ContinueWith(t =>
                         {
                             ScrollToNowPosition();

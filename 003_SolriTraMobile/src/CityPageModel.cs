@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Command;
@@ -61,11 +62,10 @@ namespace SolriTra.Mobile
 			{
 				try
 				{
-                    // Double.Parse uses the current culture, so the decimal separator in the
-                    // stored coordinates must match it. Otherwise the address fallback below is
-                    // used.
-                    double latitude = Double.Parse(venue.Latitude);
-                    double longitude = Double.Parse(venue.Longitude);
+                    // The stored coordinates use a dot as decimal separator, whatever the device's
+                    // culture; coordinates that cannot be parsed use the address fallback below.
+                    double latitude = Double.Parse(venue.Latitude, CultureInfo.InvariantCulture);
+                    double longitude = Double.Parse(venue.Longitude, CultureInfo.InvariantCulture);
 
                     var cityViewModel = ViewModelBinder.GetViewModel<CityPageCellViewModel>(true);
                     // Every cell gets the same query prefix plus the parsed coordinates, with

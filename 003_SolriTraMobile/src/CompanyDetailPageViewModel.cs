@@ -131,7 +131,7 @@ namespace SolriTra.Mobile
 
                 // Only the three async builders are awaited; the location, description and contact
                 // builders are synchronous and have already run to completion.
-                await Task.WhenAll(new[] {titleTask, documentTask, attributesTask});
+                await Task.WhenAll(new Task[] {titleTask, documentTask, attributesTask});
 
                 // Sections are added in a fixed display order, whatever order their tasks finish
                 // in; a null result means the section failed or had nothing to show and is left
@@ -165,7 +165,8 @@ namespace SolriTra.Mobile
 
                 if (attributesTask.Result != null)
                 {
-                    groupedData.Add(attributesTask.Result);
+                    foreach (var attributesSection in attributesTask.Result)
+                        groupedData.Add(attributesSection);
                 }
 
                 return groupedData;
@@ -329,9 +330,9 @@ namespace SolriTra.Mobile
                 if (!company.Address1.IsNullOrEmpty())
                 {
                     var addressCell = ViewModelBinder.GetViewModel<ContactCellViewModel>();
-                    // Address2 and State are joined with no separator, e.g. "Suite 5" and "CA"
-                    // give "Suite 5CA".
-                    addressCell.Init(company.Address1, company.Address2 + company.State, "location", ContactCellType.Address);
+                    // Address2 and State are joined with a space, e.g. "Suite 5" and "CA" give
+                    // "Suite 5 CA".
+                    addressCell.Init(company.Address1, (company.Address2 + " " + company.State).Trim(), "location", ContactCellType.Address);
 
                     cellItems.Add(addressCell);
                 }
@@ -347,7 +348,7 @@ namespace SolriTra.Mobile
             return null;
         }
 
-        private async Task<Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>> AddAttributesSection()
+        private async Task<List<Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>>> AddAttributesSection()
         {
             try
             {
@@ -355,8 +356,8 @@ namespace SolriTra.Mobile
 
                 if (attributeDict != null && attributeDict.Count > 0)
                 {
-                    // Returns from inside the loop, so only the first category key in the
-                    // dictionary's enumeration order becomes a section.
+                    // Each category key becomes a section, in the dictionary's enumeration order.
+                    var sections = new List<Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>>();
                     foreach (var key in attributeDict.Keys)
                     {
                         var cellItems = new List<BaseDynamicListViewCellViewModel>();
@@ -382,8 +383,9 @@ namespace SolriTra.Mobile
 
                             cellItems.Add(moreViewModel);
                         }
-                        return new Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>(headerViewModel, cellItems);
+                        sections.Add(new Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>(headerViewModel, cellItems));
                     }
+                    return sections;
                 }
             }
             catch (Exception ex)

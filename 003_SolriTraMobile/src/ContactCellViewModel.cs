@@ -40,7 +40,7 @@ namespace SolriTra.Mobile
         					return new Uri("http://maps.apple.com/?q=" + Title.Replace(" ", "+") + "+" + FloorPlanLink.Replace(" ", "+"));
 						//ANDROID: geo:lat,long?q=query
 						else if (Device.OS == TargetPlatform.Android)
-							return new Uri("geo:0,0?q=" + Title + FloorPlanLink);
+							return new Uri("geo:0,0?q=" + Title + " " + FloorPlanLink);
 						else
 							throw new SolriTraFrameworkException("Could not open selected item");
 					default:

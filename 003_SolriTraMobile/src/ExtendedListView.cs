@@ -20,11 +20,10 @@ namespace SolriTra.Mobile
         }
 
         /// <summary>
-        /// OneWayToSource: the control pushes its own value to the source instead of reading the
-        /// view model's command.
+        /// OneWay: the control reads the view model's command.
         /// </summary>
         public static readonly BindableProperty ItemTappedCommandProperty =
-          BindableProperty.Create<ExtendedListView, ICommand>(bp => bp.ItemTappedCommand, default(ICommand), BindingMode.OneWayToSource);
+          BindableProperty.Create<ExtendedListView, ICommand>(bp => bp.ItemTappedCommand, default(ICommand), BindingMode.OneWay);
 
         private void ExtendedListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {

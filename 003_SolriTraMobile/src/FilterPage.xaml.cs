@@ -52,13 +52,14 @@ namespace SolriTra.Mobile
 
 			var titles = filterDictionary.Keys.ToList();
 
+            // The sections of an earlier appearance are replaced, not added to.
+            FilterTableView.Root.Clear();
+
             foreach (var title in titles) {
 
                 List<Category> categories;
 
                 TableSection section = new TableSection(title.FilterTitle);
-                // Sections are appended to the existing root, so a second appearance adds the same
-                // sections again.
                 FilterTableView.Root.Add(section);
 
                 // The lookup uses a key from the same dictionary, so categories is always found.

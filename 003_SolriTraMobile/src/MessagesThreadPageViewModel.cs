@@ -145,14 +145,9 @@ namespace SolriTra.Mobile
 						break;
 					case "Announcement":
 						InfoIcon = null;
-						// The announcement cell is built on a worker thread, so its property
-						// changes are raised off the UI thread.
-						Messages = new NotifyTaskCompletion<ObservableCollection<MessagingThreadCellViewModel>>(Task.Run(
-							() =>
-							{
-								return GetAnnouncementMessageData();
-							}
-						));
+						// The announcement cell is built here, on the UI thread, so its property
+						// changes reach the bindings there.
+						Messages = new NotifyTaskCompletion<ObservableCollection<MessagingThreadCellViewModel>>(Task.FromResult(GetAnnouncementMessageData()));
 						break;
 				}
 			}

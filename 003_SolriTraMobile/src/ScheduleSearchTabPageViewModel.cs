@@ -161,10 +161,9 @@ namespace SolriTra.Mobile
                 HandleException(ex);
             }
 
-            // On an exception the new result holds no groups, which replaces any pages already
-            // loaded.
-            NoResults = true;
-            return new ObservableCollection<Grouping<DateTime, Topic>>();
+            // On an exception a load-more keeps the pages already loaded; a new search has none.
+            NoResults = groupedTopics == null || !groupedTopics.Any();
+            return groupedTopics ?? new ObservableCollection<Grouping<DateTime, Topic>>();
 
         }
     }

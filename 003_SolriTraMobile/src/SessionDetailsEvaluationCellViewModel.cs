@@ -128,7 +128,6 @@ namespace SolriTra.Mobile
                                                           ObjectId);
                             await EvaluationsFormsPageViewModel.GenerateQuestionViewModels(ObjectId, Evaluation.Id);
                             await NavigationService.NavigateTo("EvaluationsFormPage", EvaluationsFormsPageViewModel);
-                            IsBusy = false;
                         }
 
                         }
@@ -136,6 +135,10 @@ namespace SolriTra.Mobile
                         {
                             if (!(e is OperationCanceledException))
                                 HandleException(e, true);
+                        }
+                        finally
+                        {
+                            IsBusy = false;
                         }
                     }));
             }

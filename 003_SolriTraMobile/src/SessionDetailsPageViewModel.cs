@@ -270,7 +270,8 @@ namespace SolriTra.Mobile
                     groupings.Add(evaluationTask.Result);
 
                 if (categoryTask.Result != null)
-                    groupings.Add(categoryTask.Result);
+                    foreach (var categoryGrouping in categoryTask.Result)
+                        groupings.Add(categoryGrouping);
 
                 return groupings;
             }
@@ -453,7 +454,7 @@ namespace SolriTra.Mobile
             return null;
         }
 
-        private async Task<Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>> AddCategorySection()
+        private async Task<List<Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>>> AddCategorySection()
         {
             try
             {
@@ -462,6 +463,7 @@ namespace SolriTra.Mobile
                 // A null or empty category map means no category section is added.
                 if (categories != null && categories.Count > 0)
                 {
+                    var categorySections = new List<Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>>();
                     foreach (var c in categories)
                     {
                         // Categories whose name contains the configured track title are skipped,
@@ -493,10 +495,10 @@ namespace SolriTra.Mobile
                             categoryCellListVm.Add(moreCell);
                         }
 
-                        // This return sits inside the loop, so only the first category that is not
-                        // a track becomes a section. Any later categories are not shown.
-                        return new Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>(topicsHvm, categoryCellListVm);
+                        // Each category that is not a track becomes a section.
+                        categorySections.Add(new Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>(topicsHvm, categoryCellListVm));
                     }
+                    return categorySections;
                 }
             }
             catch (Exception ex) { HandleException(ex); }

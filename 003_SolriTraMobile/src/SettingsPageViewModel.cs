@@ -1,4 +1,5 @@
 using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Threading.Tasks;
@@ -103,16 +104,21 @@ namespace SolriTra.Mobile
                             {
                                 settingsSwitchCellViewModel.IsToggled = toggled;
                             }
+                            // The state is stored, so the next start keeps the user's choice.
+                            var settings = SimpleIoc.Default.GetInstance<ISettings>();
+                            settings.PushNotificationsEnabled = settingsSwitchCellViewModel.IsToggled;
+                            await settings.SaveSettingsAsync();
                             break;
                     }
                 }
                 // The callback runs after the switch state is settled, whatever key was toggled,
-                // but is skipped if an exception is thrown.
+                // and after an exception too, so the switch is enabled again.
                 message.CallBack();
             }
             catch (Exception ex)
             {
                 HandleException(ex);
+                message.CallBack();
             }
         }
 

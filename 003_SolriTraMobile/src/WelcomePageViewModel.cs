@@ -215,7 +215,11 @@ namespace SolriTra.Mobile {
                 }
             }
             catch (Exception ex) {
-                HandleException(ex, true);
+                // The waiting sign-in ends with the error and shows it (a refused token asks
+                // again), so it is only logged here.
+                HandleException(ex);
+                ShowSpinner = false;
+                configurationLoadTask?.TrySetException(ex);
             }
         }
     }

@@ -140,6 +140,15 @@ namespace SolriTra.Tests.Jobs
             Await(() => Get<SolriTra.Mobile.Framework.ApiDataLoader>().CheckAndClearBackgroundQueue());
         }
 
+        /// <summary>Runs action while the server refuses the app's API calls, as it does when the conference's API key has changed.</summary>
+        public static void ServerRefuses(Action action)
+        {
+            var configuration = Get<IModelState<Configuration>>().Current;
+            var key = configuration.ApiKey;
+            configuration.ApiKey = "outdated";
+            try { action(); } finally { configuration.ApiKey = key; }
+        }
+
         /// <summary>Waits for home and for AppHub's start-up load (its debug alert tells when it is done; it is dismissed).</summary>
         public static void Loaded()
         {

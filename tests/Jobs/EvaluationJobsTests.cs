@@ -144,17 +144,26 @@ namespace SolriTra.Tests.Jobs
             return Tree(Show<SettingsPage>()).OfType<TableView>().Single();
         }
 
-        [Fact]
-        public void J40_ThePushSwitchUnregistersAndRegistersThroughGcm()
+        static Switch PushSwitch()
         {
             var cell = Settings().Root.SelectMany(s => s).OfType<SettingsSwitchCell>().Single(c => ((SettingsSwitchCellViewModel)c.BindingContext).SettingsKey == "PushNotificationsEnabled");
-            var push = Tree(cell.View).OfType<Switch>().Single();
             Run(cell.SendAppearing); // as the table shows it
+            return Tree(cell.View).OfType<Switch>().Single();
+        }
+
+        [Fact]
+        public void J40_ThePushSwitchUnregistersAndRegistersThroughGcmAndTheChoiceOutlastsARestart()
+        {
             foreach (var (on, call) in new[] { (false, "UnRegister"), (true, "Register YOUR_SENDER_ID") })
             {
+                var push = PushSwitch();
                 Run(() => push.IsToggled = on);
                 Wait(() => push.IsEnabled, "the switch done");
                 Assert.Equal(on, push.IsToggled);
+                Assert.Equal(call, GcmClient.Calls.Last());
+                Restart(); // the start registers with GCM, then the app keeps the stored choice
+                Loaded();
+                Assert.Equal(on, PushSwitch().IsToggled);
                 Assert.Equal(call, GcmClient.Calls.Last());
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using SolriTra.Mobile;
 using Xamarin.Forms;
@@ -119,7 +120,7 @@ namespace SolriTra.Tests.Jobs
         public void J29_AnExhibitorsDetailsShowItsCompanyAndItsLinksOpen()
         {
             var vm = Company("HelioWorks");
-            Assert.Equal(", LOCATION, DESCRIPTION, CONTACT, RESOURCES, GOLD", Sections(vm));
+            Assert.Equal(", LOCATION, DESCRIPTION, CONTACT, RESOURCES, GOLD, UTILITIES", Sections(vm)); // one section for each of its categories
             var title = (CompanyTitleCellViewModel)vm.DataSource.Result[0][0];
             Assert.Equal(new[] { "HelioWorks", "Gold", Server.BaseUrl + "/files/helioworks.png" }, new[] { title.Name, title.Level, title.Logo });
             Assert.Equal("Booth 101", Name(vm.DataSource.Result[1][0]));
@@ -129,7 +130,7 @@ namespace SolriTra.Tests.Jobs
                 TapRow(row);
                 opened.Add(Uri);
             }
-            Assert.Equal(new[] { "http://helioworks.example/", "mailto:hello@helioworks.example", "tel://16175550101/", "geo:0,0?q=12%20Sunny%20WaySuite%204MA",
+            Assert.Equal(new[] { "http://helioworks.example/", "mailto:hello@helioworks.example", "tel://16175550101/", "geo:0,0?q=12%20Sunny%20Way%20Suite%204%20MA",
                 Server.BaseUrl + "/files/helioworks-sheet.pdf" }, opened);
         }
 
@@ -186,7 +187,10 @@ namespace SolriTra.Tests.Jobs
         public void J33_NearbyPlacesOfThePrimaryVenueOpenTheirMapLinks()
         {
             SignedIn();
-            Menu("Places");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device whose decimal separator is a comma
+            try { Menu("Places"); }
+            finally { CultureInfo.CurrentCulture = culture; }
             Tab<CityPage>();
             Assert.Equal("Hotels, Restaurants, ATMs, Attractions, Coffee, Bars, Banks, Museums, Hospitals, Parking", Names(Shown));
             TapRow("Coffee");
@@ -209,6 +213,23 @@ namespace SolriTra.Tests.Jobs
             Wait(() => Names(Tab<PlacesSearchTabPage>()) == "Harbor Convention Center", "places");
             TapRow("Harbor Convention Center");
             Assert.Equal("Harbor Convention Center", Show<VenueDetailsPage>().Title);
+        }
+
+        [Fact]
+        public void ASessionSearchKeepsItsResultsWhenTheNextPageCannotBeLoaded()
+        {
+            var sessions = Search("su").Children.OfType<ScheduleSearchTabPage>().Single();
+            var vm = (ScheduleSearchTabPageViewModel)sessions.BindingContext;
+            Wait(() => Names(sessions) == "Closing Panel: Storing the Sun", "the sessions");
+            var list = Tree(sessions).OfType<ProgressiveLoadListView>().Single();
+            var loaded = vm.ItemsSource.Task;
+            ServerRefuses(() =>
+            {
+                Run(() => list.SendCellAppearing(((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroup(0)[0])); // scrolled to the end
+                Wait(() => vm.ItemsSource.Task != loaded && vm.ItemsSource.IsCompleted, "the next page");
+            });
+            Assert.Equal("Closing Panel: Storing the Sun", Names(sessions));
+            Assert.False(vm.NoResults);
         }
 
         [Fact]

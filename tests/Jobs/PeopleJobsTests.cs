@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Albevo.Mobile.Core;
+using Android.OS;
 using SolriTra.Mobile;
 using Xamarin.Forms;
 using Xunit;
@@ -206,6 +208,11 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal(("Announcement", false), (vm.Title, vm.ComposeEnabled));
             Assert.False(Shown.ToolbarItems.Single(t => t.Text == "Reply").IsEnabled);
             Assert.StartsWith("Welcome to SolLebEx 2015!", vm.Messages.Result.Single().Text);
+            var shownOnUiThread = new List<bool>();
+            vm.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(vm.TableVisible)) shownOnUiThread.Add(Looper.MainLooper.IsCurrentThread); };
+            Run(vm.RefreshListData);
+            Wait(() => vm.TableVisible, "the announcement again");
+            Assert.Equal(new[] { true, true }, shownOnUiThread); // hidden, then shown: the bindings are updated on the UI thread
             Open(r => r.Subtitle == "Welcome", false);
         }
 
@@ -231,11 +238,22 @@ namespace SolriTra.Tests.Jobs
         {
             SignedIn("dana");
             bool Listed() => Await(() => Get<AttendeeMediator>().SearchAttendeesFromAPI("Whitfield")).Any();
-            foreach (var on in new[] { false, true })
+            (SettingsSwitchCell, Switch) OptIn()
             {
                 Menu("Settings");
                 var cell = Tree(Show<SettingsPage>()).OfType<TableView>().Single().Root[0].OfType<SettingsSwitchCell>().Single();
-                var toggle = Tree(cell.View).OfType<Switch>().Single();
+                return (cell, Tree(cell.View).OfType<Switch>().Single());
+            }
+            var (refused, refusedToggle) = OptIn();
+            ServerRefuses(() =>
+            {
+                Run(() => { refused.SendAppearing(); refusedToggle.IsToggled = false; });
+                Wait(() => refusedToggle.IsEnabled, "the switch enabled again after the refusal");
+            });
+            Assert.True(Listed());
+            foreach (var on in new[] { false, true })
+            {
+                var (cell, toggle) = OptIn();
                 Assert.Equal(!on, toggle.IsToggled);
                 Run(() => { cell.SendAppearing(); toggle.IsToggled = on; });
                 Wait(() => toggle.IsEnabled && ((SettingsSwitchCellViewModel)cell.BindingContext).IsToggled == on, "the switch");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using Android.Content;
+using Android.OS;
 using SolriTra.Mobile;
 using SolriTra.Mobile.Framework;
 using Xamarin.Forms;
@@ -137,6 +138,10 @@ namespace SolriTra.Tests.Jobs
             Wait(() => Shown is SessionCatalogPage && vm.SessionLoader.IsCompleted && Codes(vm) == "W1 W2", "the workshops");
             OpenFilters();
             Assert.Equal("Track: Grid & Storage, Solar Energy / Session Type: Keynote, Workshop on", Sections());
+            var filters = (FilterPageViewModel)Shown.BindingContext;
+            Run(() => { Shown.SendDisappearing(); Shown.SendAppearing(); }); // left and shown again
+            Wait(() => filters.TableVisible, "the filters shown again");
+            Assert.Equal("Track: Grid & Storage, Solar Energy / Session Type: Keynote, Workshop on", Sections());
             Tap("Reset");
             Assert.Equal("Track: Grid & Storage, Solar Energy / Session Type: Keynote, Workshop", Sections());
             Tap("Cancel");
@@ -177,8 +182,21 @@ namespace SolriTra.Tests.Jobs
                 _ => c.GetType().Name
             };
             Assert.Equal(new[] { ": W2 Grid Storage at Scale Tuesday, March 03 10:30 AM - 11:30 AM", "DESCRIPTION: Batteries, pumped hydro and the city grid.",
-                "PRESENTERS: Ines Kowalski", "LOCATION: Room: Room 102", "RESOURCES: Storage workshop handout", "TRACK: Grid & Storage", "FEEDBACK: Take Evaluation", "SESSION TYPE: Workshop" },
+                "PRESENTERS: Ines Kowalski", "LOCATION: Room: Room 102", "RESOURCES: Storage workshop handout", "TRACK: Grid & Storage", "FEEDBACK: Take Evaluation", "SESSION TYPE: Workshop", "AUDIENCE: Utilities" },
                 vm.DataSource.Result.Select(g => g.Key.Title + ": " + string.Join(", ", g.Select(Text))));
+        }
+
+        [Fact]
+        public void AnEvaluatedSessionsFeedbackCellTappedStaysCompletedAndIsNotLeftBusy()
+        {
+            SignedIn("sam");
+            var feedback = Details("K1").DataSource.Result.SelectMany(g => g).OfType<SessionDetailsEvaluationCellViewModel>().Single();
+            Wait(() => feedback.ButtonTitle == "Evaluation Completed", "the evaluation cell");
+            TapRow<SessionDetailsEvaluationCellViewModel>();
+            Assert.True(feedback.IsBusy);
+            Wait(() => !feedback.IsBusy, "the cell's check done");
+            Assert.Equal("Evaluation Completed", feedback.ButtonTitle);
+            Assert.IsType<SessionDetailsPage>(Shown);
         }
 
         [Fact]
@@ -259,7 +277,16 @@ namespace SolriTra.Tests.Jobs
             TapRow<SessionCellViewModel>();
             Assert.Equal("Opening Keynote: The Solar Decade", ((SessionDetailsTitleCellViewModel)Details().DataSource.Result[0][0]).SessionTitle);
             Assert.Equal("Expo Reception", Day(1));
-            Assert.Equal(new[] { "Tuesday, Mar 03", "Wednesday, Mar 04" }, Calendar().Children.Select(p => p.Title));
+            var tabs = Calendar();
+            Assert.Equal(new[] { "Tuesday, Mar 03", "Wednesday, Mar 04" }, tabs.Children.Select(p => p.Title));
+            // Now selects the current day's tab (the last day, the event being over), on the UI thread.
+            Run(() => tabs.CurrentPage = tabs.Children[0]);
+            var vm = (CalendarPageViewModel)tabs.BindingContext;
+            var selectedOnUiThread = new List<bool>();
+            vm.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(vm.SelectedItem)) selectedOnUiThread.Add(Looper.MainLooper.IsCurrentThread); };
+            Tap("Now", tabs);
+            Wait(() => tabs.CurrentPage == tabs.Children[1], "the last day");
+            Assert.Equal(new[] { true }, selectedOnUiThread);
         }
 
         [Fact]

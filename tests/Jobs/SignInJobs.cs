@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using Albevo.Mobile.Core;
 using Android.Content;
+using GalaSoft.MvvmLight.Messaging;
 using SolriTra.Mobile;
 using SolriTra.Mobile.Views;
 using Xamarin.Auth;
@@ -39,6 +41,29 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal("Wrong user name or password", Answer("Error", "OK"));
             Assert.IsType<WelcomePage>(Shown);
             Assert.Null(Token);
+        }
+
+        [Fact]
+        public void AConfigurationThatCannotBeLoadedAfterSignInIsReportedAndSignInCanBeTriedAgain()
+        {
+            SignOut();
+            Credentials("sam", "solar-sam");
+            var server = Environment.GetEnvironmentVariable("SOLRITRA_SERVER");
+            var recipient = new object();
+            // Once the sign-in page has answered, the configuration host is out of reach.
+            Messenger.Default.Register<Authentication>(recipient, m => Environment.SetEnvironmentVariable("SOLRITRA_SERVER", "http://127.0.0.1:1"));
+            try
+            {
+                Tap("Sign In");
+                Assert.Equal(SolriTra.Mobile.Framework.ExceptionMessages.GenericErrorMessage, Answer("Error", "OK"));
+            }
+            finally
+            {
+                Messenger.Default.Unregister<Authentication>(recipient);
+                Environment.SetEnvironmentVariable("SOLRITRA_SERVER", server);
+            }
+            Assert.False(ViewModel<WelcomePageViewModel>().ShowSpinner);
+            SignIn("sam");
         }
 
         [Fact]

@@ -111,5 +111,33 @@ namespace SolriTra.Tests.UI
             }
             if (key == "WelcomePage") SignIn("alex");
         }
+
+        [Fact]
+        public void SignedOutAPageThatIsPushedOnTheDetailOpensAsAModalAndGoesBack()
+        {
+            SignIn("alex");
+            var topic = Parameter("SessionDetailsPage");
+            SignOut();
+            var navigation = Get<INavigationService>();
+            Await(async () => { await navigation.NavigateTo("SessionDetailsPage", topic); return 0; });
+            Check(Show<SessionDetailsPage>(), typeof(SessionDetailsPageViewModel));
+            Run(navigation.GoBack);
+            Show<WelcomePage>();
+        }
+
+        [Fact]
+        public void WithoutAMasterDetailPageItsPagesOpenAsModalsWithTheirParameter()
+        {
+            SignIn("alex");
+            var topic = (Topic)Parameter("SessionDetailsPage");
+            var navigation = new SolriTra.Mobile.Helpers.NavigationService();
+            navigation.Configure("SessionDetailsPage", typeof(SessionDetailsPage), SolriTra.Mobile.Helpers.NavigationStyle.MasterDetailPage);
+            var root = new ContentPage();
+            navigation.Initialize(root.Navigation);
+            Await(async () => { await navigation.NavigateTo("SessionDetailsPage", topic); return 0; });
+            var vm = (SessionDetailsPageViewModel)((NavigationPage)root.Navigation.ModalStack.Single()).CurrentPage.BindingContext;
+            Wait(() => vm.DataSource?.IsCompleted == true, "session details");
+            Assert.Equal(topic.Title, ((SessionDetailsTitleCellViewModel)vm.DataSource.Result[0][0]).SessionTitle);
+        }
     }
 }

@@ -167,7 +167,12 @@ namespace SolriTra.Mobile.Helpers
                     case NavigationStyle.NavigationPage:
                         SolriTraNavigationPage navPage = new SolriTraNavigationPage(page);
 
-                        await masterDetail.Detail.Navigation.PushAsync(navPage);
+                        // Without a master-detail page there is no detail to push onto, so the
+                        // page opens as a modal, as in the MasterDetailPage case below.
+                        if (masterDetail == null)
+                            await navigation.PushModalAsync(navPage);
+                        else
+                            await masterDetail.Detail.Navigation.PushAsync(navPage);
 
                         break;
                     case NavigationStyle.MasterDetailPage:
@@ -192,8 +197,7 @@ namespace SolriTra.Mobile.Helpers
                         }
                         else {
                             //no masterdetail page so just open the page as a modal
-                            await navigation.PushModalAsync(
-                                new SolriTraNavigationPage((Page) Activator.CreateInstance(pageConfig.Type)));
+                            await navigation.PushModalAsync(new SolriTraNavigationPage(page));
                         }
                         break;
                     default:
