@@ -123,6 +123,11 @@ namespace SolriTra.Tests.Jobs
             Show<EvaluationsTabPage>();
             Wait(() => tab.Evaluations != list && tab.Evaluations.IsCompleted, "the refreshed list");
             Assert.Contains(Keynote, Titles);
+            // Next Pending Evaluation opens the form of one of sam's two pending evaluations, not one for each.
+            Run(tab.ItemTappedCommand, Row("Completed", Keynote));
+            Tap("Next Pending Evaluation", Show<EvaluationDetailsPage>());
+            Show<BaseEvaluationFormQuestionPage>();
+            Assert.False(Until(() => Application.Current.MainPage.Navigation.ModalStack.Count > 2, 3), "a second form opened");
         }
 
         [Fact]
