@@ -173,7 +173,7 @@ namespace SolriTra.Mobile
                 var parameter = Expression.Parameter(typeof(Category), "ts");
 
                 //Get Parent CategoryNames for right filter list
-                var parentCategoryNames = GetCategoryFilterIds();
+                var parentCategoryNames = GetCategoryFilterIds() ?? new List<string>();
                 var parentCategoryFilterTitles = GetCategoryFilterTitles();
 
                 // Top-level sections are categories whose ParentCategoryId is null or Guid.Empty,

@@ -594,17 +594,13 @@ namespace SolriTra.Mobile
                         return survey;
                     }).ToList();
 
-                    if (pendingEvals.Count > 0)
-                    {
-                        // The table is replaced wholesale only when the server returned rows. An
-                        // empty or undeserializable response leaves the previously stored pending
-                        // list untouched.
-                        await DbMediator.DeleteWhereAsync<PendingEvaluation>(x => true, 
-                            true).ConfigureAwait(false);
+                    // The table is replaced wholesale whenever the reply was read, so sessions no
+                    // longer pending leave it; an undeserializable reply leaves it untouched.
+                    await DbMediator.DeleteWhereAsync<PendingEvaluation>(x => true, 
+                        true).ConfigureAwait(false);
 
-                        await DbMediator.SaveEntitiesAsync(pendingEvals)
-                            .ConfigureAwait(false);
-                    }
+                    await DbMediator.SaveEntitiesAsync(pendingEvals)
+                        .ConfigureAwait(false);
 
                     return pendingEvals;
                 }

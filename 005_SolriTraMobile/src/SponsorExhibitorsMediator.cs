@@ -184,8 +184,8 @@ namespace SolriTra.Mobile
 				var filterData = await filterMediator.GetFilterData (filterIds,filterTitles);
 				var exhibitorLevelCategories = filterData.FirstOrDefault (x => x.Key.FilterTitle.Equals ("Exhibitor Level", StringComparison.CurrentCultureIgnoreCase));
 				// The first level category that any of the company's categories points to is used.
-				// With no match, an empty string is returned.
-				var category = exhibitorLevelCategories.Value.FirstOrDefault (x => categoryIds.Any (c => c.CategoryId == x.Id));
+				// With no match, or no filter titled Exhibitor Level, an empty string is returned.
+				var category = exhibitorLevelCategories.Value?.FirstOrDefault (x => categoryIds.Any (c => c.CategoryId == x.Id));
 				return category == null ? string.Empty : category.Name;
 			} catch (Exception ex) {
 				throw new SolriTraFrameworkException (ExceptionMessages.GenericErrorMessage, ex);

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Albevo.Mobile.Domain.State;
 using SolriTra.Mobile;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -144,6 +145,20 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal(new[] { "Exhibit Hall A", Server.BaseUrl + "/files/expo-hall-a.png", "HelioWorks" }, new[] { vm.Title, vm.MapSource, vm.SelectedCompany.Name });
             Assert.Equal(new Rectangle(40, 60, 80, 50), vm.CompanyLocations.Result.First(b => b.Company.Name == "HelioWorks").BoothCoordinates);
             Assert.Contains(Tree(Shown).OfType<Label>(), l => l.Text == "HelioWorks");
+        }
+
+        [Fact]
+        public void WithNoFilterTitledExhibitorLevelACompanysDetailsShowItWithoutALevel()
+        {
+            SignedIn();
+            var level = Get<IModelState<Configuration>>().Current.Modules.ExhibitorCatalog.Single().Values.CategoryFilters.Single(f => f.Name == "Exhibitor Level");
+            level.Name = "Sponsorship"; // a conference that titles the filter otherwise
+            try
+            {
+                var title = (CompanyTitleCellViewModel)Company("HelioWorks").DataSource.Result[0][0];
+                Assert.Equal(("HelioWorks", ""), (title.Name, title.Level));
+            }
+            finally { level.Name = "Exhibitor Level"; }
         }
 
         [Fact]

@@ -307,6 +307,20 @@ namespace SolriTra.Tests.Jobs
         }
 
         [Fact]
+        public void WithNoScheduleStoredADayHasNoSessionsAndNoMeetings()
+        {
+            SignedIn("alex");
+            var schedule = Get<ScheduleMediator>();
+            Await(async () => { await Get<Albevo.Mobile.Core.DatabaseMediator>().DeleteAllEntitiesAsync<SolriTra.Mobile.RegistrantSchedule>(true); return 0; });
+            try
+            {
+                Assert.Empty(Await(() => schedule.GetSessionsForDate(new DateTime(2015, 3, 3))));
+                Assert.Empty(Await(() => schedule.GetMeetingsForDate(new DateTime(2015, 3, 3))));
+            }
+            finally { Await(() => schedule.GetAndSaveRegistrantSchedule(true)); }
+        }
+
+        [Fact]
         public void J17_ExportOpensTheCalendarLinkFromTheServer()
         {
             SignedIn("alex");

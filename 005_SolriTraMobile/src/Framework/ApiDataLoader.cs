@@ -180,6 +180,12 @@ namespace SolriTra.Mobile.Framework
                 // which the next background load for the type will complete.
                 var loadingTask = await GetDataLoader<TData>();
 
+                // A load that finished after the statistics were read completes no source taken
+                // since; read them again, and when it has, the source is completed and let go.
+                dataStats = await GetStatistics<TData>();
+                if (dataStats != null && dataStats.LastUpdated != DateTime.MinValue)
+                    await CompleteDataLoader(typeof(TData), loadingTask);
+
                 try
                 {
                     var result = await loadingTask.Task;
@@ -241,7 +247,9 @@ namespace SolriTra.Mobile.Framework
 
             using (await locker.LockAsync())
             {
-                if (DataLoadTasks.ContainsKey(type))
+                // Only this source is removed: a newer one registered for the type since stays
+                // for the load that will complete it.
+                if (DataLoadTasks.TryGetValue(type, out var current) && current == loadingTask)
                 {
                     DataLoadTasks.Remove(type);
                 }
@@ -302,16 +310,21 @@ namespace SolriTra.Mobile.Framework
                 }
 
                 // Only the snapshot is awaited; tasks queued meanwhile stay in the list for a
-                // later call. A faulted queued task makes this await throw and skips the removal
-                // below.
-                await Task.WhenAll(tasks);
-
-                lock (queueLocker)
+                // later call. A faulted queued task makes this await throw, once: the snapshot is
+                // removed all the same.
+                try
                 {
-                    // Removing by identity keeps tasks added during the await. The return value is
-                    // the count awaited, not the count removed.
-                    QueuedTasks.RemoveAll(qt => tasks.Contains(qt));
-                    tasks = null;
+                    await Task.WhenAll(tasks);
+                }
+                finally
+                {
+                    lock (queueLocker)
+                    {
+                        // Removing by identity keeps tasks added during the await. The return value
+                        // is the count awaited, not the count removed.
+                        QueuedTasks.RemoveAll(qt => tasks.Contains(qt));
+                        tasks = null;
+                    }
                 }
 
                 return taskCt;

@@ -39,11 +39,12 @@ namespace SolriTra.Mobile.Framework
                 .ForMember(p => p.ParentCategoryId, opt => opt.MapFrom(sb => sb.ParentId));
 
             // Start and Finish are moved into the event timezone only after the members are
-            // copied, because AfterMap runs on the filled destination.
+            // copied, because AfterMap runs on the filled destination; the map waits for the
+            // timezone, so what it returns is already converted.
             CreateMap<Timeslot, Mobile.Timeslot>()
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => Guid.Parse(sb.Id)))
                 .AfterMap(
-                async (source, destination) => await InjectTimezone(source, destination)
+                (source, destination) => InjectTimezone(source, destination).GetAwaiter().GetResult()
             );
 
             CreateMap<Room, Mobile.Room>()
@@ -52,7 +53,7 @@ namespace SolriTra.Mobile.Framework
             CreateMap<Agenda, Mobile.Agenda>()
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => Guid.Parse(sb.Id)))
                 .AfterMap(
-                async (source, destination) => await InjectTimezone(source, destination)
+                (source, destination) => InjectTimezone(source, destination).GetAwaiter().GetResult()
             );
 
             // A server Meeting becomes a schedule entry under RegistrantSchedule. Its Name is
@@ -62,7 +63,7 @@ namespace SolriTra.Mobile.Framework
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => Guid.Parse(sb.Id)))
                 .ForMember(p => p.Title, opt => opt.MapFrom(sb => sb.Name))
                 .AfterMap(
-                async (source, destination) => await InjectTimezone(source, destination)
+                (source, destination) => InjectTimezone(source, destination).GetAwaiter().GetResult()
             );
 
             CreateMap<ItemInfo, Mobile.ItemInfo>();
@@ -108,7 +109,7 @@ namespace SolriTra.Mobile.Framework
             CreateMap<Topic, Mobile.Topic>()
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => Guid.Parse(sb.Id)))
                 .AfterMap(
-                async (source, destination) => await InjectTimezone(source, destination)
+                (source, destination) => InjectTimezone(source, destination).GetAwaiter().GetResult()
             );
 
             //Additional conversion.
@@ -116,7 +117,7 @@ namespace SolriTra.Mobile.Framework
                 .ConstructUsing((src, ctx) => ctx.CreateChildEntity<RegistrantScheduleTopic, Mobile.RegistrantSchedule>())
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => Guid.Parse(sb.Id)))
                 .AfterMap(
-                async (source, destination) => await InjectTimezone(source, destination)
+                (source, destination) => InjectTimezone(source, destination).GetAwaiter().GetResult()
             );
             // This map lets an already mapped Mobile.Topic be copied into a schedule row without
             // another parse or timezone shift. Shifting it again would double the offset.
@@ -166,12 +167,12 @@ namespace SolriTra.Mobile.Framework
 
             // Only CompletedDate is shifted. Pending surveys carry no date conversion.
             CreateMap<SurveyObject, CompletedSurveyObject>()
-                .AfterMap(async (source, destination) =>
+                .AfterMap((source, destination) =>
                 {
                     // The mediator is resolved from the container on every mapping call, so it
                     // must be registered before any map runs.
                     var timezoneHandler = SimpleIoc.Default.GetInstance<ConfigurationMediator>();
-                    var timezoneId = await timezoneHandler.GetTimezoneId();
+                    var timezoneId = timezoneHandler.GetTimezoneId().GetAwaiter().GetResult();
                     // With no configured timezone, the date is kept exactly as received.
                     if (timezoneId != null)
                         destination.CompletedDate = destination.CompletedDate.ConvertToTimeZone(timezoneId);
@@ -285,13 +286,13 @@ namespace SolriTra.Mobile.Framework
             CreateMap<Thread, Mobile.Thread>()
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => sb.Id))
                 .AfterMap(
-                async (source, destination) => await InjectTimezone(source, destination)
+                (source, destination) => InjectTimezone(source, destination).GetAwaiter().GetResult()
             );
 
             CreateMap<Message, Mobile.Message>()
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => sb.Id))
                 .AfterMap(
-                async (source, destination) => await InjectTimezone(source, destination)
+                (source, destination) => InjectTimezone(source, destination).GetAwaiter().GetResult()
             );
 
             // A Message becomes a ThreadMessage under its Thread as well as a standalone Message.
@@ -300,7 +301,7 @@ namespace SolriTra.Mobile.Framework
                 .ConstructUsing((src, ctx) => ctx.CreateChildEntity<ThreadMessage, Mobile.Thread>())
                 .ForMember(p => p.Id, opt => opt.MapFrom(sb => sb.Id))
                 .AfterMap(
-                async (source, destination) => await InjectTimezone(source, destination)
+                (source, destination) => InjectTimezone(source, destination).GetAwaiter().GetResult()
             );
             // One Registrant source yields separate author rows for messages and for threads.
             CreateMap<Registrant, MessageAuthor>()

@@ -60,9 +60,7 @@ namespace SolriTra.Mobile.Framework
                 // read the original JSON.
                 var retVal = JsonConvert.DeserializeObject<T>(retValString);
 
-                // Seconds is only the seconds component of the TimeSpan, so a 75 second call logs
-                // 15 and sub-second calls log 0.
-                Log.Info("COMPLETED GET REQUEST FOR ENDPOINT: {0} || LOAD TIME (API ONLY): {1}", function, DateTime.Now.Subtract(startTime).Seconds);
+                Log.Info("COMPLETED GET REQUEST FOR ENDPOINT: {0} || LOAD TIME (API ONLY): {1}", function, DateTime.Now.Subtract(startTime).TotalSeconds);
 
                 // An empty or "null" body deserializes to the default of T, which callers see as a
                 // null Result.
@@ -88,7 +86,7 @@ namespace SolriTra.Mobile.Framework
                                            .WithTimeout(timeout)
                                            .GetJsonAsync());
 
-                Log.Info("COMPLETED GET REQUEST @ ENDPOINT: {0} || LOAD TIME (API ONLY): {1}", function, DateTime.Now.Subtract(startTime).Seconds);
+                Log.Info("COMPLETED GET REQUEST @ ENDPOINT: {0} || LOAD TIME (API ONLY): {1}", function, DateTime.Now.Subtract(startTime).TotalSeconds);
 
                 return retVal;
 
@@ -383,9 +381,7 @@ namespace SolriTra.Mobile.Framework
 
         private void LogOutput(string operation, Type t, int count, DateTime startTime)
         {
-            // The same Seconds component is logged here, so durations of a minute or more wrap
-            // around; a 61 second load logs 1.
-            Log.Info("Successful {0} operation for type: {1}: Count: {2} Load Time (seconds): {3}", operation, t, count, DateTime.Now.Subtract(startTime).Seconds);
+            Log.Info("Successful {0} operation for type: {1}: Count: {2} Load Time (seconds): {3}", operation, t, count, DateTime.Now.Subtract(startTime).TotalSeconds);
         }
 
         private void LogException<T>(Exception ex)
