@@ -48,7 +48,7 @@ namespace SQLiteNetExtensions.Extensions
                 // Register the new instance before loading its children, so a recursive path that
                 // comes back to this PK reuses this object instead of fetching the row again.
                 context.InstanceManager.SetByPk<T>(pk, element);
-                await GetChildrenAsync(conn, element).ConfigureAwait(false);
+                await GetChildrenAsync(conn, element, context).ConfigureAwait(false);
             }
             else
             {
@@ -62,6 +62,7 @@ namespace SQLiteNetExtensions.Extensions
             foreach (var relationshipProperty in ReflectionExtensions.GetRelationshipProperties<T>())
             {
                 context = context ?? DataReadContext.Default;
+                if (excludeManyToMany) context.ExcludeManyToMany = true;
                 // The same context object is shared by every relationship. RelationshipProperty is
                 // overwritten before each awaited call, so the properties are loaded one after
                 // another, never side by side.
@@ -90,7 +91,7 @@ namespace SQLiteNetExtensions.Extensions
             context = context ?? DataReadContext.Default;
 
             var attr = context.RelationshipProperty.GetAttribute<RelationshipAttribute>();
-            if (log) Debug.WriteLine("Getting child property {0} for parent {1}", context.RelationshipProperty.Name, element);
+            if (log) Debug.WriteLine("Getting child property {0} for parent {1}", context.RelationshipProperty?.Name, element);
 
             if (context.RelationshipProperty != null)
             {
@@ -440,7 +441,11 @@ namespace SQLiteNetExtensions.Extensions
 
                 Debug.Assert(foreignKeyProperty != null, "ManyToMany relationship intermediate must have Foreign Key pointing to origin");
 
-                var list = await QueryManyToManyItems(conn, keyProperty, intermediateType, foreignKeyProperty, context.ChildEntityType, childKeyProperty, primaryKeyValue);
+                // The intermediate's foreign key pointing at the child type: its values are the
+                // children's keys.
+                var childForeignKeyProperty = context.ChildEntityType.GetForeignKeyProperty(context.RelationshipProperty, intermediateType);
+
+                var list = await QueryManyToManyItems(conn, childForeignKeyProperty, intermediateType, foreignKeyProperty, context.ChildEntityType, childKeyProperty, primaryKeyValue);
 
                 // If the query built from a mapping recorded by another type finds nothing, retry
                 // with keys taken straight from this element's own type. An empty link table
@@ -454,7 +459,7 @@ namespace SQLiteNetExtensions.Extensions
                         childKeyProperty = elementType.GetPrimaryKey();
                         primaryKeyValue = elementType.GetPrimaryKey().GetValue(element);
 
-                        list = await QueryManyToManyItems(conn, keyProperty, intermediateType, foreignKeyProperty, context.ChildEntityType, childKeyProperty, primaryKeyValue);
+                        list = await QueryManyToManyItems(conn, childForeignKeyProperty, intermediateType, foreignKeyProperty, context.ChildEntityType, childKeyProperty, primaryKeyValue);
                     }
                 }
                 else
@@ -466,7 +471,7 @@ namespace SQLiteNetExtensions.Extensions
                         foreignKeyProperty = elementType.GetForeignKeyProperty(context.RelationshipProperty);
                         childKeyProperty = context.ChildEntityType.GetPrimaryKey();
 
-                        list = await QueryManyToManyItems(conn, keyProperty, intermediateType, foreignKeyProperty, context.ChildEntityType, childKeyProperty, primaryKeyValue);
+                        list = await QueryManyToManyItems(conn, childForeignKeyProperty, intermediateType, foreignKeyProperty, context.ChildEntityType, childKeyProperty, primaryKeyValue);
                     }
                 }
 
@@ -522,15 +527,14 @@ namespace SQLiteNetExtensions.Extensions
         /// Runs a single query that selects children whose key appears in the link table rows
         /// pointing at primaryKeyValue.
         /// </summary>
-        private static async Task<IList> QueryManyToManyItems(SQLiteAsyncConnection conn, PropertyInfo keyProperty, Type intermediateType, PropertyInfo foreignKeyProp, Type childType, PropertyInfo childKeyProp, object primaryKeyValue)
+        private static async Task<IList> QueryManyToManyItems(SQLiteAsyncConnection conn, PropertyInfo childForeignKeyProp, Type intermediateType, PropertyInfo foreignKeyProp, Type childType, PropertyInfo childKeyProp, object primaryKeyValue)
         {
-            // Example: keyProperty Id, intermediate StudentCourse and foreign key StudentId give
-            // "select Id from StudentCourse where StudentId = ?". The intermediate table must have
-            // a column named like the key property.
-            var query2 = string.Format("select {0} from {1} where {2} = ?", keyProperty.Name, intermediateType.Name, foreignKeyProp.Name);
+            // Example: child foreign key CourseId, intermediate StudentCourse and foreign key
+            // StudentId give "select CourseId from StudentCourse where StudentId = ?".
+            var query2 = string.Format("select {0} from {1} where {2} = ?", childForeignKeyProp.Name, intermediateType.Name, foreignKeyProp.Name);
             // The subquery is nested into an IN clause, so with child Course this reads "select *
-            // from Course where Id in (select Id from StudentCourse where StudentId = ?)". The one
-            // "?" is bound to primaryKeyValue.
+            // from Course where Id in (select CourseId from StudentCourse where StudentId = ?)". The
+            // one "?" is bound to primaryKeyValue.
             var query = string.Format("select * from {0} where {1} in ({2})", childType.Name, childKeyProp.Name, query2);
 
             var wrap = AsyncTypedSqlWrapper.Create(childType);
