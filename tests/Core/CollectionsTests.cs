@@ -42,11 +42,14 @@ namespace SolriTra.Tests.Core
             foreach (var i in Items(3, 1, 2))
                 state.Add(i);
             Assert.Equal(new[] { 1, 2, 3 }, state.Select(i => i.N));
+            state.AddRange(Items(5, 0, 4));
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, state.Select(i => i.N));
             Assert.Throws<NotSupportedException>(() => state.Insert(new Item(), 0));
             Assert.Throws<NotSupportedException>(() => state.Move(0, 1));
 
             var desc = new ModelSortedListState<Item, Descending>();
             desc.AddRange(Items(1, 3, 2));
+            Assert.Equal(new[] { 3, 2, 1 }, desc.Select(i => i.N));
             desc.Sort();
             Assert.Equal(new[] { 3, 2, 1 }, desc.Select(i => i.N));
         }
@@ -64,6 +67,17 @@ namespace SolriTra.Tests.Core
             state.RemoveWhere(i => i.N > 1);
             Assert.Equal(new[] { 3, 1 }, state.Get().Select(i => i.N));
             Assert.True(state.IsInitialized);
+        }
+
+        [Fact]
+        public void FindAllGivesTheMatchesAsTheyWereWhenAsked()
+        {
+            var state = new ModelListState<Item>();
+            state.AddRange(Items(1, 2, 3));
+            var found = state.FindAll(i => i.N > 1);
+            foreach (var item in found)
+                state.Add(new Item { N = item.N * 10 }); // the list changes, as another thread would change it, while the caller reads
+            Assert.Equal(new[] { 2, 3 }, found.Select(i => i.N));
         }
     }
 }

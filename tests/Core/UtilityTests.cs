@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Albevo.Mobile.Bindables;
 using Albevo.Mobile.Core;
+using Albevo.Mobile.Text;
 using Albevo.Mobile.Threading;
 using Albevo.Mobile.Utility;
 using Xunit;
@@ -93,6 +94,12 @@ namespace SolriTra.Tests.Core
             loader.Start(Task.FromException<int>(new Exception("y")));
             await loader.TaskCompletion;
             Assert.Equal((-1, false), (loader.Result, loader.IsSuccessfullyCompleted));
+        }
+
+        [Fact]
+        public void HtmlTextKeepsItsLineBreaksAndTheSpacesBetweenWords()
+        {
+            Assert.Equal("Solar energy\nfor homes\nand grids", "Solar\nenergy<br/>for homes <br> and grids".ReplaceHtml());
         }
     }
 }

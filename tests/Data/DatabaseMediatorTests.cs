@@ -65,6 +65,16 @@ namespace SolriTra.Tests.Data
         }
 
         [Fact]
+        public async Task TablesForAListOfTypesAreThereWhenItsCallEnds()
+        {
+            await SavedParent();
+            var proxy = new DatabaseProxy();
+            await proxy.InitTablesAsync(new List<Type> { typeof(RoCourse) });
+            await proxy.AsyncConnection.InsertAsync(new RoCourse { Id = 1, Name = "Algebra" });
+            Assert.Equal("Algebra", Assert.Single(await proxy.AsyncConnection.QueryAsync<RoCourse>("select * from RoCourse")).Name);
+        }
+
+        [Fact]
         public async Task InsertWithChildrenFailsOnSavedKey()
         {
             var parent = await SavedParent();

@@ -104,13 +104,11 @@ namespace Albevo.Mobile.Proxies
             }
         }
 
-        public void InitTablesAsync(IEnumerable<Type> types)
+        public async Task InitTablesAsync(IEnumerable<Type> types)
         {
             using (var db = DbContext.Create())
             {
-                // The task from CreateTablesAsync is not observed, so this method returns before
-                // the tables exist.
-                db.AsyncConnection.CreateTablesAsync(types.ToArray());
+                await db.AsyncConnection.CreateTablesAsync(types.ToArray());
             }
         }
 

@@ -88,10 +88,10 @@ namespace Albevo.Mobile.Text
         {
             if (!string.IsNullOrEmpty(txt))
             {
-                // Whitespace control characters are removed first, so later steps control every
-                // line break in the result.
-                string step1 = Regex.Replace(txt, @" *[\f\n\r\t\v] *", string.Empty);
-                string step2 = Regex.Replace(step1, @" *<br */> *", string.Empty);
+                // Whitespace control characters become a space first, as HTML shows them, so later
+                // steps control every line break in the result; a break tag gives one.
+                string step1 = Regex.Replace(txt, @" *[\f\n\r\t\v] *", " ");
+                string step2 = Regex.Replace(step1, @" *<br */?> *", "\n");
                 string step3 = Regex.Replace(step2, @" *<ul> *", string.Empty);
                 string step4 = Regex.Replace(step3, @" *<li> *", "• ");
                 string step5 = Regex.Replace(step4, @" *</li> *", "\n\n");

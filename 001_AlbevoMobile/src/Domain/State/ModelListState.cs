@@ -163,8 +163,9 @@ namespace Albevo.Mobile.Domain.State
         {
             lock (_lock)
             {
-                // Where is lazy: the predicate runs later on the live list, outside the lock.
-                return List.Where(where);
+                // The matches are copied under the lock, so later changes to the list do not reach
+                // the caller's enumeration.
+                return List.Where(where).ToList();
             }
         }
 

@@ -60,9 +60,10 @@ namespace Albevo.Mobile.Domain.State
         {
             lock (_lock)
             {
-                // AddRange on the List base appends unsorted; the order holds only if items arrive
-                // already sorted or Sort is called afterwards.
-                SortedList.AddRange(items);
+                // Each item goes through the ordered Add of SortedList<T>; AddRange on the List base
+                // would append them unsorted.
+                foreach (var item in items)
+                    SortedList.Add(item);
 
                 IsInitialized = true;
             }
@@ -151,8 +152,9 @@ namespace Albevo.Mobile.Domain.State
         {
             lock (_lock)
             {
-                // Appends without ordering, so the list can become unsorted until Sort is called.
-                SortedList.AddRange(items);
+                // Each item goes through the comparer's ordered Add.
+                foreach (var item in items)
+                    SortedList.Add(item);
 
                 IsInitialized = true;
             }
