@@ -67,6 +67,7 @@ namespace SolriTra.Mobile.Droid
 
 				calID = _id;
 			}
+			cursor.Close();
 
 			foreach (var personal in agenda)
 			{
@@ -96,8 +97,7 @@ namespace SolriTra.Mobile.Droid
 
 
 		/// <summary>
-		/// Builds epoch milliseconds in the device time zone; seconds and milliseconds keep the
-		/// current clock values.
+		/// Builds epoch milliseconds in the device time zone, on the minute.
 		/// </summary>
 		private long GetDateTimeMS(int yr, int month, int day, int hr, int min)
 		{
@@ -106,6 +106,8 @@ namespace SolriTra.Mobile.Droid
 			c.Set(Java.Util.CalendarField.DayOfMonth, day);
 			c.Set(Java.Util.CalendarField.HourOfDay, hr);
 			c.Set(Java.Util.CalendarField.Minute, min);
+			c.Set(Java.Util.CalendarField.Second, 0);
+			c.Set(Java.Util.CalendarField.Millisecond, 0);
 			// java calendar months are zero based
 			c.Set(Java.Util.CalendarField.Month, month - 1);
 			c.Set(Java.Util.CalendarField.Year, yr);

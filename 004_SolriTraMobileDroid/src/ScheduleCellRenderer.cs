@@ -186,7 +186,7 @@ namespace SolriTra.Mobile.Droid
         {
             // The icon is set only when a name is given and HasIcon is true. Otherwise the button
             // is hidden.
-            if (!System.String.IsNullOrEmpty(ScheduleItemCellVM.ButtonIconSource) && SessionCellVM.HasIcon)
+            if (!System.String.IsNullOrEmpty(ScheduleItemCellVM.ButtonIconSource) && ScheduleItemCellVM.HasIcon)
             {
                 // Tag holds the icon name last applied to this button. If the name is unchanged,
                 // the drawable is already set and loading is skipped.

@@ -27,10 +27,17 @@ namespace SolriTra.Mobile.Droid
 		private string subTitle;
 
 		/// <summary>
-		/// Child count of the content layout right after the bar was last inserted; an equal count
-		/// skips insertion, so the same bar is not added twice on repeated layouts.
+		/// The content layout the bar was last inserted into, and its child count right after; the
+		/// same layout with an equal count skips insertion, so the same bar is not added twice on
+		/// repeated layouts.
 		/// </summary>
 		private int loadedNumber;
+		private Layout<View> loadedLayout;
+
+		/// <summary>
+		/// The container whose CurrentPage changes this renderer follows.
+		/// </summary>
+		private Page listenedPage;
 
 		private StackLayout toolbarLayout;
 
@@ -66,6 +73,16 @@ namespace SolriTra.Mobile.Droid
 				BottomToolbarItems = new List<ToolbarItem>();
 
 				CreateToolBar();
+			}
+			else if (CurrentPage != listenedPage)
+			{
+				// A container pushed after the renderer was made: its CurrentPage is followed from
+				// now on, in place of the one followed before, and its visible child gets its bar.
+				if (listenedPage != null)
+					listenedPage.PropertyChanged -= MultiPagePropertyChanged;
+				listenedPage = CurrentPage;
+				listenedPage.PropertyChanged += MultiPagePropertyChanged;
+				MultiPagePropertyChanged(listenedPage, new PropertyChangedEventArgs("CurrentPage"));
 			}
 		}
 
@@ -108,6 +125,7 @@ namespace SolriTra.Mobile.Droid
                 if (multipage != null)
                 {
                     CurrentPage.PropertyChanged += MultiPagePropertyChanged;
+                    listenedPage = CurrentPage;
                     Page loadedpage = multipage.CurrentPage;
 
                     if (loadedpage != null && loadedpage.ToolbarItems.ToList().Count > 0)
@@ -152,10 +170,9 @@ namespace SolriTra.Mobile.Droid
             {
                 foreach (ToolbarItem tbi in bottomBar)
                 {
-                    // Items at priority 100 or more are removed from the page so the platform does
-                    // not show them again; exactly 100 is removed but not kept, so it appears
-                    // nowhere.
-                    if (tbi.Priority >= OVERFLOW_MENU_THRESHOLD)
+                    // Items above priority 100 are removed from the page so the platform does not
+                    // show them again; they are kept for the bar below.
+                    if (tbi.Priority > OVERFLOW_MENU_THRESHOLD)
                     {
                         var container = CurrentPage as IPageContainer<Page>;
                         if (container != null && container.CurrentPage != null)
@@ -218,10 +235,11 @@ namespace SolriTra.Mobile.Droid
 				{
 					var containerLayout = contentPage.Content as Layout<View>;
 
-					if (containerLayout != null && loadedNumber != containerLayout.Children.Count)
+					if (containerLayout != null && (containerLayout != loadedLayout || loadedNumber != containerLayout.Children.Count))
 					{
 						containerLayout.Children.Add(toolbarLayout);
 					    loadedNumber = containerLayout.Children.Count;
+					    loadedLayout = containerLayout;
 					}
 				}
 			}

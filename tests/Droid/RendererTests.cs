@@ -114,12 +114,27 @@ namespace SolriTra.Tests.Droid
         [Fact]
         public void D1_NavigationPageShowsTheLogoAndMovesHighPriorityToolbarItemsToABottomBar()
         {
-            var page = new ContentPage { Content = new StackLayout { Children = { new Label() } } };
-            page.ToolbarItems.Add(new ToolbarItem { Text = "Now", Order = ToolbarItemOrder.Secondary, Priority = 150 });
-            Render<SolriTraNavigationRenderer>(new SolriTraNavigationPage(page));
+            ContentPage Page(string item, int labels)
+            {
+                var p = new ContentPage { Content = new StackLayout { Children = { new Label() } } };
+                for (var i = 1; i < labels; i++) ((StackLayout)p.Content).Children.Add(new Label());
+                p.ToolbarItems.Add(new ToolbarItem { Text = item, Order = ToolbarItemOrder.Secondary, Priority = 150 });
+                return p;
+            }
+            bool Bar(Page p, string item) => Tree(p).OfType<Button>().Any(b => b.Text == item);
+            var page = Page("Now", 1);
+            var navigation = new SolriTraNavigationPage(page);
+            Render<SolriTraNavigationRenderer>(navigation);
             Assert.Empty(page.ToolbarItems);
-            Assert.Contains(Tree(page.Content).OfType<Button>(), b => b.Text == "Now");
+            Assert.True(Bar(page, "Now"));
             Assert.Equal("etandoNavigationLogo", Name(((Android.App.Activity)Activity).ActionBar.Icon));
+            // A pushed page whose layout has as many children as the first one has with its bar, and a pushed tabbed page, get theirs.
+            var next = Page("Export", 2);
+            Run(() => navigation.PushAsync(next));
+            Assert.True(Bar(next, "Export"));
+            var tab = Page("Filter", 1);
+            Run(() => navigation.PushAsync(new TabbedPage { Children = { tab } }));
+            Assert.True(Bar(tab, "Filter"));
         }
 
         static INativeServices Native => DependencyService.Get<INativeServices>();

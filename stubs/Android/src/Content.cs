@@ -288,6 +288,7 @@ namespace Android.Database
         int GetColumnIndex(string columnName);
         long GetLong(int columnIndex);
         string GetString(int columnIndex);
+        void Close();
     }
 
     sealed class Cursor : ICursor
@@ -301,6 +302,7 @@ namespace Android.Database
         public int GetColumnIndex(string columnName) => Array.IndexOf(columns, columnName);
         public long GetLong(int columnIndex) => Convert.ToInt64(rows[position][columnIndex] ?? 0L);
         public string GetString(int columnIndex) => Convert.ToString(rows[position][columnIndex]);
+        public void Close() { }
         public void Dispose() { }
     }
 }
