@@ -94,7 +94,7 @@ namespace SolriTra.Mobile
 			try
 			{
 				var attendees = await AttendeeMediator.SearchAttendeesFromAPI (SearchText);
-				Log.Debug ("GetSpeakerData - Count: {0}", attendees.Count);
+				Log.Debug ("GetSpeakerData - Count: {0}", attendees?.Count);
 				// An empty or failed result falls through to the shared no-results path below.
 				if (attendees != null && attendees.Count > 0)
 				{

@@ -7,7 +7,7 @@ namespace SolriTra.Mobile
     {
         #region Template Selector
 
-        public static readonly BindableProperty TemplateSelectorProperty = BindableProperty.Create<SessionDetailsListSectionHeaderView, IDataTemplateSelector>(p => p.TemplateSelector, default(IDataTemplateSelector));
+        public static readonly BindableProperty TemplateSelectorProperty = BindableProperty.Create<BaseEvaluationFormQuestionPage, IDataTemplateSelector>(p => p.TemplateSelector, default(IDataTemplateSelector));
 
         public IDataTemplateSelector TemplateSelector
         {

@@ -116,27 +116,26 @@ namespace SolriTra.Mobile
 					// instead. This fallback has only four categories.
 					var formattedAddress = venue.Address;
 
-					if (Device.OS == TargetPlatform.iOS)
+					if (Device.OS == TargetPlatform.iOS && formattedAddress != null && formattedAddress.Length > 6)
 					{
-						// On iOS only the last six characters of the address are used. An address
-						// shorter than six characters makes Substring throw.
+						// On iOS only the last six characters of a longer address are used.
 						formattedAddress = formattedAddress.Substring(formattedAddress.Length - 6);
 					}
 
                     var cityViewModel = ViewModelBinder.GetViewModel<CityPageCellViewModel>(true);
-                    cityViewModel.Init("Hotels", "View on Map", "hotel", "?q=hotels near" + formattedAddress);
+                    cityViewModel.Init("Hotels", "View on Map", "hotel", "?q=hotels near " + formattedAddress);
                     this.CityPOICells.Add(cityViewModel);
 
                     cityViewModel = ViewModelBinder.GetViewModel<CityPageCellViewModel>(true);
-                    cityViewModel.Init("Restaurants", "View on Map", "restaraunts", "?q=Restaurants near" + formattedAddress);
+                    cityViewModel.Init("Restaurants", "View on Map", "restaraunts", "?q=Restaurants near " + formattedAddress);
                     this.CityPOICells.Add(cityViewModel);
 
                     cityViewModel = ViewModelBinder.GetViewModel<CityPageCellViewModel>(true);
-                    cityViewModel.Init("ATMs", "View on Map", "atm", "?q=ATMs near" + formattedAddress);
+                    cityViewModel.Init("ATMs", "View on Map", "atm", "?q=ATMs near " + formattedAddress);
                     this.CityPOICells.Add(cityViewModel);
 
                     cityViewModel = ViewModelBinder.GetViewModel<CityPageCellViewModel>(true);
-                    cityViewModel.Init("Attractions", "View on Map", "attractions", "?q=Tourist Attractions near" + formattedAddress);
+                    cityViewModel.Init("Attractions", "View on Map", "attractions", "?q=Tourist Attractions near " + formattedAddress);
                     this.CityPOICells.Add(cityViewModel);
 				}
 			}

@@ -109,9 +109,14 @@ namespace SolriTra.Mobile
                 {
                     await DialogService.ShowAlert("We're sorry", "This faculty evaluation does not exist or no longer accepts responses.", "OK");
                 }
+                else
+                {
+                    HandleException(webex, true);
+                }
             }
             catch(Exception ex)
             {
+                HandleException(ex, true);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace SolriTra.Mobile
@@ -28,6 +29,14 @@ namespace SolriTra.Mobile
             base.OnBindingContextChanged();
 
             var vm = BindingContext as EvaluationSingleChoicePageViewModel;
+
+            // The rows of an earlier view model go, with their handlers.
+            foreach (var cell in AnswerTableSection.OfType<SingleChoiceAnswerCell>())
+            {
+                cell.Tapped -= AnswerModel_Tapped;
+                ((INotifyPropertyChanged)cell.BindingContext).PropertyChanged -= Answer_PropertyChanged;
+            }
+            AnswerTableSection.Clear();
 
             if (vm != null)
             {

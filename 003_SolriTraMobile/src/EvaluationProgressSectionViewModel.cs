@@ -43,7 +43,12 @@ namespace SolriTra.Mobile
             set { Set(() => Total, ref _total, value); }
         }
 
-        public NotifyTaskCompletion EvaluationLoader { get; set; }
+        NotifyTaskCompletion evaluationLoader;
+        public NotifyTaskCompletion EvaluationLoader
+        {
+            get { return evaluationLoader; }
+            set { Set(() => EvaluationLoader, ref evaluationLoader, value); }
+        }
 
         private readonly EvaluationsMediator EvaluationsMediator;
 

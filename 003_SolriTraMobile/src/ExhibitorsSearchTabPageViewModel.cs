@@ -84,9 +84,8 @@ namespace SolriTra.Mobile
 			{
                 NoResults = false;
 				List<Company> companies = await ExhibitorsMediator.SearchExhibitorsFromAPI(SearchText);
-				// The count is read before the null check below, so a null list throws here and
-				// lands in the catch.
-				Log.Debug ("GetExhibitorData - Count: {0}", companies.Count);
+				// A null list is logged with no count and falls to the no-results path below.
+				Log.Debug ("GetExhibitorData - Count: {0}", companies?.Count);
 
 				if (companies != null && companies.Count > 0)
 				{

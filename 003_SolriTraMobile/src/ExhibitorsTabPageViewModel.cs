@@ -99,7 +99,7 @@ namespace SolriTra.Mobile
                 // filter choices.
                 List<Company> allExhibitors = await ExhibitorsMediator.GetFilteredCompanies();
 
-                Log.Debug("GetExhibitorData - Count: {0}", allExhibitors.Count);
+                Log.Debug("GetExhibitorData - Count: {0}", allExhibitors?.Count);
 
                 if (allExhibitors != null && allExhibitors.Count > 0)
                 {

@@ -177,7 +177,9 @@ namespace SolriTra.Mobile
 
 				foreach (var company in companies) 
 				{
-					companyBooths.Add(getCompanyBooth(company));
+					// A company whose corners cannot be read is left off the map; the others stay.
+					try { companyBooths.Add(getCompanyBooth(company)); }
+					catch (Exception e) { Log.Error (e, "Error in ExpoPageViewModel.getCompanyBooth"); }
 				}
 
 				return companyBooths;

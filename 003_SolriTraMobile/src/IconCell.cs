@@ -130,10 +130,8 @@ namespace SolriTra.Mobile
 				LineBreakMode = LineBreakMode.TailTruncation,
 				TextColor = Color.Black
 			};
-			// These two lines set title again, not subtitle, so subtitle keeps its default layout
-			// options.
-			title.HorizontalOptions = LayoutOptions.FillAndExpand;
-			title.VerticalOptions = LayoutOptions.CenterAndExpand;
+			subtitle.HorizontalOptions = LayoutOptions.FillAndExpand;
+			subtitle.VerticalOptions = LayoutOptions.CenterAndExpand;
 
 			// Subtitle collapses when SubtitleEnabled is false, leaving the title alone in the
 			// section.

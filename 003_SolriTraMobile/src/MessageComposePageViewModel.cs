@@ -190,6 +190,7 @@ namespace SolriTra.Mobile
 			}
 			catch (Exception ex)
 			{
+				Device.BeginInvokeOnMainThread(() => SendingMessage = false);
 				HandleException(ex, true);
 			}
 		}

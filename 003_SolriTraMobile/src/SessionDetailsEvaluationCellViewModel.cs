@@ -72,13 +72,15 @@ namespace SolriTra.Mobile
                     _evaluationCTS.Cancel();
                 
                 _evaluationCTS = new CancellationTokenSource();
+                // This run keeps its own token: a newer check cancels it through the field.
+                var token = _evaluationCTS.Token;
                 // A fresh source cannot be cancelled yet; the later checks are what stop a
                 // superseded run after each await.
-                _evaluationCTS.Token.ThrowIfCancellationRequested();
+                token.ThrowIfCancellationRequested();
 
                 //evaluation status
-                var isDone = await EvaluationMediator.HasCompletedEvaluation(Evaluation.Id, ObjectId, _evaluationCTS.Token);
-                _evaluationCTS.Token.ThrowIfCancellationRequested();
+                var isDone = await EvaluationMediator.HasCompletedEvaluation(Evaluation.Id, ObjectId, token);
+                token.ThrowIfCancellationRequested();
                 // A completed evaluation disables the button and skips the submit check entirely.
                 if (isDone)
                 {
@@ -88,10 +90,10 @@ namespace SolriTra.Mobile
                     return;
                 }
 
-                _evaluationCTS.Token.ThrowIfCancellationRequested();
+                token.ThrowIfCancellationRequested();
                 var evalMediator = SimpleIoc.Default.GetInstance<EvaluationsMediator>();
-                var data = await evalMediator.CanSubmitSurvey(ObjectId, Evaluation.Id, _evaluationCTS.Token);
-                _evaluationCTS.Token.ThrowIfCancellationRequested();
+                var data = await evalMediator.CanSubmitSurvey(ObjectId, Evaluation.Id, token);
+                token.ThrowIfCancellationRequested();
                 // The button is enabled and titled from the server's Success flag alone.
                 IsEnabled = data.Success;
                 ButtonTitle = data.Success == true ? TakeEvaluataion : NotYetAvailable;

@@ -160,6 +160,7 @@ namespace SolriTra.Mobile {
                     ConfigurationMediator.LoadConfiguration();
                 }
                 else {
+                    ShowSpinner = false;
                     HandleException(DataLoad.Exception);
                     LogEvent("Login", 
                         EventActions.Click, 
@@ -179,6 +180,7 @@ namespace SolriTra.Mobile {
                     await GetAuthenticatedUser(false);
                 }
                 else {
+                    ShowSpinner = false;
                     HandleException(ex, true);
                 }
             }
