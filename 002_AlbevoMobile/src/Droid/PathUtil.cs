@@ -31,9 +31,8 @@ namespace Albevo.Mobile.Droid
 
 		public string GetLibraryPath(string subPath)
 		{
-			// Despite its name, this returns subPath under the documents folder, not under the
-			// Library path.
-			var directory = Path.Combine(GetDocumentsPath(), subPath);
+			// subPath under the Library path, as the overload above gives it.
+			var directory = Path.Combine(GetLibraryPath(), subPath);
 			return directory;
 		}
 	}
