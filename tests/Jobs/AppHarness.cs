@@ -140,6 +140,14 @@ namespace SolriTra.Tests.Jobs
             Await(() => Get<SolriTra.Mobile.Framework.ApiDataLoader>().CheckAndClearBackgroundQueue());
         }
 
+        /// <summary>For each later change of source's property, whether it was raised on the main thread.</summary>
+        public static List<bool> RaisedOnMainThread(System.ComponentModel.INotifyPropertyChanged source, string property)
+        {
+            var onMain = new List<bool>();
+            source.PropertyChanged += (s, e) => { if (e.PropertyName == property) onMain.Add(Looper.MainLooper.IsCurrentThread); };
+            return onMain;
+        }
+
         /// <summary>Runs action while the server refuses the app's API calls, as it does when the conference's API key has changed.</summary>
         public static void ServerRefuses(Action action)
         {

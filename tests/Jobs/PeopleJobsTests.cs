@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Albevo.Mobile.Core;
-using Android.OS;
 using SolriTra.Mobile;
 using Xamarin.Forms;
 using Xunit;
@@ -208,8 +206,7 @@ namespace SolriTra.Tests.Jobs
             Assert.Equal(("Announcement", false), (vm.Title, vm.ComposeEnabled));
             Assert.False(Shown.ToolbarItems.Single(t => t.Text == "Reply").IsEnabled);
             Assert.StartsWith("Welcome to SolLebEx 2015!", vm.Messages.Result.Single().Text);
-            var shownOnUiThread = new List<bool>();
-            vm.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(vm.TableVisible)) shownOnUiThread.Add(Looper.MainLooper.IsCurrentThread); };
+            var shownOnUiThread = RaisedOnMainThread(vm, nameof(vm.TableVisible));
             Run(vm.RefreshListData);
             Wait(() => vm.TableVisible, "the announcement again");
             Assert.Equal(new[] { true, true }, shownOnUiThread); // hidden, then shown: the bindings are updated on the UI thread

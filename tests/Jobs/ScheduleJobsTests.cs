@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using Android.Content;
-using Android.OS;
 using SolriTra.Mobile;
 using SolriTra.Mobile.Framework;
 using Xamarin.Forms;
@@ -282,8 +281,7 @@ namespace SolriTra.Tests.Jobs
             // Now selects the current day's tab (the last day, the event being over), on the UI thread.
             Run(() => tabs.CurrentPage = tabs.Children[0]);
             var vm = (CalendarPageViewModel)tabs.BindingContext;
-            var selectedOnUiThread = new List<bool>();
-            vm.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(vm.SelectedItem)) selectedOnUiThread.Add(Looper.MainLooper.IsCurrentThread); };
+            var selectedOnUiThread = RaisedOnMainThread(vm, nameof(vm.SelectedItem));
             Tap("Now", tabs);
             Wait(() => tabs.CurrentPage == tabs.Children[1], "the last day");
             Assert.Equal(new[] { true }, selectedOnUiThread);
