@@ -251,24 +251,24 @@ namespace SQLiteNetExtensions.Extensions
 
                 if (val == null)
                 {
-                    object pk = null;
+                    object related = null;
                     var fk = foreignKeyProperty.GetValue(element);
-                    // A null foreign key leaves pk null, so the property is set to null.
+                    // A null foreign key leaves related null, so the property is set to null.
                     if (fk != null)
                     {
-                        pk = context.InstanceManager.GetByPk(context.ChildEntityType, fk);
-                        if (pk == null)
+                        related = context.InstanceManager.GetByPk(context.ChildEntityType, fk);
+                        if (related == null)
                         {
                             var wrap = AsyncTypedSqlWrapper.Create(context.ChildEntityType);
-                            pk = await wrap.FindAsync(conn, fk).ConfigureAwait(false);
-                            context.InstanceManager.SetByPk(context.ChildEntityType, fk, pk);
+                            related = await wrap.FindAsync(conn, fk).ConfigureAwait(false);
+                            context.InstanceManager.SetByPk(context.ChildEntityType, fk, related);
                         }
                         else
                         {
-                            if (log) Debug.WriteLine("Reusing PK instance in GetManyToOneChildAsync: {0}", pk);
+                            if (log) Debug.WriteLine("Reusing PK instance in GetManyToOneChildAsync: {0}", related);
                         }
                     }
-                    context.RelationshipProperty.SetValue(element, pk);
+                    context.RelationshipProperty.SetValue(element, related);
                 }
             }
         }
