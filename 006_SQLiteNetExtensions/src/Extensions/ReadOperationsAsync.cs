@@ -309,13 +309,13 @@ namespace SQLiteNetExtensions.Extensions
                     var list = await wrap.QueryAsync(conn, query, pk).ConfigureAwait(false);
                     if (list != null)
                     {
-                        var obj = context.IsList ? list.GetList() : list.GetListFromEnumerable(); // Make the list insert-able
+                        var children = context.IsList ? list.GetList() : list.GetListFromEnumerable(); // Make the list insert-able
 
                         foreach (var child in list)
                         {
                             var existing = context.InstanceManager.GetAndEnsureObject(context.ChildEntityType, child); // Check to avoid loops
 
-                            obj.Add(existing);
+                            children.Add(existing);
 
                             if (inverseProperty != null)
                             {
@@ -340,16 +340,16 @@ namespace SQLiteNetExtensions.Extensions
                         // length 3 of ChildEntityType.
                         if (context.IsArray)
                         {
-                            Array array = Array.CreateInstance(context.ChildEntityType, obj.Count);
+                            Array array = Array.CreateInstance(context.ChildEntityType, children.Count);
                             int i=0;
-                            foreach (var item in obj)
+                            foreach (var item in children)
                             {
                                 array.SetValue(item,i);
                                 i++;
                             }
                             context.RelationshipProperty.SetValue(element, array);
                         }
-                        else context.RelationshipProperty.SetValue(element, obj);
+                        else context.RelationshipProperty.SetValue(element, children);
                     }
                 }
             }
@@ -479,12 +479,12 @@ namespace SQLiteNetExtensions.Extensions
                 {
                     // The existing comment refers to the collection the children are added to.
                     // Items are added one by one in the loop below.
-                    var obj = context.IsList ? list.GetList() : list.GetListFromEnumerable(); // Make the list insert-able
+                    var children = context.IsList ? list.GetList() : list.GetListFromEnumerable(); // Make the list insert-able
 
                     foreach (var child in list)
                     {
                         var existing = context.InstanceManager.GetAndEnsureObject(context.ChildEntityType, child); // Check to avoid loops
-                        obj.Add(existing);
+                        children.Add(existing);
 
                         if (inverseProperty != null)
                         {
@@ -509,16 +509,16 @@ namespace SQLiteNetExtensions.Extensions
 
                     if (context.IsArray)
                     {
-                        Array array = Array.CreateInstance(context.ChildEntityType, obj.Count);
+                        Array array = Array.CreateInstance(context.ChildEntityType, children.Count);
                         int i=0;
-                        foreach (var item in obj)
+                        foreach (var item in children)
                         {
                             array.SetValue(item,i);
                             i++;
                         }
                         context.RelationshipProperty.SetValue(element, array);
                     }
-                    else context.RelationshipProperty.SetValue(element, obj);
+                    else context.RelationshipProperty.SetValue(element, children);
                 }
             }
         }
