@@ -531,11 +531,11 @@ namespace SQLiteNetExtensions.Extensions
         {
             // Example: child foreign key CourseId, intermediate StudentCourse and foreign key
             // StudentId give "select CourseId from StudentCourse where StudentId = ?".
-            var query2 = string.Format("select {0} from {1} where {2} = ?", childForeignKeyProp.Name, intermediateType.Name, foreignKeyProp.Name);
+            var subquery = string.Format("select {0} from {1} where {2} = ?", childForeignKeyProp.Name, intermediateType.Name, foreignKeyProp.Name);
             // The subquery is nested into an IN clause, so with child Course this reads "select *
             // from Course where Id in (select CourseId from StudentCourse where StudentId = ?)". The
             // one "?" is bound to primaryKeyValue.
-            var query = string.Format("select * from {0} where {1} in ({2})", childType.Name, childKeyProp.Name, query2);
+            var query = string.Format("select * from {0} where {1} in ({2})", childType.Name, childKeyProp.Name, subquery);
 
             var wrap = AsyncTypedSqlWrapper.Create(childType);
             return await wrap.QueryAsync(conn, query, primaryKeyValue).ConfigureAwait(false);
