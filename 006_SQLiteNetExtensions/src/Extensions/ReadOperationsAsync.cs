@@ -96,7 +96,7 @@ namespace SQLiteNetExtensions.Extensions
             if (context.RelationshipProperty != null)
             {
 
-                var childType = context.RelationshipProperty.GetEntityType(context);
+                context.RelationshipProperty.GetEntityType(context);
 
 
 
@@ -394,16 +394,15 @@ namespace SQLiteNetExtensions.Extensions
                     {
                         // First time this intermediate type is seen from no registered type:
                         // record the element type as its owner.
-                        var key = elementType;
                         List<Type> value;
-                        if(ManyToManyMappings.TryGetValue(key, out value))
+                        if(ManyToManyMappings.TryGetValue(elementType, out value))
                         {
                             value.Add(intermediateType);
                         }
                         else
                         {
                             value = new List<Type>{intermediateType};
-                            ManyToManyMappings.Add(key, value);
+                            ManyToManyMappings.Add(elementType, value);
                         }
 
                         foreignKeyProperty = elementType.GetForeignKeyProperty(context.RelationshipProperty);
@@ -422,16 +421,15 @@ namespace SQLiteNetExtensions.Extensions
                     }
                     else
                     {
-                        var key = elementType;
                         List<Type> value;
-                        if(ManyToManyMappings.TryGetValue(key, out value))
+                        if(ManyToManyMappings.TryGetValue(elementType, out value))
                         {
                             value.Add(intermediateType);
                         }
                         else
                         {
                             value = new List<Type>{intermediateType};
-                            ManyToManyMappings.Add(key, value);
+                            ManyToManyMappings.Add(elementType, value);
                         }
 
                         foreignKeyProperty = elementType.GetForeignKeyProperty(context.RelationshipProperty);
