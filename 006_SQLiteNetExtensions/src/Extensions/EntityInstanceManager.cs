@@ -40,14 +40,12 @@ namespace SQLiteNetExtensions.Extensions
 
         internal Dictionary<Object, Object> PkTableFor<T>()
         {
-            var type = typeof(T);
-            return this.PkTableFor(type);
+            return this.PkTableFor(typeof(T));
         }
 
         internal T GetByPk<T>(Object key) where T:class
         {
-            var type = typeof(T);
-            return this.GetByPk(type, key) as T;
+            return this.GetByPk(typeof(T), key) as T;
         }
 
         /// <summary>
@@ -62,8 +60,7 @@ namespace SQLiteNetExtensions.Extensions
 
         internal void SetByPk<T>(Object key, Object entity) where T : class
         {
-            var type = typeof(T);
-            this.SetByPk(type, key, entity);
+            this.SetByPk(typeof(T), key, entity);
         }
 
         /// <summary>
