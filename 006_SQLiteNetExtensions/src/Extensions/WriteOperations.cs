@@ -18,17 +18,17 @@ namespace SQLiteNetExtensions.Extensions
 
         public static void GetChildren<T>(this SQLiteConnection conn, T element) where T : class, new()
         {
-            Sync(conn, async a => { await a.GetChildrenAsync(element).ConfigureAwait(false); return element; });
+            Sync(conn, async asyncConn => { await asyncConn.GetChildrenAsync(element).ConfigureAwait(false); return element; });
         }
 
         public static T GetWithChildren<T>(this SQLiteConnection conn, object primaryKey) where T : class, new()
         {
-            return Sync(conn, a => a.GetWithChildrenAsync<T>(primaryKey));
+            return Sync(conn, asyncConn => asyncConn.GetWithChildrenAsync<T>(primaryKey));
         }
 
         public static void UpdateWithChildren<T>(this SQLiteConnection conn, T element) where T : class, new()
         {
-            Sync(conn, async a => { await a.UpdateWithChildren(element, null).ConfigureAwait(false); return element; });
+            Sync(conn, async asyncConn => { await asyncConn.UpdateWithChildren(element, null).ConfigureAwait(false); return element; });
         }
     }
 }
