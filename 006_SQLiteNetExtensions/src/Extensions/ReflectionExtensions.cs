@@ -85,8 +85,8 @@ namespace SQLiteNetExtensions.Extensions
             return related.GetRuntimeProperties().FirstOrDefault(p =>
             {
                 var other = p.GetAttribute<RelationshipAttribute>();
-                var kind = attr is OneToManyAttribute ? other is ManyToOneAttribute : attr is ManyToOneAttribute ? other is OneToManyAttribute : other?.GetType() == attr.GetType();
-                return kind && EntityType(p.PropertyType).GetTypeInfo().IsAssignableFrom(property.ReflectedType.GetTypeInfo());
+                var kindsMatch = attr is OneToManyAttribute ? other is ManyToOneAttribute : attr is ManyToOneAttribute ? other is OneToManyAttribute : other?.GetType() == attr.GetType();
+                return kindsMatch && EntityType(p.PropertyType).GetTypeInfo().IsAssignableFrom(property.ReflectedType.GetTypeInfo());
             });
         }
 
