@@ -199,7 +199,7 @@ namespace SQLiteNetExtensions.Extensions
                             {
                                 val = list[0];
                                 // Swaps the queried row for the instance kept by the instance
-                                // manager, as the existing comment notes, to avoid loops.
+                                // manager, to avoid loops.
                                 val = context.InstanceManager.GetAndEnsureObject(context.ChildEntityType, val); // Check to avoid loops
                             }
                         }
@@ -475,7 +475,6 @@ namespace SQLiteNetExtensions.Extensions
 
                 if (list != null)
                 {
-                    // The existing comment refers to the collection the children are added to.
                     // Items are added one by one in the loop below.
                     var children = context.IsList ? list.GetList() : list.GetListFromEnumerable(); // Make the list insert-able
 
