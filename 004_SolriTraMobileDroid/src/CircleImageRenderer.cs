@@ -38,7 +38,7 @@ namespace SolriTra.Mobile.Droid
 
             // Fill-aspect images are not redrawn here; otherwise a redraw happens once loading
             // ends, the size changes or the source changes.
-            if (Control == null || (Aspect)Element.Aspect == Aspect.Fill){
+            if (Control == null || Element.Aspect == Aspect.Fill){
                 return;
             }
 
