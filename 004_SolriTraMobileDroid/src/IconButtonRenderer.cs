@@ -29,7 +29,7 @@ namespace SolriTra.Mobile.Droid
 		/// </summary>
 		protected override bool DrawChild(Canvas canvas, global::Android.Views.View child, long drawingTime)
         {
-			var img = (IconButton)Element;
+			var button = (IconButton)Element;
 
 			int radius = Math.Min(Width, Height) / 2;
 			int strokeWidth = 10;
@@ -43,7 +43,7 @@ namespace SolriTra.Mobile.Droid
 			canvas.Save();
 			canvas.ClipPath(outer);
 			// Force a background for the canvas to make the strokes smooth
-			canvas.DrawColor(img.Color.ToAndroid());
+			canvas.DrawColor(button.Color.ToAndroid());
 
 			// Must run between Save and Restore so the child is clipped while the ring drawn
 			// afterwards is not.
