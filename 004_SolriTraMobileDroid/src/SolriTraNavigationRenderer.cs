@@ -31,7 +31,7 @@ namespace SolriTra.Mobile.Droid
 		/// same layout with an equal count skips insertion, so the same bar is not added twice on
 		/// repeated layouts.
 		/// </summary>
-		private int loadedNumber;
+		private int loadedChildCount;
 		private Layout<View> loadedLayout;
 
 		/// <summary>
@@ -235,10 +235,10 @@ namespace SolriTra.Mobile.Droid
 				{
 					var containerLayout = contentPage.Content as Layout<View>;
 
-					if (containerLayout != null && (containerLayout != loadedLayout || loadedNumber != containerLayout.Children.Count))
+					if (containerLayout != null && (containerLayout != loadedLayout || loadedChildCount != containerLayout.Children.Count))
 					{
 						containerLayout.Children.Add(toolbarLayout);
-					    loadedNumber = containerLayout.Children.Count;
+					    loadedChildCount = containerLayout.Children.Count;
 					    loadedLayout = containerLayout;
 					}
 				}
@@ -305,7 +305,7 @@ namespace SolriTra.Mobile.Droid
 					{
 						// Images get only the item's Command; CommandParameter is passed for text
 						// buttons alone.
-						TapGestureRecognizer image = new TapGestureRecognizer()
+						TapGestureRecognizer tapGesture = new TapGestureRecognizer()
 						{
 							Command = item.Command
 						};
@@ -318,7 +318,7 @@ namespace SolriTra.Mobile.Droid
 						};
 
 						control = itemImage;
-						control.GestureRecognizers.Add(image);
+						control.GestureRecognizers.Add(tapGesture);
 
 					}
 
