@@ -77,13 +77,13 @@ namespace SolriTra.Mobile.Droid
             // A location of "Room 4" shows as " | Room 4".
             location.Text = $" | {ScheduleItemCellVM.Location}";
 
-            LinearLayout linearLayout = RootView.FindViewById<LinearLayout>(Resource.Id.trackLayout);
+            LinearLayout trackLayout = RootView.FindViewById<LinearLayout>(Resource.Id.trackLayout);
             // Rows are recycled, so a track dot from an earlier entry may still sit in
             // trackLayout. Remove it by tag first, or each reuse would add another dot.
-            var oldView = linearLayout.FindViewWithTag("trackTag");
+            var oldView = trackLayout.FindViewWithTag("trackTag");
             if (oldView != null)
             {
-                linearLayout.RemoveView(oldView);
+                trackLayout.RemoveView(oldView);
             }
             var density = context.Resources.DisplayMetrics.Density;
             // The dot is a square of 15 dp converted to pixels. For example, density 2.0 gives 30
@@ -99,7 +99,7 @@ namespace SolriTra.Mobile.Droid
                 Visibility = ScheduleItemCellVM.TrackIcon ? ViewStates.Visible : ViewStates.Gone,
                 LayoutParameters = new LinearLayout.LayoutParams((int)(15 * density), (int)(15 * density))
             };
-            linearLayout.AddView(Track);
+            trackLayout.AddView(Track);
 
             CircleButton = RootView.FindViewById<ImageButton>(Resource.Id.mainImageButton);
 
