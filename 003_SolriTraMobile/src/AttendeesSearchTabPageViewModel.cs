@@ -88,13 +88,13 @@ namespace SolriTra.Mobile
 
 		}
 
-		async Task<ObservableCollection<Grouping<string, AttendeeCellViewModel>>> GetSpeakerData()
+		async Task<ObservableCollection<Grouping<string, AttendeeCellViewModel>>> GetAttendeeData()
 		{
 			NoResults = false;
 			try
 			{
 				var attendees = await AttendeeMediator.SearchAttendeesFromAPI (SearchText);
-				Log.Debug ("GetSpeakerData - Count: {0}", attendees?.Count);
+				Log.Debug ("GetAttendeeData - Count: {0}", attendees?.Count);
 				// An empty or failed result falls through to the shared no-results path below.
 				if (attendees != null && attendees.Count > 0)
 				{
@@ -132,7 +132,7 @@ namespace SolriTra.Mobile
 		{
 			// Starting a new search replaces the previous task wrapper, so the view binds to the
 			// latest search only.
-			ItemsSource = new NotifyTaskCompletion<ObservableCollection<Grouping<string, AttendeeCellViewModel>>>(GetSpeakerData (), null);
+			ItemsSource = new NotifyTaskCompletion<ObservableCollection<Grouping<string, AttendeeCellViewModel>>>(GetAttendeeData (), null);
 		}
 
 	}
