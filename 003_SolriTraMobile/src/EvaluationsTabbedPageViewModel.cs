@@ -12,9 +12,9 @@ namespace SolriTra.Mobile
     /// </summary>
     public class EvaluationsTabbedPageViewModel : BasePageViewModel
     {
-        private ObservableCollection<EvaluationsTabPageViewModel> tab;
+        private ObservableCollection<EvaluationsTabPageViewModel> tabs;
         private readonly EvaluationsMediator EvaluationsMediator;
-        private int totalCount;
+        private int pendingEvaluationsCount;
         private int completedEvaluationsCount;
 
         public EvaluationsTabbedPageViewModel(ViewModelCommonServices services, EvaluationsMediator evaluationsMediator)
@@ -39,8 +39,8 @@ namespace SolriTra.Mobile
 
         public ObservableCollection<EvaluationsTabPageViewModel> Tabs
         {
-            get { return tab; }
-            set { Set(() => Tabs, ref tab, value); }
+            get { return tabs; }
+            set { Set(() => Tabs, ref tabs, value); }
         }
 
         public void RefreshEvaluationMeters(RefreshEvaluationMetersMessage message)
@@ -55,15 +55,15 @@ namespace SolriTra.Mobile
 		        var pendingEvaluations = await EvaluationsMediator.GetPendingEvaluations();
 		        var completedEvaluations = await EvaluationsMediator.GetCompletedEvaluations();
 		        completedEvaluationsCount = completedEvaluations.Count;
-		        // totalCount holds only the pending count here; the real total is formed when the
-		        // subtitle is built.
-		        totalCount = pendingEvaluations.Count;
+		        // Only the pending count is kept here; the total is formed when the subtitle is
+		        // built.
+		        pendingEvaluationsCount = pendingEvaluations.Count;
 
                 foreach (var tab in Tabs)
                 {
                     // Total is pending plus completed, e.g. 3 pending and 2 completed gives "2 of
                     // 5 Completed".
-                    tab.Subtitle = $"{completedEvaluationsCount} of {totalCount + completedEvaluationsCount} Completed";
+                    tab.Subtitle = $"{completedEvaluationsCount} of {pendingEvaluationsCount + completedEvaluationsCount} Completed";
                 }
             }
             catch (Exception ex)
