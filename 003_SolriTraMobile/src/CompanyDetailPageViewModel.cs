@@ -123,9 +123,9 @@ namespace SolriTra.Mobile
                 var groupedData = new ObservableCollection<Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>>();
 
                 var titleTask = AddTitleSection();
-                var locationTask = AddLocationSection();
-                var descriptionTask = AddDescriptionSection();
-                var contactTask = AddContactSection();
+                var locationSection = AddLocationSection();
+                var descriptionSection = AddDescriptionSection();
+                var contactSection = AddContactSection();
                 var documentTask = AddDocumentsSection();
                 var attributesTask = AddAttributesSection();
 
@@ -141,21 +141,21 @@ namespace SolriTra.Mobile
                     groupedData.Add(titleTask.Result);
                 }
 
-                if (locationTask != null)
+                if (locationSection != null)
                 {
-                    groupedData.Add(locationTask);
+                    groupedData.Add(locationSection);
                 }
 
-                if (descriptionTask != null)
+                if (descriptionSection != null)
                 {
-                    groupedData.Add(descriptionTask);
+                    groupedData.Add(descriptionSection);
                 }
 
                 // The contact builder always returns a group, possibly empty, so the empty case is
                 // filtered out here.
-                if (contactTask != null && contactTask.Count > 0)
+                if (contactSection != null && contactSection.Count > 0)
                 {
-                    groupedData.Add(contactTask);
+                    groupedData.Add(contactSection);
                 }
 
                 if (documentTask.Result != null)
