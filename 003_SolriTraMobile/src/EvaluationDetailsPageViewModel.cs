@@ -95,9 +95,9 @@ namespace SolriTra.Mobile
                     var result = await EvaluationsMediator.CanSubmitSurvey(eval.ObjectId, eval.EvaluationId, CancelToken.Token);
                     if (result.Success)
                     {
-                        var activity = ViewModelBinder.GetViewModel<EvaluationsFormsPageViewModel>();
-                        await activity.GenerateQuestionViewModels(eval.ObjectId, eval.EvaluationId);
-                        await NavigationService.NavigateTo("EvaluationsFormPage", activity);
+                        var formViewModel = ViewModelBinder.GetViewModel<EvaluationsFormsPageViewModel>();
+                        await formViewModel.GenerateQuestionViewModels(eval.ObjectId, eval.EvaluationId);
+                        await NavigationService.NavigateTo("EvaluationsFormPage", formViewModel);
                         break;
                     }
                 }
