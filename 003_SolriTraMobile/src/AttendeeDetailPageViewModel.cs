@@ -149,9 +149,9 @@ namespace SolriTra.Mobile
 				Log.Debug("GetDetails - Count: {0}", personCategories.Count);
 
 				List<BaseDynamicListViewCellViewModel> bio = new List<BaseDynamicListViewCellViewModel>();
-				TextCellViewModel v = ViewModelBinder.GetViewModel<TextCellViewModel>();
-				v.Init(Bio);
-				bio.Add(v);
+				TextCellViewModel bioCell = ViewModelBinder.GetViewModel<TextCellViewModel>();
+				bioCell.Init(Bio);
+				bio.Add(bioCell);
 				returnValue.Add(new Grouping<string, BaseDynamicListViewCellViewModel>("BIO", bio));
 
 				if (personCategories != null && personCategories.Count > 0) {
