@@ -19,9 +19,9 @@ namespace SolriTra.Mobile
 		RelayCommand goToNowCommand, goToMyCalendarCommand;
 		NotifyTaskCompletion<IEnumerable<Grouping<DateTime, Agenda>>> agendaLoader;
 
-		public AgendaCatalogPageViewModel(ViewModelCommonServices services, ProgramMediator sessionMediator) : base(services)
+		public AgendaCatalogPageViewModel(ViewModelCommonServices services, ProgramMediator programMediator) : base(services)
 		{
-			ProgramMediator = sessionMediator;
+			ProgramMediator = programMediator;
 			AgendaLoader = new NotifyTaskCompletion<IEnumerable<Grouping<DateTime, Agenda>>>(GetAgendaData());
 			Title = "SCHEDULE AT A GLANCE";
 			LogView("AgendaCatalogPage");
