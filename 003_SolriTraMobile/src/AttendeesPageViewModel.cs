@@ -114,7 +114,7 @@ namespace SolriTra.Mobile
 			}
 		}
 
-		Task<List<Attendee>> TestMethod()
+		Task<List<Attendee>> FetchAttendeesFromAPI()
 		{
 			return this.AttendeeMediator.FetchAttendeesFromAPI(false);
 		}
