@@ -149,9 +149,9 @@ namespace SolriTra.Mobile
 			}
 		}
 
-		void BeginBackgroundAppLoop (TimeSpan minutes)
+		void BeginBackgroundAppLoop (TimeSpan interval)
 		{
-			Device.StartTimer (minutes, () => {
+			Device.StartTimer (interval, () => {
 #pragma warning disable 4014
 				Task.Factory.StartNew(async () => {
 					ScheduleMediator.LoadScheduleData ();
