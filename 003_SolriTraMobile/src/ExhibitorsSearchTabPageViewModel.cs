@@ -89,20 +89,20 @@ namespace SolriTra.Mobile
 
 				if (companies != null && companies.Count > 0)
 				{
-					var sponsors = new List<ExhibitorsCellViewModel>();
+					var exhibitors = new List<ExhibitorsCellViewModel>();
 
 					foreach (var company in companies)
 					{
-						var sponsor = ViewModelBinder.GetViewModel<ExhibitorsCellViewModel>(true);
-						sponsor.Init(company);
+						var exhibitor = ViewModelBinder.GetViewModel<ExhibitorsCellViewModel>(true);
+						exhibitor.Init(company);
 
-						sponsors.Add(sponsor);
+						exhibitors.Add(exhibitor);
 					}
 
 					// Titles starting with a digit share the '#' group and the rest group by
 					// upper-cased first letter, e.g. "3M" goes under '#' and "acme" under 'A'. An
 					// empty title throws here.
-					var query = from sp in sponsors orderby sp.Title group sp by (char.IsNumber(sp.Title[0]) ? '#' : char.ToUpper(sp.Title[0])) into g select g;
+					var query = from sp in exhibitors orderby sp.Title group sp by (char.IsNumber(sp.Title[0]) ? '#' : char.ToUpper(sp.Title[0])) into g select g;
 					NoResults = !query.Any();
 
                     return new ObservableCollection<Grouping<string, ExhibitorsCellViewModel>>(query.Select(x => new Grouping<string, ExhibitorsCellViewModel>(x.Key.ToString(), x)));
