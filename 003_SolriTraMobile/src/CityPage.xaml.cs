@@ -14,7 +14,7 @@ namespace SolriTra.Mobile
 	    /// <summary>
 	    /// Returns BindingContext as CityPageModel; null when the context has another type.
 	    /// </summary>
-	    public CityPageModel CityPageCellViewModel
+	    public CityPageModel CityPageModel
 	    {
 	        get { return this.BindingContext as CityPageModel; }
 	    }
