@@ -9,7 +9,7 @@ namespace SolriTra.Mobile
 			InitializeComponent ();
 
 			// The XAML is built first, then the attendee list view model is bound.
-			var vm = this.BindViewModel<AttendeesPageViewModel>();
+			this.BindViewModel<AttendeesPageViewModel>();
 		}
 	}
 }

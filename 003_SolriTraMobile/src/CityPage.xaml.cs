@@ -8,7 +8,7 @@ namespace SolriTra.Mobile
 		{
 			InitializeComponent ();
 
-			var vm = this.BindViewModel<CityPageModel>();
+			this.BindViewModel<CityPageModel>();
 		}
 
 	    /// <summary>
