@@ -127,8 +127,7 @@ namespace SolriTra.Mobile
 				Subtitle = string.Format("Updated {0:M/d/y h:mm tt}", stats.LastUpdated);
 
 				// Order the ascending by time
-				var orderedSchedule = new ObservableCollection<BaseScheduleItem>(list.OrderBy(s => s.Start));
-				return orderedSchedule;
+				return new ObservableCollection<BaseScheduleItem>(list.OrderBy(s => s.Start));
 			}
 			catch (Exception e)
 			{

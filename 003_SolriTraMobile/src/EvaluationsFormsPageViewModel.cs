@@ -156,7 +156,7 @@ namespace SolriTra.Mobile
 		{
 			// Each page shares this view model's paging and submit commands, so all pages drive
 			// the same SelectedItem and submit the whole form.
-			var model = new EvaluationLongTextPageViewModel {
+			return new EvaluationLongTextPageViewModel {
 				EvaluationQuestion = question.Text,
 				PageNumber = pageNumber,
 				TotalQuestionsCount = totalQuestionsCount,
@@ -166,8 +166,6 @@ namespace SolriTra.Mobile
 				SubmitCommand = this.SubmitCommand,
 				EvaluationQuestionId = question.QuestionId
 			};
-
-			return model;
 		}
 
 		private EvaluationSingleChoicePageViewModel GenerateSingleChoiceQuestion(EvaluationQuestion question, int pageNumber, int totalQuestionsCount)

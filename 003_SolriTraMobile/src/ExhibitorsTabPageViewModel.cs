@@ -91,7 +91,6 @@ namespace SolriTra.Mobile
 		async Task<ObservableCollection<Grouping<string,ExhibitorsCellViewModel>>> GetExhibitorData()
         {
             var allExhibitorsViewModels = new List<ExhibitorsCellViewModel>();
-            ObservableCollection<Grouping<string, ExhibitorsCellViewModel>> sorted;
 
             try
             {
@@ -126,8 +125,7 @@ namespace SolriTra.Mobile
                         })
                         .Select(x => new Grouping<string, ExhibitorsCellViewModel>(x.Key.ToString(), x)));
 
-                    sorted = sortedExhibitors;
-                    return sorted;
+                    return sortedExhibitors;
                 }
             }
             catch (Exception ex)
@@ -137,8 +135,7 @@ namespace SolriTra.Mobile
 
             // An empty result or a caught failure both give an empty collection, so the bound list
             // never gets null.
-            sorted = new ObservableCollection<Grouping<string, ExhibitorsCellViewModel>>();
-            return sorted;
+            return new ObservableCollection<Grouping<string, ExhibitorsCellViewModel>>();
         }
 
         async Task ResetAllFilters()
