@@ -82,7 +82,7 @@ namespace SolriTra.Mobile
 			{
 				var results = await ProgramMediator.GetAllAgenda();
 				Log.Debug("GetAgendaData - Count: {0}", results.Count);
-				var microsoft = 
+				var agendaByDay = 
 					results
 					.OrderBy(x => x.Start)
 					.GroupBy(x => x.Start.Date)
@@ -93,7 +93,7 @@ namespace SolriTra.Mobile
 				// it.
 				Subtitle = String.Format("Updated {0:M/d/y h:mm tt}", stats.LastUpdated);
 
-				return microsoft;
+				return agendaByDay;
 			}
 			catch(Exception ex)
 			{
