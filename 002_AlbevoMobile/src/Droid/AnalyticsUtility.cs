@@ -39,7 +39,7 @@ namespace Albevo.Mobile.Droid
 		public static void Init(string trackingId)
 		{
 			// This is the same name as Trackers.Default.
-			Init ("AppTracker", trackingId);
+			Init (Trackers.Default, trackingId);
 		}
 
 		public static void Init(string trackerName, string trackingId)
