@@ -25,15 +25,13 @@ namespace Albevo.Mobile.Droid
 		{
 			// This resolves to a Library folder that sits next to the documents folder, not one
 			// inside it.
-			var path = Path.Combine (GetDocumentsPath(), "..", "Library");
-			return path;
+			return Path.Combine (GetDocumentsPath(), "..", "Library");
 		}
 
 		public string GetLibraryPath(string subPath)
 		{
 			// subPath under the Library path, as the overload above gives it.
-			var directory = Path.Combine(GetLibraryPath(), subPath);
-			return directory;
+			return Path.Combine(GetLibraryPath(), subPath);
 		}
 	}
 }
