@@ -2,7 +2,6 @@ using System;
 using Mindscape.Raygun4Net;
 using Android.Util;
 using Java.Lang;
-using AndroidConsole = System.Console;
 using SysException = System.Exception;
 
 namespace Albevo.Mobile.Utility.Droid
@@ -21,12 +20,12 @@ namespace Albevo.Mobile.Utility.Droid
 
 		protected override void ConsoleLog(string message)
 		{
-			AndroidConsole.WriteLine(message);
+			Console.WriteLine(message);
 		}
 
 		protected override void ConsoleLog(string format, params object[] args)
 		{
-			AndroidConsole.WriteLine(format, args);
+			Console.WriteLine(format, args);
 		}
 
 		protected override void LogRemoteException(SysException ex)
