@@ -126,7 +126,7 @@ namespace Albevo.Mobile.UI.Droid
 			float lineLength = (Count + 1) * (rad + dotStroke) * 4 - (rad + dotStroke) * 2;
 
 			float x = (this.Width - lineLength) / 2;
-			float x1_4 = x;
+			float rowStartX = x;
 
 			float y = rad + dotStroke;
 			if (Count > 0)
@@ -141,7 +141,7 @@ namespace Albevo.Mobile.UI.Droid
 
 				for (int i = 0; i < Count; i++)
 				{
-					x = x1_4 + ((rad + dotStroke) * 4) * (i + 1);
+					x = rowStartX + ((rad + dotStroke) * 4) * (i + 1);
 					y = rad + dotStroke;
 					Paint drawer = null;
 					// The current dot's fill fades out while the next dot in the swipe direction
