@@ -26,24 +26,24 @@ namespace SolriTra.Mobile
                 case FilterTypes.Schedule:
                     var programMediator = SimpleIoc.Default.GetInstance<ProgramMediator>();
 
-                    var categoryFilterIds = programMediator.GetCategoryFilterIds();
-                    var cfts = programMediator.GetCategoryFilterTitles();                   
+                    var scheduleFilterIds = programMediator.GetCategoryFilterIds();
+                    var scheduleFilterTitles = programMediator.GetCategoryFilterTitles();                   
 
-                    return await GetFilterData(categoryFilterIds, cfts);
+                    return await GetFilterData(scheduleFilterIds, scheduleFilterTitles);
                 case FilterTypes.Attendee:
                     var attendeeMediator = SimpleIoc.Default.GetInstance<AttendeeMediator>();
 
-                    var cfids = attendeeMediator.GetCategoryFilterIds();
-                    var categoryTitls = attendeeMediator.GetCategoryFilterTitles();
+                    var attendeeFilterIds = attendeeMediator.GetCategoryFilterIds();
+                    var attendeeFilterTitles = attendeeMediator.GetCategoryFilterTitles();
 
-                    return await GetFilterData(cfids, categoryTitls);
+                    return await GetFilterData(attendeeFilterIds, attendeeFilterTitles);
                 case FilterTypes.Exhibitor:
-                    var sponsorASponsorExhibitorsMediatorttendeeMediator = SimpleIoc.Default.GetInstance<SponsorExhibitorsMediator>();
+                    var sponsorExhibitorsMediator = SimpleIoc.Default.GetInstance<SponsorExhibitorsMediator>();
 
-                    var cfis = sponsorASponsorExhibitorsMediatorttendeeMediator.GetCategoryFilterIds();
-                    var cftis = sponsorASponsorExhibitorsMediatorttendeeMediator.GetCategoryFilterTitles();
+                    var exhibitorFilterIds = sponsorExhibitorsMediator.GetCategoryFilterIds();
+                    var exhibitorFilterTitles = sponsorExhibitorsMediator.GetCategoryFilterTitles();
 
-                    return await GetFilterData(cfis, cftis);
+                    return await GetFilterData(exhibitorFilterIds, exhibitorFilterTitles);
                 default:
                     return null;
             }
