@@ -315,14 +315,14 @@ namespace SolriTra.Mobile
 				//loop thru filters 
 				foreach (var f in filters) {
 
-					var topicsForFilter = await DbMediator.GetChildrenAsync<CompanyCategory, Category>(f, "ParentId");
-					nestedLists.Add (topicsForFilter);
+					var companyLinksForFilter = await DbMediator.GetChildrenAsync<CompanyCategory, Category>(f, "ParentId");
+					nestedLists.Add (companyLinksForFilter);
 
 				}
 
 				if (nestedLists.Count > 0) {
 					//combine all the list from above
-					var topicIds = nestedLists.FirstOrDefault ().Select(f => f.ParentCategoryId);
+					var companyIds = nestedLists.FirstOrDefault ().Select(f => f.ParentCategoryId);
 
 					foreach (var list in nestedLists) {
 						//get the selected categories 
@@ -330,29 +330,29 @@ namespace SolriTra.Mobile
 
 						if (selcted.Count > 0) {
 							//then main id's on the child id's
-							topicIds = from A in topicIds
+							companyIds = from A in companyIds
 								join B in list.AsQueryable ().Where (w => selcted.Contains (w.ParentCategoryId)).Select (x => x.ParentCategoryId).ToList () on A equals B
 								select A;
 						} else {
 							{
-								topicIds = from A in topicIds
+								companyIds = from A in companyIds
 									join B in list.Select (x => x.ParentCategoryId) on A equals B
 									select A;
 							}
 						}
 					}
 
-					IEnumerable<Company> sessions = new List<Company> ().AsQueryable();
+					IEnumerable<Company> companies = new List<Company> ().AsQueryable();
 
 					//get companies for unique list of parent id's 
-					foreach (var unqiueTopicId in topicIds.Distinct()) {
-						var sess = await DbMediator.GetAllWithChildrenAsync<Company> (c => c.Id == unqiueTopicId);
-						sessions = sessions.Concat (sess);
+					foreach (var uniqueCompanyId in companyIds.Distinct()) {
+						var companiesWithId = await DbMediator.GetAllWithChildrenAsync<Company> (c => c.Id == uniqueCompanyId);
+						companies = companies.Concat (companiesWithId);
 					}
 
 					// Results come back sorted by name because they are gathered one id at a time,
 					// in no fixed order.
-					return sessions.OrderBy (t => t.Name).ToList ();
+					return companies.OrderBy (t => t.Name).ToList ();
 				}
 				// Reached only when no filters were passed. The public overload never passes an
 				// empty list.
@@ -369,8 +369,8 @@ namespace SolriTra.Mobile
 				if (filters != null && filters.Count > 0) {
 					var activeFilters = filters.Where (f => f.On).ToList ();
 					if (activeFilters != null && activeFilters.Count > 0) {
-						foreach (var catId in activeFilters) {
-							catId.On = false;
+						foreach (var filter in activeFilters) {
+							filter.On = false;
 						}
 						// Only the filters that were on are saved back. The return value tells
 						// whether anything changed.
