@@ -80,13 +80,13 @@ namespace SolriTra.Mobile
         {
             IPicture imageDataDownloader = SimpleIoc.Default.GetInstance<IPicture>();
 
-            foreach (var a in attendees)
+            foreach (var attendee in attendees)
             {
                 //get profile picture and store
-                if (!string.IsNullOrEmpty(a.ImageURL))
+                if (!string.IsNullOrEmpty(attendee.ImageURL))
                 {
-                    string img = await imageDataDownloader.GetImageAsBase64String(a.ImageURL).ConfigureAwait(false);
-                    a.Image = img;
+                    string img = await imageDataDownloader.GetImageAsBase64String(attendee.ImageURL).ConfigureAwait(false);
+                    attendee.Image = img;
                 }
             }
         }
@@ -402,8 +402,8 @@ namespace SolriTra.Mobile
                 foreach (List<Category> subList in subLists)
                 {
                     //Get attendee categories for filtered categories
-                    var topicIds = subList.Select(f => f.Id);
-                    var categories = await DbMediator.DbConnection.Table<AttendeeCategory>().Where(tc => topicIds.Contains(tc.CategoryId)).ToListAsync().ConfigureAwait(false);
+                    var categoryIds = subList.Select(f => f.Id);
+                    var categories = await DbMediator.DbConnection.Table<AttendeeCategory>().Where(tc => categoryIds.Contains(tc.CategoryId)).ToListAsync().ConfigureAwait(false);
 
                     //Get parentIds from all filtered categories
                     var tempParentIds = categories.Select(tc => tc.ParentId).Distinct().ToList();
