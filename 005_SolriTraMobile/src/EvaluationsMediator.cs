@@ -124,9 +124,9 @@ namespace SolriTra.Mobile
             try
             {
                 // Get a list of session types with corresponding sessions
-                var sessions = await DbMediator.GetAllWithChildrenAsync<Evaluation>();
+                var evaluations = await DbMediator.GetAllWithChildrenAsync<Evaluation>();
                 
-                var data = sessions.FirstOrDefault(ts =>
+                var data = evaluations.FirstOrDefault(ts =>
                     ts.SessionTypeName == topic.TopicType);
 
                 if (data == null)
@@ -312,12 +312,12 @@ namespace SolriTra.Mobile
                 // in SolriTraFrameworkException.
                 token.ThrowIfCancellationRequested();
 
-                var suggestion = await DbMediator.FirstOrDefaultAsync<CompletedEvaluation>(
+                var completedEvaluation = await DbMediator.FirstOrDefaultAsync<CompletedEvaluation>(
                     x => x.EvaluationId == evaluationId && x.ObjectId == objectId);
 
                 token.ThrowIfCancellationRequested();
 
-                return suggestion != null;
+                return completedEvaluation != null;
             }
             catch (Exception e)
             {
