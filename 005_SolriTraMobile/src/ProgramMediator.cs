@@ -866,23 +866,23 @@ namespace SolriTra.Mobile {
                 Dictionary<Category, List<Category>> CategoryTree = new Dictionary<Category, List<Category>>();
 
                 var allCategories = await DbMediator.GetEntitiesInListAsync<Category, TopicCategory>("Id", topicCategories, ts => ts.CategoryId);
-                foreach (var catId in allCategories.ToList()) {
-                    if (catId.ParentCategoryId == Guid.Empty) {
+                foreach (var category in allCategories.ToList()) {
+                    if (category.ParentCategoryId == Guid.Empty) {
                         // Duplicate links to the same category add it only once.
-                        if (!CategoryTree.ContainsKey(catId)) {
-                            CategoryTree.Add(catId, new List<Category>());
+                        if (!CategoryTree.ContainsKey(category)) {
+                            CategoryTree.Add(category, new List<Category>());
                         }
                     }
                     else {
                         // The parent is looked up among this topic's own categories, else read
                         // once from the database and kept with them.
-                        Category mainCategory = allCategories.FirstOrDefault(x => x.Id == catId.ParentCategoryId);
+                        Category mainCategory = allCategories.FirstOrDefault(x => x.Id == category.ParentCategoryId);
                         if (mainCategory == null)
-                            allCategories.Add(mainCategory = await DbMediator.FirstOrDefaultAsync<Category>(x => x.Id == catId.ParentCategoryId));
+                            allCategories.Add(mainCategory = await DbMediator.FirstOrDefaultAsync<Category>(x => x.Id == category.ParentCategoryId));
                         if (!CategoryTree.ContainsKey(mainCategory)) {
                             CategoryTree.Add(mainCategory, new List<Category>());
                         }
-                        Category subCat = allCategories.FirstOrDefault(x => x.Id == catId.Id);
+                        Category subCat = allCategories.FirstOrDefault(x => x.Id == category.Id);
                         if (!CategoryTree[mainCategory].Contains(subCat)) {
                             CategoryTree[mainCategory].Add(subCat);
                         }
