@@ -17,17 +17,17 @@ namespace SolriTra.Mobile
 		public static async Task<bool> IsInternetConnectionAvailable()
 		{
 			// Stays false if the check reports the host unreachable within the timeout.
-			var b = false;
+			var isReachable = false;
 
 			// 15000 ms is 15 seconds, the longest a caller can wait on this check.
 			const int timeout = 15000; // in milliseconds
 			// The elapsed time is measured but never read, so it does not affect the result.
 			var sw = new Stopwatch();
 			sw.Start();
-			b = await CrossConnectivity.Current.IsRemoteReachable("google.com", 80, timeout);
+			isReachable = await CrossConnectivity.Current.IsRemoteReachable("google.com", 80, timeout);
 			sw.Stop();
 
-			return b;
+			return isReachable;
 		}
 	}
 }
