@@ -49,9 +49,7 @@ namespace SolriTra.Mobile {
         /// </summary>
         public async Task<Program> GetUpdatedProgram() {
             try {
-                Program program = await ServiceProxy.Get<SolriTra.Mobile.Framework.Program, Program>(Constants.ProgramEndpoint, null, BaseHeaders).ConfigureAwait(false);
-
-                return program;
+                return await ServiceProxy.Get<SolriTra.Mobile.Framework.Program, Program>(Constants.ProgramEndpoint, null, BaseHeaders).ConfigureAwait(false);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -151,9 +149,7 @@ namespace SolriTra.Mobile {
                 data.Add("includeinfo", "false");
                 data.Add("sort", "start");
 
-                var topics = await ServiceProxy.ReturnInnerList<ProgramTopicsRoot, Topic>(Constants.TopicEndpoint, "Results", data, BaseHeaders).ConfigureAwait(false);
-
-                return topics;
+                return await ServiceProxy.ReturnInnerList<ProgramTopicsRoot, Topic>(Constants.TopicEndpoint, "Results", data, BaseHeaders).ConfigureAwait(false);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -331,8 +327,7 @@ namespace SolriTra.Mobile {
                 await BackgroundDataLoader.EnsureDataLoaded<Speaker>();
 
                 // Speakers are matched on Id against the SpeakerId of each link.
-                List<Speaker> speakers = await DbMediator.GetEntitiesInListAsync<Speaker, TopicSpeaker>("Id", topic.SpeakerIds, ts => ts.SpeakerId);
-                return speakers;
+                return await DbMediator.GetEntitiesInListAsync<Speaker, TopicSpeaker>("Id", topic.SpeakerIds, ts => ts.SpeakerId);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -346,9 +341,7 @@ namespace SolriTra.Mobile {
             try{
 
                 var fullTopic = await this.DbMediator.GetWithChildrenAsync<Topic>(topicId);
-                var tracks = fullTopic != null ? await GetTracksForTopic(fullTopic) : new List<Category>();
-
-                return tracks;
+                return fullTopic != null ? await GetTracksForTopic(fullTopic) : new List<Category>();
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -472,8 +465,7 @@ namespace SolriTra.Mobile {
             try {
                 List<string> filterIds = GetCategoryFilterIds();
                 FilterMediator filtermediator = SimpleIoc.Default.GetInstance<FilterMediator>();
-                List<Category> categories = await filtermediator.GetFilterList(filterIds);
-                return categories;
+                return await filtermediator.GetFilterList(filterIds);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -507,8 +499,7 @@ namespace SolriTra.Mobile {
         public async Task<List<Agenda>> GetAllAgenda() {
             try{
                 await BackgroundDataLoader.EnsureDataLoaded<Agenda>();
-                List<Agenda> agenda = await DbMediator.GetAllWithChildrenAsync<Agenda>().ConfigureAwait(false);
-                return agenda;
+                return await DbMediator.GetAllWithChildrenAsync<Agenda>().ConfigureAwait(false);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -594,8 +585,7 @@ namespace SolriTra.Mobile {
         public async Task<List<Agenda>> GetAgendaItemsWhere(Expression<Func<Agenda, bool>> where) {
             try{
                 await BackgroundDataLoader.EnsureDataLoaded<Agenda>();
-                List<Agenda> agenda = await DbMediator.QueryEntitiesAsync<Agenda>(where).ConfigureAwait(false);
-                return agenda;
+                return await DbMediator.QueryEntitiesAsync<Agenda>(where).ConfigureAwait(false);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -611,8 +601,7 @@ namespace SolriTra.Mobile {
         public async Task<List<ProgramDay>> GetAllProgramDays() {
             try {
                 List<ProgramDay> programDays = await DbMediator.GetAllWithChildrenAsync<ProgramDay>().ConfigureAwait(false);
-                var sorted = programDays.OrderBy(d => d.DateIndex).ToList();
-                return sorted;
+                return programDays.OrderBy(d => d.DateIndex).ToList();
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -624,8 +613,7 @@ namespace SolriTra.Mobile {
         public async Task<List<Topic>> GetAllTopics() {
             try {
                 await BackgroundDataLoader.EnsureDataLoaded<Topic>();
-                List<Topic> topic = await DbMediator.GetAllWithChildrenAsync<Topic>().ConfigureAwait(false);
-                return topic;
+                return await DbMediator.GetAllWithChildrenAsync<Topic>().ConfigureAwait(false);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -634,8 +622,7 @@ namespace SolriTra.Mobile {
         public async Task<List<Topic>> GetTopicsWhere(Expression<Func<Topic, bool>> where) {
             try {
                 await BackgroundDataLoader.EnsureDataLoaded<Topic>();
-                List<Topic> topic = await DbMediator.QueryEntitiesAsync<Topic>(where).ConfigureAwait(false);
-                return topic;
+                return await DbMediator.QueryEntitiesAsync<Topic>(where).ConfigureAwait(false);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -685,13 +672,11 @@ namespace SolriTra.Mobile {
                 if (filters != null && filters.Count > 0) {
                     List<Category> active = (from f in filters where f.On == true select f).ToList();
                     if (active != null && active.Count > 0) {
-                        var whatsOnList = await GetFilteredTopics(active);
-                        return whatsOnList;
+                        return await GetFilteredTopics(active);
                     }
                 }
 
-                var allTopics = await GetAllTopics();
-                return allTopics;
+                return await GetAllTopics();
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -755,8 +740,7 @@ namespace SolriTra.Mobile {
         public async Task<List<Speaker>> GetAllSpeakers() {
             try{
                 await BackgroundDataLoader.EnsureDataLoaded<Speaker>();
-                List<Speaker> speakers = await DbMediator.GetAllWithChildrenAsync<Speaker>().ConfigureAwait(false);
-                return speakers;
+                return await DbMediator.GetAllWithChildrenAsync<Speaker>().ConfigureAwait(false);
             } 
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -771,8 +755,7 @@ namespace SolriTra.Mobile {
         public async Task<HtmlContent> GetHtmlContentForTypeCode(string code) {
             try {
                 Expression<Func<HtmlContent, bool>> where =  hc => (hc.Code == code);
-                HtmlContent content = await DbMediator.FirstOrDefaultAsync<HtmlContent>(where);
-                return content;
+                return await DbMediator.FirstOrDefaultAsync<HtmlContent>(where);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
@@ -832,8 +815,7 @@ namespace SolriTra.Mobile {
             try {
                 Expression<Func<Document, bool>> where =  x => (x.ObjectId == id);
                 await BackgroundDataLoader.EnsureDataLoaded<Document>();
-                List<Document> docs = await DbMediator.QueryEntitiesAsync<Document>(where);
-                return docs;
+                return await DbMediator.QueryEntitiesAsync<Document>(where);
             }
             catch(Exception e) {
                 throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, e);
