@@ -85,8 +85,7 @@ namespace SolriTra.Mobile
                 //get profile picture and store
                 if (!string.IsNullOrEmpty(attendee.ImageURL))
                 {
-                    string img = await imageDataDownloader.GetImageAsBase64String(attendee.ImageURL).ConfigureAwait(false);
-                    attendee.Image = img;
+                    attendee.Image = await imageDataDownloader.GetImageAsBase64String(attendee.ImageURL).ConfigureAwait(false);
                 }
             }
         }
@@ -103,9 +102,7 @@ namespace SolriTra.Mobile
                 query.Add("keyword", keyword);
                 query.Add("sort", "firstname");
                 query.Add("pagesize", "10000");
-                var result = await ServiceProxy.ReturnInnerList<AttendeeRoot, Attendee>(Constants.AttendeeEndpoint, "Results", query, BaseHeaders).ConfigureAwait(false);
-
-                return result;
+                return await ServiceProxy.ReturnInnerList<AttendeeRoot, Attendee>(Constants.AttendeeEndpoint, "Results", query, BaseHeaders).ConfigureAwait(false);
             }
             catch(Exception ex)
             {
@@ -223,10 +220,9 @@ namespace SolriTra.Mobile
                         item.FilterTitle = item.Name;
                     }
                 }
-                var ordered = allsectionsordered;
                 // LINQ OrderBy is stable, so sections with equal SortOrder stay in the name order
                 // set above.
-                allsectionsordered = ordered.OrderBy(s => s.SortOrder).ToList();
+                allsectionsordered = allsectionsordered.OrderBy(s => s.SortOrder).ToList();
                 //filter out those that this attendee does not have
                 foreach (var section in allsectionsordered)
                 {
@@ -278,15 +274,14 @@ namespace SolriTra.Mobile
                     // Otherwise the plain paged listing below runs.
                     if (SelectedFilters != null && SelectedFilters.Count > 0)
                     {
-                        var attendees = await GetFilteredAttendees(SelectedFilters, pageNumber, pageSize);
-                        return attendees;
+                        return await GetFilteredAttendees(SelectedFilters, pageNumber, pageSize);
                     }
                 }
 
                 // Pages are zero-based. For example, page 2 with a size of 20 skips 40 rows and
                 // returns rows 41 to 60.
                 var offset = pageNumber * pageSize;
-                var query = await DbMediator
+                return await DbMediator
                     .AsQueryable<Attendee>()
                         .OrderBy(Expression.Lambda<Func<Attendee, string>>(
                             Expression.Property(parameter, typeof(Attendee).GetMethod("get_Name")),
@@ -295,7 +290,6 @@ namespace SolriTra.Mobile
                         .Take(pageSize)
                         .ToListAsync()
                     .ConfigureAwait(false);
-                return query;
             }
             catch(Exception ex)
             {
@@ -374,8 +368,7 @@ namespace SolriTra.Mobile
             {
                 var parentCategoryNames = GetCategoryFilterIds();
                 FilterMediator filterMediator = SimpleIoc.Default.GetInstance<FilterMediator>();
-                List<Category> filters = await filterMediator.GetFilterList(parentCategoryNames);
-                return filters;
+                return await filterMediator.GetFilterList(parentCategoryNames);
             }
             catch (Exception ex)
             {
@@ -413,8 +406,7 @@ namespace SolriTra.Mobile
                     {
                         if (attendees != null && attendees.Count > 0)
                         {
-                            var temp = attendees.Where(m => tempParentIds.Contains(m.Id)).OrderBy(t => t.Name).ToList();
-                            attendees = temp;
+                            attendees = attendees.Where(m => tempParentIds.Contains(m.Id)).OrderBy(t => t.Name).ToList();
                         }
                         else
                         {
