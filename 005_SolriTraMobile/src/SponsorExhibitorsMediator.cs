@@ -66,8 +66,7 @@ namespace SolriTra.Mobile
 				// Search asks for a larger page than the offline fetch, and its results are not
 				// saved to the offline database.
 				parms.Add ("pagesize", "10000");
-				var list = await ServiceProxy.ReturnInnerList<Framework.Companies,Company>(Constants.CompaniesEndPoint, "Results", parms, BaseHeaders).ConfigureAwait (false);
-				return list;
+				return await ServiceProxy.ReturnInnerList<Framework.Companies,Company>(Constants.CompaniesEndPoint, "Results", parms, BaseHeaders).ConfigureAwait (false);
 			} catch (Exception ex) {
 				throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, ex);
 			}
@@ -80,8 +79,7 @@ namespace SolriTra.Mobile
 		public async Task<List<Company>> GetAllCompanies() 
 		{
 			try {
-				var all = await DbMediator.GetAllWithChildrenAsync<Company>();
-				return all;
+				return await DbMediator.GetAllWithChildrenAsync<Company>();
 			} catch (Exception ex) {
 				throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, ex);
 			}
@@ -102,11 +100,9 @@ namespace SolriTra.Mobile
 					var item = company.Info.FirstOrDefault (i => i.Value != String.Empty && i.Name.Contains ("Coordinates"));
 
 					if (item != null) {
-						var expoMap = this;
-						var mapData = expoMap.GetExpoMaps ()
+						return GetExpoMaps ()
 						.FirstOrDefault (em => em.Title.Equals("Exhibitor Map", StringComparison.CurrentCultureIgnoreCase) && 
 							item.Name.StartsWith(em.SystemId));
-						return mapData;
 					}
 				}
 				return null;
@@ -124,8 +120,7 @@ namespace SolriTra.Mobile
         {
             if (company.Info != null && company.Info.Count > 0)
             {
-                var item = company.Info.FirstOrDefault(i => i.Value != String.Empty && i.Name.Contains(position) && i.Name.Contains("Coordinates"));
-                return item;
+                return company.Info.FirstOrDefault(i => i.Value != String.Empty && i.Name.Contains(position) && i.Name.Contains("Coordinates"));
 
             }
 
@@ -291,8 +286,7 @@ namespace SolriTra.Mobile
 					// Otherwise every stored company is returned.
 					var activeFilters = filters.Where (f => f.On).ToList ();
 					if (activeFilters != null && activeFilters.Count > 0) {
-						var filteredCompanies = await GetFilteredCompanies (activeFilters);
-						return filteredCompanies;
+						return await GetFilteredCompanies (activeFilters);
 					}
 				}
 
