@@ -261,9 +261,7 @@ namespace SolriTra.Mobile
                 // The comparison is against the whole date value, so a date argument carrying a
                 // time of day matches nothing. The query is deferred and runs when the caller
                 // enumerates it, outside this try block. With no schedule cached there are none.
-                var sessions = model == null ? Enumerable.Empty<Topic>() : model.Topics.Where(t => t.Start.Date == date );
-
-                return sessions;
+                return model == null ? Enumerable.Empty<Topic>() : model.Topics.Where(t => t.Start.Date == date );
 
             }
             catch( Exception e )
@@ -292,9 +290,7 @@ namespace SolriTra.Mobile
 
                 // As with sessions, the date argument must be a midnight value to match, and the
                 // filter is evaluated lazily by the caller.
-                var meetings = model == null ? Enumerable.Empty<RegistrantMeeting>() : model.Meetings.Where(t => t.Start.Date == date );
-
-                return meetings;
+                return model == null ? Enumerable.Empty<RegistrantMeeting>() : model.Meetings.Where(t => t.Start.Date == date );
 
             }
             catch( Exception e )
