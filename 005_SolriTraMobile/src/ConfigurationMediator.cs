@@ -41,8 +41,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                string error = ExceptionMessages.GenericErrorMessage;
-                throw new SolriTraFrameworkException(error, ex);
+                throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, ex);
             }
         }
 
@@ -62,8 +61,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                string error = ExceptionMessages.GenericErrorMessage;
-                throw new SolriTraFrameworkException(error, ex);
+                throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, ex);
             }
 
             return result;
@@ -80,8 +78,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                string error = ExceptionMessages.GenericErrorMessage;
-                throw new SolriTraFrameworkException(error, ex);
+                throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, ex);
             }
         }
 
@@ -116,8 +113,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                string error = ExceptionMessages.GenericErrorMessage;
-                throw new SolriTraFrameworkException(error, ex);
+                throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, ex);
             }
         }
 
@@ -139,8 +135,7 @@ namespace SolriTra.Mobile
             }
             catch (Exception ex)
             {
-                string error = ExceptionMessages.GenericErrorMessage;
-                throw new SolriTraFrameworkException(error, ex);
+                throw new SolriTraFrameworkException(ExceptionMessages.GenericErrorMessage, ex);
             }
 
             return result;
