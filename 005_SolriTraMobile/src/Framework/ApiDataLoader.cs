@@ -210,9 +210,7 @@ namespace SolriTra.Mobile.Framework
 
         private Task<TaskCompletionSource<bool>> GetDataLoader<TData>()
         {
-            var t = typeof(TData);
-
-            return GetDataLoader(t);            
+            return GetDataLoader(typeof(TData));
         }
 
         /// <summary>

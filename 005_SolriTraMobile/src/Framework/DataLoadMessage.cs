@@ -63,8 +63,7 @@ namespace SolriTra.Mobile.Framework
         }
         public static DataStatistics For<TData>(DateTime updatedDateTime)
         {
-            var type = typeof(TData);
-            return For(type, updatedDateTime);
+            return For(typeof(TData), updatedDateTime);
         }
         public static DataStatistics For(Type type)
         {

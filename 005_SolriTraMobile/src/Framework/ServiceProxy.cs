@@ -109,9 +109,7 @@ namespace SolriTra.Mobile.Framework
                 // The whole response body is written to the log.
                 Log.Info(retValString);
 
-                var retVal = JsonConvert.DeserializeObject<T>(retValString);
-
-                return retVal;
+                return JsonConvert.DeserializeObject<T>(retValString);
             }
             catch (Exception ex)
             {
@@ -137,9 +135,7 @@ namespace SolriTra.Mobile.Framework
                 // The configuration body is logged as received.
                 Log.Info(retValString);
 
-                var retVal = JsonConvert.DeserializeObject<T>(retValString);
-
-                return retVal;
+                return JsonConvert.DeserializeObject<T>(retValString);
             }
             catch (Exception ex)
             {
