@@ -95,7 +95,7 @@ namespace SolriTra.Mobile
 			try {
 				if (company.Info != null && company.Info.Count > 0) {
 					// The first non-empty info entry whose name contains "Coordinates" decides the
-					// map. Its name must begin with the map's SystemId for the match at 102 to
+					// map. Its name must begin with the map's SystemId for the match below to
 					// succeed.
 					var item = company.Info.FirstOrDefault (i => i.Value != String.Empty && i.Name.Contains ("Coordinates"));
 
