@@ -252,7 +252,7 @@ namespace SolriTra.Mobile {
         public async Task<List<HtmlContent>> FetchHtmlContentFromAPI() {
             try {
                 Dictionary<string, string> data = new Dictionary<string, string>();
-                data.Add("registrantKey", Configuration.Current.RegistrantKey);
+                data.Add(Constants.RegistrantKeyParam, Configuration.Current.RegistrantKey);
                 List<HtmlContent> htmlContent = new List<HtmlContent>();
                 // The pages are fetched one after another with the same registrant key. The list
                 // order is FAQs, event info, then resources.
