@@ -121,16 +121,8 @@ namespace SolriTra.Mobile
         {
             try
             {
-                var parameter = Expression.Parameter(typeof(Attendee), "x");
-
-                // The predicate is built by reflection on the Guid-typed Key property, so it
-                // compares on Key rather than Id.
-                var attendee = await DbMediator.FirstOrDefaultAsync<Attendee>(Expression.Lambda<Func<Attendee, bool>>
-                        (
-                            Expression.Equal(
-                                Expression.Property(parameter, typeof(Attendee).GetProperty("Key", typeof(Guid))),
-                                Expression.Constant(key)),
-                            parameter));
+                // The predicate compares on Key rather than Id.
+                var attendee = await DbMediator.FirstOrDefaultAsync<Attendee>(x => x.Key == key);
 
                 // Parent and child objects are loaded only for a found attendee. When no key
                 // matches, null is returned.
@@ -255,7 +247,6 @@ namespace SolriTra.Mobile
         {
             try
             {
-                var parameter = Expression.Parameter(typeof(Attendee), "a");
                 // This makes sure the local attendee cache has been loaded before the database is
                 // queried.
                 await BackgroundDataLoader.EnsureDataLoaded<Attendee>();
@@ -283,9 +274,7 @@ namespace SolriTra.Mobile
                 var offset = pageNumber * pageSize;
                 return await DbMediator
                     .AsQueryable<Attendee>()
-                        .OrderBy(Expression.Lambda<Func<Attendee, string>>(
-                            Expression.Property(parameter, typeof(Attendee).GetMethod("get_Name")),
-                            parameter))
+                        .OrderBy(a => a.Name)
                         .Skip(offset)
                         .Take(pageSize)
                         .ToListAsync()
