@@ -105,7 +105,7 @@ namespace SolriTra.Mobile
                 var completedLectures = await GetCompletedEvaluations();
                 // Double division means that when both lists are empty the result is NaN, not
                 // zero. For example, 3 completed and 1 pending gives 3 / 4 * 100 = 75.
-                return ((double)completedLectures.Count/(double) (completedLectures.Count + pendingEvaluations.Count)) *100;
+                return ((double)completedLectures.Count/(completedLectures.Count + pendingEvaluations.Count)) *100;
             }
             catch (Exception e)
             {
