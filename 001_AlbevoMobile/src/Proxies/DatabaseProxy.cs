@@ -216,9 +216,9 @@ namespace Albevo.Mobile.Proxies
         {
             using (var db = DbContext.Create())
             {
-                AsyncTableQuery<T> atable = db.AsyncConnection.Table<T>();
+                AsyncTableQuery<T> table = db.AsyncConnection.Table<T>();
                 // Awaiting keeps the using block open until the rows are read.
-                return await atable.ToListAsync();
+                return await table.ToListAsync();
             }
         }
 
@@ -247,8 +247,8 @@ namespace Albevo.Mobile.Proxies
         {
             using (var db = DbContext.Create())
             {
-                AsyncTableQuery<T> attable = db.AsyncConnection.Table<T>();
-                return await attable.OrderBy(orderBy).ToListAsync();
+                AsyncTableQuery<T> table = db.AsyncConnection.Table<T>();
+                return await table.OrderBy(orderBy).ToListAsync();
             }
         }
 
@@ -336,8 +336,8 @@ namespace Albevo.Mobile.Proxies
         {
             using (var db = DbContext.Create())
             {
-                AsyncTableQuery<T> attable = db.AsyncConnection.Table<T>();
-                return await attable.Where(where).ToListAsync();
+                AsyncTableQuery<T> table = db.AsyncConnection.Table<T>();
+                return await table.Where(where).ToListAsync();
             }
         }
         public List<T> Where<T, TKey>(Func<T, bool> where, Func<T, TKey> orderBy)
@@ -355,8 +355,8 @@ namespace Albevo.Mobile.Proxies
         {
             using (var db = DbContext.Create())
             {
-                AsyncTableQuery<T> attable = db.AsyncConnection.Table<T>();
-                return await attable.Where(where).OrderBy(orderBy).ToListAsync();
+                AsyncTableQuery<T> table = db.AsyncConnection.Table<T>();
+                return await table.Where(where).OrderBy(orderBy).ToListAsync();
             }
         }
 
@@ -429,8 +429,8 @@ namespace Albevo.Mobile.Proxies
         {
             using (var db = DbContext.Create())
             {
-                AsyncTableQuery<T> attable = db.AsyncConnection.Table<T>();
-                return attable.Where(where).FirstOrDefaultAsync();
+                AsyncTableQuery<T> table = db.AsyncConnection.Table<T>();
+                return table.Where(where).FirstOrDefaultAsync();
             }
         }
 
@@ -469,10 +469,10 @@ namespace Albevo.Mobile.Proxies
         {
             using (var db = DbContext.Create())
             {
-                AsyncTableQuery<T> attable = db.AsyncConnection.Table<T>();
+                AsyncTableQuery<T> table = db.AsyncConnection.Table<T>();
                 // The count runs in SQL. Any result above zero means true, and an empty table
                 // gives false.
-                int count = await attable.Where(where).CountAsync();
+                int count = await table.Where(where).CountAsync();
                 return count > 0;
             }
         }
