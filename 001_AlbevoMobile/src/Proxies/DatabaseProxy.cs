@@ -237,8 +237,8 @@ namespace Albevo.Mobile.Proxies
             {
                 // The Func key means the ordering runs in memory after all rows are read. The
                 // async overload takes an Expression and sorts in SQL.
-                var st = db.Connection.Table<T>().OrderBy(orderBy);
-                return st.ToList();
+                var sorted = db.Connection.Table<T>().OrderBy(orderBy);
+                return sorted.ToList();
             }
         }
 
