@@ -164,7 +164,7 @@ namespace Albevo.Mobile.Proxies
         {
             using (var db = DbContext.Create())
             {
-                return db.Connection.Execute($"PRAGMA user_version = {version}"); ;
+                return db.Connection.Execute($"PRAGMA user_version = {version}");
             }
         }
 
