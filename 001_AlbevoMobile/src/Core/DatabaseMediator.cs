@@ -64,11 +64,11 @@ namespace Albevo.Mobile.Core
         public void RecreateSchema(Type[] domainTypeLocations, bool dropTables = false)
         {
             var entityBaseType = typeof(IEntity).GetTypeInfo();
-            foreach (var dtl in domainTypeLocations)
+            foreach (var location in domainTypeLocations)
             {
                 // DefinedTypes covers the whole assembly, not just the namespace of the location
                 // type.
-                var entityTypes = dtl.GetTypeInfo().Assembly.DefinedTypes
+                var entityTypes = location.GetTypeInfo().Assembly.DefinedTypes
                     .Where(t => !t.IsAbstract && entityBaseType.IsAssignableFrom(t));
 
                 if (dropTables)
@@ -82,9 +82,9 @@ namespace Albevo.Mobile.Core
         public async Task RecreateSchemaAsync(Type[] domainTypeLocations, bool dropTables = false)
         {
             var entityBaseType = typeof(IEntity).GetTypeInfo();
-            foreach (var dtl in domainTypeLocations)
+            foreach (var location in domainTypeLocations)
             {
-                var entityTypes = dtl.GetTypeInfo().Assembly.DefinedTypes
+                var entityTypes = location.GetTypeInfo().Assembly.DefinedTypes
                     .Where(t => !t.IsAbstract && entityBaseType.IsAssignableFrom(t));
 
                 if (dropTables)
@@ -103,7 +103,7 @@ namespace Albevo.Mobile.Core
         {
             if (DomainTypeLocations == null) return null;
             var entityBaseType = typeof(IEntity).GetTypeInfo();
-            return DomainTypeLocations.SelectMany(dtl => dtl.GetTypeInfo().Assembly.DefinedTypes
+            return DomainTypeLocations.SelectMany(location => location.GetTypeInfo().Assembly.DefinedTypes
                                     .Where(t => !t.IsAbstract && entityBaseType.IsAssignableFrom(t)));
         }
 
