@@ -275,8 +275,8 @@ namespace Albevo.Mobile.Core
                 // InsertOrReplace mode lets an existing row with the same key be overwritten
                 // rather than failing on the key. This is what separates this method from
                 // InsertEntityWithChildrenAsync, which uses the default write context.
-                var dWC = DataWriteContext.Default.With(ctx => ctx.InsertMode = InsertMode.InsertOrReplace);
-                await DatabaseProxy.InsertWithChildrenAsync(entity, dWC)
+                var writeContext = DataWriteContext.Default.With(ctx => ctx.InsertMode = InsertMode.InsertOrReplace);
+                await DatabaseProxy.InsertWithChildrenAsync(entity, writeContext)
                     .ConfigureAwait(false);
             }
             catch (Exception ex)
@@ -750,8 +750,8 @@ namespace Albevo.Mobile.Core
         {
             // Recursive controls whether the child's own relations are loaded as well. It is true
             // by default.
-            var dRC = DataReadContext.Default.With(ctx => ctx.Recursive = recursive);
-            return DatabaseProxy.GetChildAsync(entity, property, dRC);
+            var readContext = DataReadContext.Default.With(ctx => ctx.Recursive = recursive);
+            return DatabaseProxy.GetChildAsync(entity, property, readContext);
         }
 
         public Task GetParentAsync<TEntity>(TEntity entity) 
