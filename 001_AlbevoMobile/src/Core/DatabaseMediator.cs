@@ -729,9 +729,9 @@ namespace Albevo.Mobile.Core
             where TChild : class, TEntityBase, new()
             where TParent : class, TEntityBase, new()
         {
-            var parent = typeof(TParent).Name;
+            var parentName = typeof(TParent).Name;
             return DatabaseProxy.QueryTableAsync<TParent>(
-                $"select {keyName} as Parent{parent}Id from {typeof(TChild).Name} where {parent}Id = ?", entity.Id);
+                $"select {keyName} as Parent{parentName}Id from {typeof(TChild).Name} where {parentName}Id = ?", entity.Id);
         }
 
         public Task GetChildrenForAllAsync<TEntity>(IEnumerable<TEntity> entities)
