@@ -24,8 +24,7 @@ namespace Albevo.Mobile.Mapping
             // replacing the list.
             var destination = destinationValue ?? new List<TDest>();
 
-            var source = sourceValue;
-            foreach (var srcValue in source)
+            foreach (var srcValue in sourceValue)
             {
                 // Matching relies on the IEquatable implementations between the source and
                 // destination types.
@@ -69,8 +68,7 @@ namespace Albevo.Mobile.Mapping
 
             var destination = destinationValue ?? new List<TDest>();
 
-            var source = sourceValue;
-            foreach (var srcValue in source)
+            foreach (var srcValue in sourceValue)
             {
                 // A source item is matched to an existing destination child through its IEquatable
                 // implementation.
