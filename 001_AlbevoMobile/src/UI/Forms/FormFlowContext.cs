@@ -185,8 +185,7 @@ namespace Albevo.Mobile.UI.Forms
         {
             if (FormDetails != null)
             {
-                var ret = FormDetails.Any(fd => fd == element.Detail);
-                return ret;
+                return FormDetails.Any(fd => fd == element.Detail);
             }
             
             return false;
@@ -198,8 +197,7 @@ namespace Albevo.Mobile.UI.Forms
             {
                 // First throws InvalidOperationException on an empty but non-null list.
                 var detail = FormDetails.First();
-                var ret = detail == element.Detail;
-                return ret;
+                return detail == element.Detail;
             }
                 
             return false;
@@ -212,8 +210,7 @@ namespace Albevo.Mobile.UI.Forms
                 // Last throws on an empty list. The elements list is used only when FormDetails is
                 // null.
                 var detail = FormDetails.Last();
-                var ret = detail == element.Detail;
-                return ret;
+                return detail == element.Detail;
             }
 
             if (elements != null)
