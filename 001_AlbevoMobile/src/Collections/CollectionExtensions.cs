@@ -68,8 +68,7 @@ namespace Albevo.Mobile.Collections
         {
             // Uses set difference, so duplicates are ignored: [1,1] is a subset of [1]. An empty
             // subList is always a subset.
-            var listSubset = subList.Except(list).Any() == false;
-            return listSubset;
+            return subList.Except(list).Any() == false;
         }
 
         /// <summary>
