@@ -46,27 +46,27 @@ namespace Albevo.Mobile.Data
 
 			// Each filter runs as its own query and the results are appended in order. An entity
 			// matching two filters appears twice, and an empty sequence gives an empty list.
-			var col = new List<TEntity>();
+			var results = new List<TEntity>();
 			foreach (var filter in filters)
-				col.AddRange(await filter.ToListAsync());
+				results.AddRange(await filter.ToListAsync());
 			
-			return col;
+			return results;
 		}
 
 		public Task<List<TEntity>> Get<TOrderBy>(
 			Expression<Func<TEntity, bool>> filter,
 			Expression<Func<TEntity, TOrderBy>> orderBy )
 		{
-			var col = DbMediator.AsQueryable<TEntity>();
+			var query = DbMediator.AsQueryable<TEntity>();
 			
 			// Either argument may be null to skip filtering or ordering.
 			if( filter != null )
-				col = col.Where( filter );
+				query = query.Where( filter );
 			
 			if( orderBy != null )
-				col = col.OrderBy( orderBy );
+				query = query.OrderBy( orderBy );
 				
-			return col.ToListAsync();
+			return query.ToListAsync();
 		}
 	}
 }
