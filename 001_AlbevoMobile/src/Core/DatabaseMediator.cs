@@ -700,8 +700,8 @@ namespace Albevo.Mobile.Core
         /// ?)" with three bound arguments. The column name is interpolated as given, so it must be
         /// a known column name. An empty list gives "IN ()".
         /// </summary>
-        public Task<List<TEntity>> GetEntitiesInListAsync<TEntity, TSourceList>(string column, IEnumerable<TSourceList> list, 
-                                                                                    Func<TSourceList, object> memberSelector = null) 
+        public Task<List<TEntity>> GetEntitiesInListAsync<TEntity, TSourceItem>(string column, IEnumerable<TSourceItem> list, 
+                                                                                    Func<TSourceItem, object> memberSelector = null) 
             where TEntity : class, IEntity, new()
         {
             // With no selector, each item is bound by its ToString() text, so items compare as
