@@ -11,12 +11,12 @@ namespace SolriTra.Mobile
             this.InitializeComponent();
 
             // Runs after the layout loads so the notifications view model binds to it.
-            ViewModelBinder.BindViewModel<NotificationsSectionViewModel>((BindableObject)this, false);
+            ViewModelBinder.BindViewModel<NotificationsSectionViewModel>(this, false);
         }
 
         private void InitializeComponent()
         {
-            Xamarin.Forms.Xaml.Extensions.LoadFromXaml<LatestAnnouncementSection>(this, typeof(LatestAnnouncementSection));
+            this.LoadFromXaml(typeof(LatestAnnouncementSection));
         }
     }
 }

@@ -96,7 +96,7 @@ namespace SolriTra.Mobile
                 token.ThrowIfCancellationRequested();
                 // The button is enabled and titled from the server's Success flag alone.
                 IsEnabled = data.Success;
-                ButtonTitle = data.Success == true ? TakeEvaluataion : NotYetAvailable;
+                ButtonTitle = data.Success ? TakeEvaluataion : NotYetAvailable;
                 CanSubmit = data.Success;
             }
             catch (Exception e) {

@@ -48,7 +48,7 @@ namespace SolriTra.Mobile
 
             MyCalendarIcon = ToolbarIcons.Add;
 
-            LogView($"SessionDetailsPage");
+            LogView("SessionDetailsPage");
         }
 
         #endregion

@@ -26,11 +26,11 @@ namespace SolriTra.Mobile
 		    TViewModel viewModel;
             if (refresh)
             {
-                viewModel = (TViewModel)SimpleIoc.Default.GetInstanceWithoutCaching<TViewModel>();
+                viewModel = SimpleIoc.Default.GetInstanceWithoutCaching<TViewModel>();
             }
             else
             {
-                viewModel = (TViewModel)SimpleIoc.Default.GetInstance<TViewModel>();
+                viewModel = SimpleIoc.Default.GetInstance<TViewModel>();
             }
 		    // OnBeforeBind runs before BindingContext is set and OnAfterBind after it, so bindings
 		    // see state prepared beforehand.
@@ -84,11 +84,11 @@ namespace SolriTra.Mobile
             TViewModel viewModel;
             if (refresh)
             {
-                viewModel = (TViewModel)SimpleIoc.Default.GetInstanceWithoutCaching<TViewModel>();
+                viewModel = SimpleIoc.Default.GetInstanceWithoutCaching<TViewModel>();
             }
             else
             {
-                viewModel = (TViewModel)SimpleIoc.Default.GetInstance<TViewModel>();
+                viewModel = SimpleIoc.Default.GetInstance<TViewModel>();
             }
             return viewModel;
         }
@@ -102,7 +102,7 @@ namespace SolriTra.Mobile
             {
                 SimpleIoc.Default.Register<TViewModel>();
             }
-            return (TViewModel)SimpleIoc.Default.GetInstance<TViewModel>(key);
+            return SimpleIoc.Default.GetInstance<TViewModel>(key);
         }
 	}
 }
