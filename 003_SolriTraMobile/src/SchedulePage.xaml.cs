@@ -9,7 +9,7 @@ namespace SolriTra.Mobile
 			InitializeComponent ();
 
 		    // Unlike PlacesPage, no tabs are added in code; only binding happens.
-		    var vm = this.BindViewModel<SchedulePageViewModel>();
+		    this.BindViewModel<SchedulePageViewModel>();
 		}
 	}
 }

@@ -76,10 +76,8 @@ namespace SolriTra.Mobile
 					var groupedCompanies = exhibitors.OrderBy(sp => sp.Title)
 						.GroupBy(sp => char.IsNumber(sp.Title[0]) ? '#' : char.ToUpper(sp.Title[0]))
 						.Select(x => new Grouping<string, ExhibitorsCellViewModel>(x.Key.ToString(), x));
-					
-					ObservableCollection<Grouping<string, ExhibitorsCellViewModel>> grouped = new ObservableCollection<Grouping<string, ExhibitorsCellViewModel>>(groupedCompanies);
 
-					return grouped;
+					return new ObservableCollection<Grouping<string, ExhibitorsCellViewModel>>(groupedCompanies);
 				}
 			}
 			catch (System.Exception ex)

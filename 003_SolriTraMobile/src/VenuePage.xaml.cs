@@ -8,7 +8,7 @@ namespace SolriTra.Mobile
 		{
 			InitializeComponent ();
 
-			var vm = this.BindViewModel<VenuePageViewModel>();
+			this.BindViewModel<VenuePageViewModel>();
 		}
 
 	    /// <summary>
