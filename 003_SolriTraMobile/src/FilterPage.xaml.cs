@@ -97,7 +97,7 @@ namespace SolriTra.Mobile
                 // Matches by reference, so only the same cell view model instance counts as
                 // already tracked.
                 var fvm = FilterPageViewModel.FilterCellViewModels.FirstOrDefault (
-                          (FilterCellViewModel obj) => obj == filterCellViewModel);
+                          (FilterCellViewModel cell) => cell == filterCellViewModel);
 
                 if (fvm != null) {
                     fvm.FilterCategory.On = message.Value;

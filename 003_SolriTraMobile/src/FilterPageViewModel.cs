@@ -159,14 +159,14 @@ namespace SolriTra.Mobile
 			    if (FilterCellViewModels != null && FilterCellViewModels.Count > 0)
 			    {
 				    // Only tracked cells are reset; categories never switched on stay untouched.
-				    foreach (var category in FilterCellViewModels)
+				    foreach (var filterCell in FilterCellViewModels)
 				    {
-					    if (category.FilterCategory.On)
+					    if (filterCell.FilterCategory.On)
 					    {
-						    category.FilterCategory.On = false;
+						    filterCell.FilterCategory.On = false;
 						    // Clears the switch state as well as the category so the on-screen
 						    // cell matches.
-						    category.IsToggled = false;
+						    filterCell.IsToggled = false;
 					    }
 				    }
 			    }

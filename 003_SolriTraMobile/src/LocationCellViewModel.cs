@@ -45,11 +45,11 @@ namespace SolriTra.Mobile
 
             if (Topic.Info != null && Topic.Info.Count > 0)
             {
-                var floorPlanLink = this.Topic.Info.FirstOrDefault(i => i.Name == "floorplan");
+                var floorPlanInfo = this.Topic.Info.FirstOrDefault(i => i.Name == "floorplan");
 
-                if (floorPlanLink != null && !string.IsNullOrWhiteSpace(floorPlanLink.Value))
+                if (floorPlanInfo != null && !string.IsNullOrWhiteSpace(floorPlanInfo.Value))
                 {
-                    FloorPlanLink = floorPlanLink.Value;
+                    FloorPlanLink = floorPlanInfo.Value;
                     CallToActionEnabled = true;
                     // IsEnabled is only ever set to true here, so a false value never comes from
                     // this method.

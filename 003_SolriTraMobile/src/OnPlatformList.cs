@@ -81,19 +81,19 @@ namespace SolriTra.Mobile
             }
     
             //Weave changes back to original
-            data.CollectionChanged += (sender2, e2) => {
+            data.CollectionChanged += (sender, e) => {
                 // Add and Remove are applied item by item; Remove drops the first equal item, so
                 // duplicates stay in order only if removed from the front.
-                switch (e2.Action) {
+                switch (e.Action) {
                     case NotifyCollectionChangedAction.Add: {
-                        foreach (var item in e2.NewItems.Cast<T>()) {
+                        foreach (var item in e.NewItems.Cast<T>()) {
                             Add(item);
                         }
                             
                         break;
                     }
                     case NotifyCollectionChangedAction.Remove: {
-                        foreach (var item in e2.OldItems.Cast<T>()) {
+                        foreach (var item in e.OldItems.Cast<T>()) {
                             Remove(item);
                         }
                    

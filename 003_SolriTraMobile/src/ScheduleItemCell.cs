@@ -16,24 +16,24 @@ namespace SolriTra.Mobile
 		{
 			base.OnBindingContextChanged ();
 			// The context's runtime type picks the view model, keyed by the item's Id.
-			var data = BindingContext as Topic;
-			if (data != null) {
-                var viewModel = ViewModelBinder.BindViewModel<SessionCellViewModel>(this,data.Id.ToString());
-                viewModel.Topic = data;
+			var topic = BindingContext as Topic;
+			if (topic != null) {
+                var viewModel = ViewModelBinder.BindViewModel<SessionCellViewModel>(this,topic.Id.ToString());
+                viewModel.Topic = topic;
 			}
 
             // A context that is none of Topic, Agenda or RegistrantMeeting binds no view model.
-            var ad = BindingContext as Agenda;
-            if (ad != null)
+            var agenda = BindingContext as Agenda;
+            if (agenda != null)
             {
-                var viewModel = ViewModelBinder.BindViewModel<AgendaCellViewModel>(this, ad.Id.ToString());
-                viewModel.AgendaItem = ad;
+                var viewModel = ViewModelBinder.BindViewModel<AgendaCellViewModel>(this, agenda.Id.ToString());
+                viewModel.AgendaItem = agenda;
             }
-            var md=BindingContext as RegistrantMeeting;
-            if (md != null)
+            var meeting=BindingContext as RegistrantMeeting;
+            if (meeting != null)
             {
-                var viewModel = ViewModelBinder.BindViewModel<MeetingCellViewModel>(this, md.Id.ToString());
-                viewModel.MeetingItem = md;
+                var viewModel = ViewModelBinder.BindViewModel<MeetingCellViewModel>(this, meeting.Id.ToString());
+                viewModel.MeetingItem = meeting;
             }
 		}
 	}

@@ -66,11 +66,11 @@ namespace SolriTra.Mobile
             get { return this.selectedItem; }
             set
             {
-                var topic = value as SessionCellViewModel;
+                var sessionCell = value as SessionCellViewModel;
                 // The cast result is used without a null check, so a selected item that is not a
                 // SessionCellViewModel throws.
                 if (value != null && value != this.selectedItem)
-                    this.TopicSelected(topic.Topic);
+                    this.TopicSelected(sessionCell.Topic);
 
                 this.Set(() => this.SelectedItem, ref this.selectedItem, value);
                 // The backing field is cleared right after notifying, so the same item can be

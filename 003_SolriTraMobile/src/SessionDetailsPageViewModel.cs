@@ -39,10 +39,10 @@ namespace SolriTra.Mobile
 
         #region Ctor
 
-        public SessionDetailsPageViewModel(ViewModelCommonServices services, ProgramMediator sessionMediator, ScheduleMediator scheduleMediator, EvaluationsMediator evaluationsMediator)
+        public SessionDetailsPageViewModel(ViewModelCommonServices services, ProgramMediator programMediator, ScheduleMediator scheduleMediator, EvaluationsMediator evaluationsMediator)
         : base(services)
         {
-            ProgramMediator = sessionMediator;
+            ProgramMediator = programMediator;
             ScheduleMediator = scheduleMediator;
 			EvaluationsMediator = evaluationsMediator;
 
@@ -412,16 +412,16 @@ namespace SolriTra.Mobile
                 // the literal "Track".
                 string trackTitle = ProgramMediator.ConvertTitleToConfigurationCategoryTitle("Track");
                 SessionDetailsListHeaderViewModel trackHvm = new SessionDetailsListHeaderViewModel(trackTitle, true);
-                List<Category> trackCellVm = await ProgramMediator.GetTracksForTopic(Topic);
-                if (trackCellVm != null && trackCellVm.Count > 0)
+                List<Category> tracks = await ProgramMediator.GetTracksForTopic(Topic);
+                if (tracks != null && tracks.Count > 0)
                 {
                     List<TrackIconCellViewModel> trackCellListVm = new List<TrackIconCellViewModel>();
-                    foreach (Category track in trackCellVm)
+                    foreach (Category track in tracks)
                     {
-                        TrackIconCellViewModel trackCellVmTemp = ViewModelBinder.GetViewModel<TrackIconCellViewModel>();
+                        TrackIconCellViewModel trackCellVm = ViewModelBinder.GetViewModel<TrackIconCellViewModel>();
                         // A track with a blank color code is drawn with a transparent color.
-                        trackCellVmTemp.Init(track.Name, string.IsNullOrWhiteSpace(track.HexColorCode) ? Color.Transparent : Color.FromHex(track.HexColorCode));
-                        trackCellListVm.Add(trackCellVmTemp);
+                        trackCellVm.Init(track.Name, string.IsNullOrWhiteSpace(track.HexColorCode) ? Color.Transparent : Color.FromHex(track.HexColorCode));
+                        trackCellListVm.Add(trackCellVm);
                     }
 
                     return new Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>(trackHvm, trackCellListVm);

@@ -56,10 +56,10 @@ namespace SolriTra.Mobile
 				TableSection notificationsSection = new TableSection("PUSH NOTIFICATIONS");
 
 					SettingsSwitchCell enablePushNotificationsCell = new SettingsSwitchCell();
-					var settingsCell  = ViewModelBinder.GetViewModel<SettingsSwitchCellViewModel>(true);
-					settingsCell.Init("PushNotificationsEnabled", "Push Notifications",settings.PushNotificationsEnabled);
+					var pushNotificationsCellViewModel  = ViewModelBinder.GetViewModel<SettingsSwitchCellViewModel>(true);
+					pushNotificationsCellViewModel.Init("PushNotificationsEnabled", "Push Notifications",settings.PushNotificationsEnabled);
 
-					enablePushNotificationsCell.BindingContext = settingsCell;
+					enablePushNotificationsCell.BindingContext = pushNotificationsCellViewModel;
 
 				notificationsSection.Add(enablePushNotificationsCell);
 				SettingsTableView.Root.Add(notificationsSection);

@@ -50,14 +50,14 @@ namespace SolriTra.Mobile
 		}
 
         /// <summary>
-        /// The local Venues collection shadows the property of the same name. On any error the
-        /// exception is handled and an empty list is returned, so the page never binds to null.
+        /// On any error the exception is handled and an empty list is returned, so the page never
+        /// binds to null.
         /// </summary>
         private ObservableCollection<VenueCellViewModel> GetVenues ()
         {
             try 
             {
-                ObservableCollection<VenueCellViewModel> Venues = new ObservableCollection<VenueCellViewModel>();
+                ObservableCollection<VenueCellViewModel> venueCells = new ObservableCollection<VenueCellViewModel>();
                 var venues = this.ProgramMediator.GetVenueItems();
 
                 foreach (var venue in venues)
@@ -65,9 +65,9 @@ namespace SolriTra.Mobile
                     // Each cell gets its own view model instance from the binder.
                     var vm = ViewModelBinder.GetViewModel<VenueCellViewModel>(true);
                     vm.Init(venue);
-                    Venues.Add(vm);
+                    venueCells.Add(vm);
                 }
-                return Venues;
+                return venueCells;
             }
             catch (Exception exc)
             {

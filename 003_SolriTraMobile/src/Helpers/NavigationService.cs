@@ -58,11 +58,11 @@ namespace SolriTra.Mobile.Helpers
 
                 // Uses the bottom of the stack, the root, unlike CurrentPageKey, which uses the
                 // top.
-                var lastPage = navigation.NavigationStack.FirstOrDefault();
-                if (lastPage == null)
+                var rootPage = navigation.NavigationStack.FirstOrDefault();
+                if (rootPage == null)
                     return null;
 
-                var pageType = lastPage.GetType();
+                var pageType = rootPage.GetType();
 
                 var item = pagesByKey.FirstOrDefault(x => x.Value.Type == pageType);
 
