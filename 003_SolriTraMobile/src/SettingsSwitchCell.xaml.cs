@@ -18,21 +18,21 @@ namespace SolriTra.Mobile
 		{
 			base.OnAppearing ();
 
-			SettingsSwitch.Toggled += FilterSwitchToggled;
+			SettingsSwitch.Toggled += SettingsSwitchToggled;
 		}
 
 		protected override void OnDisappearing ()
 		{
 			base.OnDisappearing ();
 
-			SettingsSwitch.Toggled -= FilterSwitchToggled;
+			SettingsSwitch.Toggled -= SettingsSwitchToggled;
 		}
 
 		/// <summary>
 		/// The switch stays disabled with a spinner until the receiver calls CallBack. If CallBack
 		/// is never called, the switch stays locked.
 		/// </summary>
-		void FilterSwitchToggled (object sender, ToggledEventArgs e)
+		void SettingsSwitchToggled (object sender, ToggledEventArgs e)
 		{
 			ToggleActivityIndicator.IsVisible = true;
 			ToggleActivityIndicator.IsRunning = true;

@@ -24,7 +24,7 @@ namespace SolriTra.Mobile
 
 			// The load starts in the constructor, so the data is fetched once per view model
 			// instance.
-			GroupedCompanies = new NotifyTaskCompletion<ObservableCollection<Grouping<string, ExhibitorsCellViewModel>>>(GetSpeakerData());
+			GroupedCompanies = new NotifyTaskCompletion<ObservableCollection<Grouping<string, ExhibitorsCellViewModel>>>(GetCompanyData());
 		}
 
         public ExhibitorsCellViewModel SelectedItem
@@ -51,7 +51,7 @@ namespace SolriTra.Mobile
 			}
 		}
 
-		private async Task<ObservableCollection<Grouping<string, ExhibitorsCellViewModel>>> GetSpeakerData()
+		private async Task<ObservableCollection<Grouping<string, ExhibitorsCellViewModel>>> GetCompanyData()
 		{
 			try
 			{
