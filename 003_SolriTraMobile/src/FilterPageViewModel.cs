@@ -119,7 +119,7 @@ namespace SolriTra.Mobile
                         
 					// Sends every tracked category, including ones switched back off, so the
 					// mediator receives their current On state.
-					var filtersOn = FilterCellViewModels.Select(tf => tf.FilterCategory).ToList();
+					var filtersOn = FilterCellViewModels.Select(filterCell => filterCell.FilterCategory).ToList();
 					await FilterMediator.ToggleFilters(filtersOn);
 
 					// Refreshes only the list matching FilterType; other values refresh nothing

@@ -11,7 +11,7 @@ namespace SolriTra.Mobile
     /// </summary>
     public class IconCellViewModel : BaseDynamicListViewCellViewModel
     {
-        string iconImage;
+        string detailDisclosureImage;
         bool callToActionEnabled;
         RelayCommand<object> itemSelectedCommand;
 
@@ -42,12 +42,9 @@ namespace SolriTra.Mobile
 
         public bool DetailDisclosureEnabled { get; set; }
 
-        /// <summary>
-        /// Despite the backing field name, this holds the detail disclosure image, not the icon.
-        /// </summary>
         public string DetailDisclosureImage {
-            get { return iconImage; }
-            set { Set(() => DetailDisclosureImage, ref iconImage, value); }
+            get { return detailDisclosureImage; }
+            set { Set(() => DetailDisclosureImage, ref detailDisclosureImage, value); }
         }
 
         public bool CallToActionEnabled {

@@ -92,12 +92,12 @@ namespace SolriTra.Mobile
 
                 token.ThrowIfCancellationRequested();
                 var evalMediator = SimpleIoc.Default.GetInstance<EvaluationsMediator>();
-                var data = await evalMediator.CanSubmitSurvey(ObjectId, Evaluation.Id, token);
+                var response = await evalMediator.CanSubmitSurvey(ObjectId, Evaluation.Id, token);
                 token.ThrowIfCancellationRequested();
                 // The button is enabled and titled from the server's Success flag alone.
-                IsEnabled = data.Success;
-                ButtonTitle = data.Success ? TakeEvaluataion : NotYetAvailable;
-                CanSubmit = data.Success;
+                IsEnabled = response.Success;
+                ButtonTitle = response.Success ? TakeEvaluataion : NotYetAvailable;
+                CanSubmit = response.Success;
             }
             catch (Exception e) {
                 // Cancellation comes from a newer check replacing this one, so it is not reported,
