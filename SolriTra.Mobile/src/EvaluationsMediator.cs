@@ -102,10 +102,10 @@ namespace SolriTra.Mobile
                 await BackgroundDataLoader.EnsureDataLoaded<PendingEvaluation, CompletedEvaluation>();
 
                 var pendingEvaluations = await GetPendingEvaluations();
-                var completedLectures = await GetCompletedEvaluations();
+                var completedEvaluations = await GetCompletedEvaluations();
                 // Double division means that when both lists are empty the result is NaN, not
                 // zero. For example, 3 completed and 1 pending gives 3 / 4 * 100 = 75.
-                return ((double)completedLectures.Count/(completedLectures.Count + pendingEvaluations.Count)) *100;
+                return ((double)completedEvaluations.Count/(completedEvaluations.Count + pendingEvaluations.Count)) *100;
             }
             catch (Exception e)
             {
