@@ -86,7 +86,7 @@ namespace SolriTra.Mobile
 				try {
 					await Task.WhenAll (requiredTask);
 				} catch (TaskCanceledException tce) {
-					Log.Error (tce, $"AppHub--OnAuthenticated operations cancelled.");
+					Log.Error (tce, "AppHub--OnAuthenticated operations cancelled.");
 				}
 
 				// The rest of the program (sessions, agenda, speakers, documents, pages...) loads

@@ -128,10 +128,10 @@ namespace SolriTra.Mobile {
 
                 //Check if we have stored a valid token, and continue if so, otherwise login.
                 if (authenticationData == null || string.IsNullOrEmpty(authenticationData.AccessToken)) {
-                    IAuthenticate Service = DependencyService.Get<IAuthenticate>();
+                    IAuthenticate authenticator = DependencyService.Get<IAuthenticate>();
                     // Authenticate returns before sign-in finishes, so the await on DataLoad below
                     // is what holds this method until HandleAuthResult completes the source.
-                    Service.Authenticate();
+                    authenticator.Authenticate();
                 }
                 else {
                     // With a stored token the configuration is loaded directly and the source is
