@@ -365,7 +365,7 @@ namespace SQLiteNetExtensions.Extensions
             if (!context.ChildEntityType.GetTypeInfo().IsAbstract)
             {
                 Type intermediateType;
-                Type early;
+                Type owner;
                 var keyProperty = elementType.GetPrimaryKey();
                 var primaryKeyValue = keyProperty.GetValue(element);
                 Debug.Assert(keyProperty != null, "ManyToMany relationship origin must have Primary Key");
@@ -382,9 +382,9 @@ namespace SQLiteNetExtensions.Extensions
                     // Any type already registered for this intermediate type switches the key
                     // lookup below. The first type to load a given intermediate type decides how
                     // later loads from the other side build their query.
-                    early = ManyToManyMappings.Where(m => m.Value.Contains(intermediateType)).Select(x => x.Key).FirstOrDefault();
+                    owner = ManyToManyMappings.Where(m => m.Value.Contains(intermediateType)).Select(x => x.Key).FirstOrDefault();
 
-                    if (early != null)
+                    if (owner != null)
                     {
                         foreignKeyProperty = elementType.GetForeignKeyProperty(context.RelationshipProperty);
                         childKeyProperty = elementType.GetPrimaryKey();
@@ -412,12 +412,12 @@ namespace SQLiteNetExtensions.Extensions
                 else
                 {
                     intermediateType = context.RelationshipProperty.GetIntermediateTypeForManyToMany();
-                    early = ManyToManyMappings.Where(m => m.Value.Contains(intermediateType)).Select(x => x.Key).FirstOrDefault();
+                    owner = ManyToManyMappings.Where(m => m.Value.Contains(intermediateType)).Select(x => x.Key).FirstOrDefault();
 
-                    if (early != null)
+                    if (owner != null)
                     {
-                        foreignKeyProperty = early.GetForeignKeyProperty(context.RelationshipProperty);
-                        childKeyProperty = early.GetPrimaryKey();
+                        foreignKeyProperty = owner.GetForeignKeyProperty(context.RelationshipProperty);
+                        childKeyProperty = owner.GetPrimaryKey();
                     }
                     else
                     {
