@@ -38,7 +38,6 @@ namespace Albevo.Mobile.Droid
 			
 		public static void Init(string trackingId)
 		{
-			// This is the same name as Trackers.Default.
 			Init (Trackers.Default, trackingId);
 		}
 
