@@ -93,8 +93,7 @@ namespace Albevo.Mobile.Domain.State
 
         public override void Move(int from, int to)
         {
-            // Moving by position is refused for the same reason; also affects Ensure-free callers
-            // of Move.
+            // Moving by position is refused for the same reason.
             throw new NotSupportedException("Cannot move items in a sorted list.  Update the item to change the sort and call Sort() to resort the list");
         }
 
