@@ -33,10 +33,10 @@ namespace Albevo.Mobile.Mapping
         /// </summary>
         public static void LinkChildEntities(this IMapperConfigurationExpression cfg)
         {
-            var extensionMethods = typeof(Profile).GetField("_sourceExtensionMethods", BindingFlags.NonPublic | BindingFlags.Instance);
+            var extensionMethodsField = typeof(Profile).GetField("_sourceExtensionMethods", BindingFlags.NonPublic | BindingFlags.Instance);
             var profiles = ((MapperConfigurationExpression)cfg).Profiles.Cast<Profile>().Concat(new[] { (Profile)cfg });
             foreach (var profile in profiles)
-                ((List<MethodInfo>)extensionMethods.GetValue(profile)).RemoveAll(m => m.IsGenericMethodDefinition
+                ((List<MethodInfo>)extensionMethodsField.GetValue(profile)).RemoveAll(m => m.IsGenericMethodDefinition
                     && m.GetGenericArguments().Any(a => a.GetGenericParameterConstraints().Length > 0));
 
             cfg.ForAllMaps((map, expression) =>
