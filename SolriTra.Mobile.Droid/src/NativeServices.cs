@@ -69,19 +69,19 @@ namespace SolriTra.Mobile.Droid
 			}
 			cursor.Close();
 
-			foreach (var personal in agenda)
+			foreach (var session in agenda)
 			{
 				// Only sessions with both start and finish years after 2000 are written, so unset
 				// dates are skipped.
-				if (personal.Start.Year > 2000)
+				if (session.Start.Year > 2000)
 				{
-					if (personal.Finish.Year > 2000)
+					if (session.Finish.Year > 2000)
 					{
 						ContentValues eventValues = new ContentValues();
-						eventValues.Put("dtstart", GetDateTimeMS(personal.Start.Year, personal.Start.Month, personal.Start.Day, personal.Start.Hour, personal.Start.Minute));
-						eventValues.Put("dtend", GetDateTimeMS(personal.Finish.Year , personal.Finish.Month , personal.Finish.Day , personal.Finish.Hour , personal.Finish.Minute));
-						eventValues.Put("title", personal.Title);
-						eventValues.Put("description", personal.Description);
+						eventValues.Put("dtstart", GetDateTimeMS(session.Start.Year, session.Start.Month, session.Start.Day, session.Start.Hour, session.Start.Minute));
+						eventValues.Put("dtend", GetDateTimeMS(session.Finish.Year , session.Finish.Month , session.Finish.Day , session.Finish.Hour , session.Finish.Minute));
+						eventValues.Put("title", session.Title);
+						eventValues.Put("description", session.Description);
 						eventValues.Put("calendar_id", calID);
 						// The time zone field says UTC, but the times are computed in the device's
 						// default time zone.
