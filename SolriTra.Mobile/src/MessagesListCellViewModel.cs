@@ -37,18 +37,17 @@ namespace SolriTra.Mobile
 		#region Methods
 
 		/// <summary>
-		/// Fills a message list row. Any type other than "Announcement" requires the author to be a
-		/// Registrant.
+		/// Fills a message list row. Any type other than "Announcement" requires an author.
 		/// </summary>
 		public void Init( Message message)
 		{
 			Message = message;
-			Title = ( message.MessageType == "Announcement") ? message.MessageType : ((Registrant)message.Author).Name;
+			Title = ( message.MessageType == "Announcement") ? message.MessageType : message.Author.Name;
 			Subtitle = message.Subject;
 			// Announcements use the app logo; other rows use the author's photo, or "silhouette"
 			// when the photo is blank.
 			Icon = (message.MessageType == "Announcement")?
-				ContentStrings.MainLogoURL : ( string.IsNullOrWhiteSpace( ((Registrant)Message.Author).Photo ) ? "silhouette" :((Registrant)Message.Author).Photo);
+				ContentStrings.MainLogoURL : ( string.IsNullOrWhiteSpace( Message.Author.Photo ) ? "silhouette" :Message.Author.Photo);
 			// Today's messages show only the short time; older ones show only the short date, both
 			// in the current culture.
 			if (message.Created.Date == DateTime.Today)

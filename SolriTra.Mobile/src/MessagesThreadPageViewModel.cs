@@ -221,9 +221,8 @@ namespace SolriTra.Mobile
 					{
 						// The root message is not associated with a thread
 						var item = ViewModelBinder.GetViewModel<MessagingThreadCellViewModel>();
-						// With no replies only the root message is shown, and its author must be a
-						// Registrant or the cast throws.
-						item.Init(RootMessage.MessageType, RootMessage.Body, RootMessage.Created, IsReply(((Registrant)RootMessage.Author).Key));
+						// With no replies only the root message is shown, and it must have an author.
+						item.Init(RootMessage.MessageType, RootMessage.Body, RootMessage.Created, IsReply(RootMessage.Author.Key));
 						items.Add(item);
 					}
 
@@ -271,7 +270,7 @@ namespace SolriTra.Mobile
 					}
 				}
 
-				SendToRegistrant = SendToRegistrant.Create(((Registrant)RootMessage.Author).Name, Guid.Parse(((Registrant)RootMessage.Author).Key));
+				SendToRegistrant = SendToRegistrant.Create(RootMessage.Author.Name, Guid.Parse(RootMessage.Author.Key));
 			}
 			catch (Exception exception)
 			{

@@ -73,11 +73,11 @@ namespace SolriTra.Mobile
 						{
 							Message1 = message;
 							HasMessageOne = true;
-							MessagesOneTitle = message.MessageType == "Announcement" ? message.MessageType : ((Registrant)message.Author).Name;
+							MessagesOneTitle = message.MessageType == "Announcement" ? message.MessageType : message.Author.Name;
 							MessagesOneSubtitle = message.Subject;
 							IsMessageOneinv = message.MessageType == "Announcement";
 							IsMessageOne = message.MessageType != "Announcement";
-							MessageOneImage = string.IsNullOrWhiteSpace(((Registrant)message.Author).Photo) ? "silhouette" : ((Registrant)message.Author).Photo;
+							MessageOneImage = string.IsNullOrWhiteSpace(message.Author.Photo) ? "silhouette" : message.Author.Photo;
 
 							if (message.Created.Date == DateTime.Today)
 							{
@@ -94,9 +94,9 @@ namespace SolriTra.Mobile
 							HasMessageTwo = true;
 							IsMessageTwoinv = message.MessageType == "Announcement";
 							IsMessageTwo = message.MessageType != "Announcement";
-							MessageTwoTitle = message.MessageType == "Announcement" ? message.MessageType : ((Registrant)message.Author).Name;
+							MessageTwoTitle = message.MessageType == "Announcement" ? message.MessageType : message.Author.Name;
 							MessageTwoSubtitle = message.Subject;
-							MessageTwoImage = message.MessageType == "Announcement" ? "announcement" : string.IsNullOrWhiteSpace(((Registrant)message.Author).Photo) ? "silhouette" : ((Registrant)message.Author).Photo;
+							MessageTwoImage = message.MessageType == "Announcement" ? "announcement" : string.IsNullOrWhiteSpace(message.Author.Photo) ? "silhouette" : message.Author.Photo;
 
 							if (message.Created.Date == DateTime.Today)
 							{
@@ -113,9 +113,9 @@ namespace SolriTra.Mobile
 							HasMessageThree = true;
 							IsMessageThreeinv = message.MessageType == "Announcement";
 							IsMessageThree = message.MessageType != "Announcement";
-							MessageThreeTitle = message.MessageType == "Announcement" ? message.MessageType : ((Registrant)message.Author).Name;
+							MessageThreeTitle = message.MessageType == "Announcement" ? message.MessageType : message.Author.Name;
 							MessageThreeSubtitle = message.Subject;
-							MessageThreeImage = message.MessageType == "Announcement" ? "announcement" : string.IsNullOrWhiteSpace(((Registrant)message.Author).Photo) ? "silhouette" : ((Registrant)message.Author).Photo;
+							MessageThreeImage = message.MessageType == "Announcement" ? "announcement" : string.IsNullOrWhiteSpace(message.Author.Photo) ? "silhouette" : message.Author.Photo;
 
 							if (message.Created.Date == DateTime.Today)
 							{
