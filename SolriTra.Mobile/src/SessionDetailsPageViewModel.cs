@@ -474,29 +474,29 @@ namespace SolriTra.Mobile
                             continue;
 
                         List<BaseDynamicListViewCellViewModel> categoryCellListVm = new List<BaseDynamicListViewCellViewModel>();
-                        SessionDetailsListHeaderViewModel topicsHvm = new SessionDetailsListHeaderViewModel(c.Key.Name, true);
-                        List<TextCellViewModel> topics = new List<TextCellViewModel>();
+                        SessionDetailsListHeaderViewModel categoryHvm = new SessionDetailsListHeaderViewModel(c.Key.Name, true);
+                        List<TextCellViewModel> valueCells = new List<TextCellViewModel>();
                         foreach (Category value in c.Value)
                         {
-                            TextCellViewModel topicsCellVm = ViewModelBinder.GetViewModel<TextCellViewModel>();
-                            topicsCellVm.Init(value.Name);
-                            topics.Add(topicsCellVm);
+                            TextCellViewModel valueCellVm = ViewModelBinder.GetViewModel<TextCellViewModel>();
+                            valueCellVm.Init(value.Name);
+                            valueCells.Add(valueCellVm);
                         }
 
                         // At most three values are shown inline. When there are more, a "more"
                         // cell is added that holds the full list. For example, five values give
                         // three text cells plus one more cell carrying all five.
-                        categoryCellListVm.AddRange(topics.Take(3).ToList());
+                        categoryCellListVm.AddRange(valueCells.Take(3).ToList());
 
                         if (c.Value.Count > 3)
                         {
                             AttributeMoreCellViewModel moreCell = ViewModelBinder.GetViewModel<AttributeMoreCellViewModel>();
-                            moreCell.Init(c.Key.Name, topics);
+                            moreCell.Init(c.Key.Name, valueCells);
                             categoryCellListVm.Add(moreCell);
                         }
 
                         // Each category that is not a track becomes a section.
-                        categorySections.Add(new Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>(topicsHvm, categoryCellListVm));
+                        categorySections.Add(new Grouping<SessionDetailsListHeaderViewModel, BaseDynamicListViewCellViewModel>(categoryHvm, categoryCellListVm));
                     }
                     return categorySections;
                 }
