@@ -8,10 +8,10 @@ namespace SolriTra.Mobile
     /// </summary>
     public class MapParameter
     {
-        public MapParameter(Company c, Xamarin.Forms.Point p)
+        public MapParameter(Company company, Xamarin.Forms.Point coordinates)
         {
-            Company = c;
-            Coordinates = p;
+            Company = company;
+            Coordinates = coordinates;
         }
 
         public Company Company { get; set; }
