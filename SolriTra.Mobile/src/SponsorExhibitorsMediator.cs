@@ -131,14 +131,14 @@ namespace SolriTra.Mobile
 			try {
 				// This reads every stored info row synchronously and keeps coordinate rows placed
 				// on this map. A company appears once for each matching coordinate row.
-				var sessionInfo = (from CompanyInfoItem s in DbMediator.GetAllEntities<CompanyInfoItem> ()
+				var coordinateRows = (from CompanyInfoItem s in DbMediator.GetAllEntities<CompanyInfoItem> ()
 					where s.Name.Contains ("Coordinates")
 					where s.Name.StartsWith (mapItem.SystemId)
 					where s.Value != string.Empty
 					select s).ToList ();
 
 				List<Company> companies = new List<Company> ();
-				foreach (CompanyInfoItem item in sessionInfo) {
+				foreach (CompanyInfoItem item in coordinateRows) {
 					// Rows whose parent company is no longer stored are skipped.
 					var company = await GetCompanyById (item.ParentId);
 					if (company != null) {

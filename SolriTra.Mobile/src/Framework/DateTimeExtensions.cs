@@ -14,8 +14,8 @@ namespace SolriTra.Mobile.Framework
 		/// before the first call, or resolution fails.
 		/// </summary>
 		public static DateTime ConvertToTimeZone(this DateTime original, string timeZoneId) {
-			var dtOther = SimpleIoc.Default.GetInstance<IDateTimeHelper>();
-			return dtOther.ConvertToTimeZone(original, timeZoneId);
+			var dateTimeHelper = SimpleIoc.Default.GetInstance<IDateTimeHelper>();
+			return dateTimeHelper.ConvertToTimeZone(original, timeZoneId);
 		}
 	}
 }
