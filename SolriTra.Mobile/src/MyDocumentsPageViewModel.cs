@@ -34,13 +34,12 @@ namespace SolriTra.Mobile
             // the field is cleared so tapping the same row again is treated as new.
             set
             {
-                var itemSelected = value;
-                if (itemSelected != null && itemSelected.Document != null)
+                if (value != null && value.Document != null)
                 {
                     var moved = value != selectedCell;
                     if (moved)
                     {
-                        itemSelected.ItemSelectedCommand.Execute(null);
+                        value.ItemSelectedCommand.Execute(null);
                     }
                 }
                 Set(() => SelectedCell, ref selectedCell, value);

@@ -41,8 +41,7 @@ namespace SolriTra.Mobile
         {
             try
             {
-                var source = this.Source;
-                switch (source)
+                switch (this.Source)
                 {
                     // Local content takes its URL from configuration by content code. A blank URL
                     // leaves WebViewSource unchanged.
