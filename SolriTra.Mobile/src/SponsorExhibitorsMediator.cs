@@ -154,12 +154,10 @@ namespace SolriTra.Mobile
 		
 		public async Task<Company> GetCompanyById(Guid id) {
 			try {
-				Company company = null;
 				// Children are loaded only when the company exists, so a missing id returns null
 				// rather than throwing.
-				var result = await DbMediator.FirstOrDefaultAsync<Company> (x => x.Id == id);
-				if (result != null) {
-					company = result;
+				var company = await DbMediator.FirstOrDefaultAsync<Company> (x => x.Id == id);
+				if (company != null) {
 					await DbMediator.GetChildrenAsync (company);
 				}
 				return company;
