@@ -191,9 +191,11 @@ namespace SolriTra.Tests.Jobs
             SignedIn("sam");
             var feedback = Details("K1").DataSource.Result.SelectMany(g => g).OfType<SessionDetailsEvaluationCellViewModel>().Single();
             Wait(() => feedback.ButtonTitle == "Evaluation Completed", "the evaluation cell");
+            var busy = new List<bool>();
+            feedback.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(feedback.IsBusy)) busy.Add(feedback.IsBusy); };
             TapRow<SessionDetailsEvaluationCellViewModel>();
-            Assert.True(feedback.IsBusy);
             Wait(() => !feedback.IsBusy, "the cell's check done");
+            Assert.True(busy.First());
             Assert.Equal("Evaluation Completed", feedback.ButtonTitle);
             Assert.IsType<SessionDetailsPage>(Shown);
         }
