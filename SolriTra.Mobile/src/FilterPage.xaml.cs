@@ -50,25 +50,25 @@ namespace SolriTra.Mobile
 
 			var filterDictionary = await this.FilterPageViewModel.GetFilterData();
 
-			var titles = filterDictionary.Keys.ToList();
+			var parentCategories = filterDictionary.Keys.ToList();
 
             // The sections of an earlier appearance are replaced, not added to.
             FilterTableView.Root.Clear();
 
-            foreach (var title in titles) {
+            foreach (var parentCategory in parentCategories) {
 
                 List<Category> categories;
 
-                TableSection section = new TableSection(title.FilterTitle);
+                TableSection section = new TableSection(parentCategory.FilterTitle);
                 FilterTableView.Root.Add(section);
 
                 // The lookup uses a key from the same dictionary, so categories is always found.
-                filterDictionary.TryGetValue(title, out categories);
+                filterDictionary.TryGetValue(parentCategory, out categories);
 
                 foreach (Category category in categories) {
 
 					var filterSwitchCell = new FilterSwitchCell();
-					var filterCellViewModel = new FilterCellViewModel(category, title.FilterTitle);
+					var filterCellViewModel = new FilterCellViewModel(category, parentCategory.FilterTitle);
 					filterSwitchCell.BindingContext = filterCellViewModel;
 					if (category.On) {
 						FilterPageViewModel.FilterCellViewModels.Add(filterCellViewModel);
