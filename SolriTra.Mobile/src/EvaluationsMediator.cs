@@ -125,16 +125,16 @@ namespace SolriTra.Mobile
                 // Get a list of session types with corresponding sessions
                 var evaluations = await DbMediator.GetAllWithChildrenAsync<Evaluation>();
                 
-                var data = evaluations.FirstOrDefault(ts =>
+                var sessionTypeEvaluation = evaluations.FirstOrDefault(ts =>
                     ts.SessionTypeName == topic.TopicType);
 
-                if (data == null)
+                if (sessionTypeEvaluation == null)
                 {
                     return null;
                 }
 
                 // [1] Find the survey bridge entity to determine the survey id
-                var eval = await DbMediator.GetWithChildrenAsync<Evaluation>(data.Id);
+                var eval = await DbMediator.GetWithChildrenAsync<Evaluation>(sessionTypeEvaluation.Id);
 
                 var resultsList = new List<SessionTypeMapping>();
                 var resultsListCategory = new List<Category>();
