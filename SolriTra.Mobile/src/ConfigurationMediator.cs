@@ -124,7 +124,7 @@ namespace SolriTra.Mobile
             {
                 result = this.AppState.GetCurrent<Configuration>();
                 // With forceRefresh the server is always called, even when a cached copy exists.
-                if (result == null || forceRefresh == true)
+                if (result == null || forceRefresh)
                 {
                     result = await this.GetConfigurationFromAPI();
                 }
