@@ -65,7 +65,7 @@ namespace SolriTra.Mobile
 
             // Acts only when Selected changes and the answer ends up selected. Deselecting an
             // answer triggers nothing here.
-            if (answerVm != null && answerVm.Selected == true && e.PropertyName.Equals("Selected", StringComparison.CurrentCultureIgnoreCase))
+            if (answerVm != null && answerVm.Selected && e.PropertyName.Equals("Selected", StringComparison.CurrentCultureIgnoreCase))
             {
                 vm.SetAnswerStates(answerVm);
             }
