@@ -134,8 +134,8 @@ namespace SolriTra.Mobile
 								// The match is by answer id across all saved rows for this
 								// evaluation and object, not limited to this question's row, so a
 								// choice whose id appears in any saved row is marked selected.
-								var savedAnswer = savedQuestions.Any (x => x.SingleChoiceAnswer == singleChoiceAnswer.EvaluationAnswerId);
-								singleChoiceAnswer.SetAnswerState (savedAnswer);
+								var wasSaved = savedQuestions.Any (x => x.SingleChoiceAnswer == singleChoiceAnswer.EvaluationAnswerId);
+								singleChoiceAnswer.SetAnswerState (wasSaved);
 
 							}
 						
@@ -254,7 +254,7 @@ namespace SolriTra.Mobile
 					if (question is EvaluationSingleChoicePageViewModel) {
 						var singleChoiceQuestion = question as EvaluationSingleChoicePageViewModel;
 
-						var selectedAnswer = singleChoiceQuestion.Answers.FirstOrDefault (x1 => x1.Selected);
+						var selectedAnswer = singleChoiceQuestion.Answers.FirstOrDefault (answer => answer.Selected);
 
 						// Validation runs in question order and stops at the first required
 						// question left blank, moving SelectedItem to it so the pager shows that
