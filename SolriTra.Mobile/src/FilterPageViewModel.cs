@@ -110,8 +110,6 @@ namespace SolriTra.Mobile
 		{
 			try {
 
-                var filters = new List<Category>();
-
                 // With nothing tracked, nothing is saved or refreshed, but the page still
                 // navigates back.
                 if (FilterCellViewModels != null &&
@@ -119,8 +117,8 @@ namespace SolriTra.Mobile
                         
 					// Sends every tracked category, including ones switched back off, so the
 					// mediator receives their current On state.
-					var filtersOn = FilterCellViewModels.Select(filterCell => filterCell.FilterCategory).ToList();
-					await FilterMediator.ToggleFilters(filtersOn);
+					var trackedFilters = FilterCellViewModels.Select(filterCell => filterCell.FilterCategory).ToList();
+					await FilterMediator.ToggleFilters(trackedFilters);
 
 					// Refreshes only the list matching FilterType; other values refresh nothing
 					// and log no event.
