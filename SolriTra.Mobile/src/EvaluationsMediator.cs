@@ -356,7 +356,7 @@ namespace SolriTra.Mobile
                             .Select(name => name.FullName).DefaultIfEmpty(string.Empty)
                             .Aggregate((current, next) => (current + " " + next));
 
-                        var survey = new CompletedEvaluation()
+                        return new CompletedEvaluation()
                         {
                             Title = ev.ObjectTitle,
                             Subtitle = speakerNames,
@@ -365,8 +365,6 @@ namespace SolriTra.Mobile
                             Date = DateTime.Now,
                             EvaluationId = ev.Id
                         };
-
-                        return survey;
                     }).ToList();
 
                     if (completedEvals.Count > 0)
@@ -581,7 +579,7 @@ namespace SolriTra.Mobile
                             .Select(name => name.FullName).DefaultIfEmpty(string.Empty)
                             .Aggregate((current, next) => (current + " " + next));
 
-                        var survey = new PendingEvaluation
+                        return new PendingEvaluation
                         {
                             Title = ev.ObjectTitle,
                             Subtitle = speakerNames,
@@ -589,8 +587,6 @@ namespace SolriTra.Mobile
                             ObjectId = ev.ObjectId,
                             EvaluationId = ev.Id
                         };
-
-                        return survey;
                     }).ToList();
 
                     // The table is replaced wholesale whenever the reply was read, so sessions no
