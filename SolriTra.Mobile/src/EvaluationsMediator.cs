@@ -353,7 +353,7 @@ namespace SolriTra.Mobile
                         // yield an empty subtitle; without it Aggregate would throw on an empty
                         // sequence. Two speakers give "First Second", joined by one space.
                         var speakerNames = ev.ObjectData.Topic.Speakers
-                            .Select(name => name.FullName).DefaultIfEmpty(string.Empty)
+                            .Select(speaker => speaker.FullName).DefaultIfEmpty(string.Empty)
                             .Aggregate((current, next) => (current + " " + next));
 
                         return new CompletedEvaluation()
@@ -576,7 +576,7 @@ namespace SolriTra.Mobile
                         // DefaultIfEmpty keeps Aggregate from throwing when a session has no
                         // speakers, giving an empty subtitle instead.
                         var speakerNames = ev.ObjectData.Topic.Speakers
-                            .Select(name => name.FullName).DefaultIfEmpty(string.Empty)
+                            .Select(speaker => speaker.FullName).DefaultIfEmpty(string.Empty)
                             .Aggregate((current, next) => (current + " " + next));
 
                         return new PendingEvaluation
