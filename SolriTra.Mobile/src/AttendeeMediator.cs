@@ -167,7 +167,7 @@ namespace SolriTra.Mobile
 
                 // Top-level sections are categories whose ParentCategoryId is null or Guid.Empty,
                 // and both are treated as a root.
-                var allsectionsquery = DbMediator.QueryEntitiesAsync<Category>(
+                var allsections = await DbMediator.QueryEntitiesAsync<Category>(
                         Expression.Lambda<Func<Category, bool>>(
                             Expression.OrElse(
                                 Expression.Equal(
@@ -182,7 +182,6 @@ namespace SolriTra.Mobile
                             parameter
                         )
                     );
-                var allsections = await allsectionsquery;
 
                 //Get Filters that relate to this attendee
                 var filteredsections = allsections.Where(cat => parentCategoryNames.Contains(cat.Name));
