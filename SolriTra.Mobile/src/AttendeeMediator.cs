@@ -384,10 +384,10 @@ namespace SolriTra.Mobile
                 {
                     //Get attendee categories for filtered categories
                     var categoryIds = subList.Select(f => f.Id);
-                    var categories = await DbMediator.DbConnection.Table<AttendeeCategory>().Where(tc => categoryIds.Contains(tc.CategoryId)).ToListAsync().ConfigureAwait(false);
+                    var attendeeCategories = await DbMediator.DbConnection.Table<AttendeeCategory>().Where(tc => categoryIds.Contains(tc.CategoryId)).ToListAsync().ConfigureAwait(false);
 
                     //Get parentIds from all filtered categories
-                    var tempParentIds = categories.Select(tc => tc.ParentId).Distinct().ToList();
+                    var tempParentIds = attendeeCategories.Select(tc => tc.ParentId).Distinct().ToList();
 
                     //If a match of this result exists on the parent key, add parent to list
                     if (tempParentIds != null && tempParentIds.Count > 0)
