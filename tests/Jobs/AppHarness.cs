@@ -140,13 +140,17 @@ namespace SolriTra.Tests.Jobs
             Await(() => Get<SolriTra.Mobile.Framework.ApiDataLoader>().CheckAndClearBackgroundQueue());
         }
 
-        /// <summary>For each later change of source's property, whether it was raised on the main thread.</summary>
-        public static List<bool> RaisedOnMainThread(System.ComponentModel.INotifyPropertyChanged source, string property)
+        /// <summary>For each later change of source's property, what value gives at that moment.</summary>
+        public static List<T> Recorded<T>(System.ComponentModel.INotifyPropertyChanged source, string property, Func<T> value)
         {
-            var onMain = new List<bool>();
-            source.PropertyChanged += (s, e) => { if (e.PropertyName == property) onMain.Add(Looper.MainLooper.IsCurrentThread); };
-            return onMain;
+            var seen = new List<T>();
+            source.PropertyChanged += (s, e) => { if (e.PropertyName == property) seen.Add(value()); };
+            return seen;
         }
+
+        /// <summary>For each later change of source's property, whether it was raised on the main thread.</summary>
+        public static List<bool> RaisedOnMainThread(System.ComponentModel.INotifyPropertyChanged source, string property) =>
+            Recorded(source, property, () => Looper.MainLooper.IsCurrentThread);
 
         /// <summary>Runs action while the server refuses the app's API calls, as it does when the conference's API key has changed.</summary>
         public static void ServerRefuses(Action action)

@@ -191,8 +191,7 @@ namespace SolriTra.Tests.Jobs
             SignedIn("sam");
             var feedback = Details("K1").DataSource.Result.SelectMany(g => g).OfType<SessionDetailsEvaluationCellViewModel>().Single();
             Wait(() => feedback.ButtonTitle == "Evaluation Completed", "the evaluation cell");
-            var busy = new List<bool>();
-            feedback.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(feedback.IsBusy)) busy.Add(feedback.IsBusy); };
+            var busy = Recorded(feedback, nameof(feedback.IsBusy), () => feedback.IsBusy);
             TapRow<SessionDetailsEvaluationCellViewModel>();
             Wait(() => !feedback.IsBusy, "the cell's check done");
             Assert.True(busy.First());
